@@ -1,0 +1,7 @@
+namespace GalneRio.Core.Controls
+{
+    public interface CalculateTextWidth
+    {
+        double calculateWidth(string text);
+    }
+}

@@ -1,0 +1,24 @@
+using GalneRio.Core.Helper;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using GalneRio.LocalData;
+using Language;
+using GalneRio.Core.Resources;
+
+using GalneRio.Core.PopUps;
+using GalneRio.Core.ViewModels;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OfferView7Header : ContentView
+    {
+        public OfferView7Header(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+
+            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalneRio.Core.DAL.LocalData.Interfaces
+{
+    public interface ISQLite {
+        SQLite.SQLiteAsyncConnection GetConnection ();
+    }
+}

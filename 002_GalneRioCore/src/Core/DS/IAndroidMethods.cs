@@ -1,0 +1,7 @@
+namespace GalneRio.Core.DS
+{
+    public interface IAndroidMethods
+    {
+        void CloseApp();
+    }
+}

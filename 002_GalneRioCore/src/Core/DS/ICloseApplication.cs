@@ -1,0 +1,7 @@
+namespace GalneRio.Core.DS
+{
+    public interface ICloseApplication
+    {
+        void closeApplication();
+    }
+}

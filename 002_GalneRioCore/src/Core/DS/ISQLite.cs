@@ -1,0 +1,5 @@
+namespace GalneRio.Core.DS {
+    public interface ISQLite {
+        SQLite.SQLiteAsyncConnection GetConnection ();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalneRio.Core.Enumerator
+{
+    public enum AuthenticateMethod
+    {
+        FaceID,
+        TouchID,
+        UseCredentials
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalneRio.Core.Enumerator
+{
+    public enum LoanTypes
+    {
+        Suprime,
+        Prime,
+        Heloc
+    }
+}

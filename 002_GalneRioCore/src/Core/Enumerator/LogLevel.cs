@@ -1,0 +1,13 @@
+namespace GalneRio.Core.Enumerator
+{
+    public enum LogLevel
+    {
+        Trace,
+        Debug,
+        Information,
+        Warning,
+        Error,
+        Critical,
+        None
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalneRio.Core.Interfaces
+{
+    public interface INativeBrowserService
+    {
+        void LaunchNativeEmbeddedBrowser(string url);
+    }
+}

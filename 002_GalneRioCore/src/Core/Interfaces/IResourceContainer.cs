@@ -1,0 +1,7 @@
+namespace GalneRio.Core.Interfaces
+{
+    public interface IResourceContainer
+    {
+        string GetString(string key);
+    }
+}

@@ -1,0 +1,12 @@
+using GalneRio.Core.Models;
+using System.Threading.Tasks;
+
+namespace GalneRio.Core.Services
+{
+    public interface IMyAccountServices
+    {
+        Task<MyAccountDTO> GetMyAccount();
+
+        Task<bool> SaveyAccount(MyAccount myAccount);
+    }
+}

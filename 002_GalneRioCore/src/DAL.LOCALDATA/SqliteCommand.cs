@@ -1,0 +1,9 @@
+namespace GalneRio.LocalData
+{
+    internal class SqliteCommand
+    {
+        public SqliteCommand()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using GalneRio.Core.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using GalneRio.LocalData;
+
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OfferView9Header : ContentView
+    {
+        public OfferView9Header(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

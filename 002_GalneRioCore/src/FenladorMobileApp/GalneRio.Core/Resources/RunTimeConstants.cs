@@ -1,0 +1,7 @@
+namespace GalneRio.Core.Resources
+{
+    public class RunTimeConstants
+    {
+        public const string ConnectivityWifi = "wifi";
+    }
+}

@@ -1,0 +1,12 @@
+using GalneRio.Core.Common;
+using GalneRio.Core.Models;
+
+namespace GalneRio.Core.Services
+{
+    public class SlidingMenuServices : ISlidingMenuServices
+    {
+        public SlidingMenuServices()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using GalneRio.Core.ViewModels;
+using GalneRio.LocalData;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Offer7Details : ContentView
+    {
+        public Offer7Details(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+
+        }
+       
+    }
+}

@@ -1,0 +1,18 @@
+using GalneRio.Core.Communication;
+using GalneRio.Core.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using GalneRio.LocalData;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OfferView11Header : ContentView
+    {
+        public OfferView11Header(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

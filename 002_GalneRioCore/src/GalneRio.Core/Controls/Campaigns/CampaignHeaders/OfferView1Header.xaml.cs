@@ -1,0 +1,17 @@
+using GalneRio.LocalData;
+using GalneRio.Core.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OfferView1Header : ContentView
+    {
+        public OfferView1Header(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

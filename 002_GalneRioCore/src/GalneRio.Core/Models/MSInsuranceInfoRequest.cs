@@ -1,0 +1,8 @@
+namespace GalneRio.Core.Models
+{
+    public class MSInsuranceInfoLoanRequest : FiServBaseRequest
+    {
+        public string LoanNumber { get; set; }
+
+    }
+}

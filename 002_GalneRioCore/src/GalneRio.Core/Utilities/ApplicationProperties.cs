@@ -1,0 +1,9 @@
+namespace GalneRio.Core.Utilities
+{
+    class ApplicationProperties
+    {
+        public ApplicationProperties()
+        {
+        }
+    }
+}

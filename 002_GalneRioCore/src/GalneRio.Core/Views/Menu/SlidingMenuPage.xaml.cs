@@ -1,0 +1,24 @@
+#region
+
+using GalneRio.Core.ViewModels;
+using Xamarin.Forms;
+
+#endregion
+
+namespace GalneRio.Core.Views
+{
+    public partial class SlidingMenuPage : ContentPage
+    {
+        private async void LoadLoans()
+        {
+            var vm = BindingContext as SlidingMenuViewModel;
+            var loans = await vm.GetLoanList();
+            if (loans == null)
+            {
+                return;
+            }
+            vm.LoansListData = loans;
+            await PopulateDropDown(vm.LoansListData);
+        }
+    }
+}

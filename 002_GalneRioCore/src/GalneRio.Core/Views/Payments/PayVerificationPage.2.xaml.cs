@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace GalneRio.Core.Views
+{
+    public partial class PayVerificationPage : ContentPage
+    {
+    }
+}

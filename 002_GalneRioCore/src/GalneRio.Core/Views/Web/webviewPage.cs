@@ -1,0 +1,28 @@
+using GalneRio.Core.Interfaces;
+using GalneRio.Core.Resources;
+
+using Xamarin.Forms;
+
+namespace GalneRio.Core.Views.Web
+{
+    public class webviewPage : ContentPage
+    {
+        INativeBrowserService service;
+        public string PageTitle { get; set; }
+
+        public string Url { get; set; }
+
+        public string PageSource { get; set; }
+
+        public webviewPage(string UrlPage)
+        {
+            service = DependencyService.Get<INativeBrowserService>();
+            if (service == null) return;
+
+            service.LaunchNativeEmbeddedBrowser(UrlPage);
+        }
+
+
+
+    }
+}

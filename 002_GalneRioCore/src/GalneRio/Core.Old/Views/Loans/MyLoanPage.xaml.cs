@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics;
+using GalneRio.Core.Utilities;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using GalneRio.Core.Enumerator;
+
+namespace GalneRio.Core.Views
+{
+    public partial class MyLoanPage : ContentPage
+    {
+        private async void yo()
+        {
+            CampaignDetails.IsVisible = !CampaignDetails.IsVisible;
+
+            var x = BindingContext;
+
+            if (CampaignDetails.IsVisible)
+            {
+                await CampaignDetails.FadeTo(1, 1200);
+            }
+            else
+            {
+                await CampaignDetails.FadeTo(0, 1200, Easing.Linear);
+            }
+        }
+
+        private async void FadeControl()
+        {
+            try
+            {
+                Device.BeginInvokeOnMainThread(yo);
+            }
+            catch (Exception ex)
+            {
+                UserUtil.WriteLog("Exception FadeControl()", LogLevel.Critical, string.Format("Message: {0} ;InnerException: {1}; StackTrace: {2}", ex.Message, ex.InnerException, ex.StackTrace));
+            }
+        }
+    }
+}

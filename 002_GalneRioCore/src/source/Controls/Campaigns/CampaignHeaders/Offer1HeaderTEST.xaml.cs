@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class Offer1HeaderTEST : ContentView
+	{
+        
+        public Offer1HeaderTEST ()
+		{
+           InitializeComponent ();
+		}
+
+	}
+}
