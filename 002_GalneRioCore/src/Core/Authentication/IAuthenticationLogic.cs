@@ -5,6 +5,7 @@ namespace GalneRio.Core.Authentication
 
     public enum BiometricTypes
     {
+        None,
         Unknown,
         TouchId,
         FaceId,

@@ -28,11 +28,15 @@ namespace GalneRio.Core.Behaviors
             if (!string.IsNullOrEmpty(entry.Text))
             {
                 // Clean Namber before format
-                string text = Regex.Replace(entry.Text, "[^0-9]", "");
-                if (!string.IsNullOrEmpty(text))
+                string text = Regex.Replace(entry.Text, @"[\s()+-]", "");
+                if (!Regex.IsMatch(text, "^[0-9]*$") || text.Length < 10 || text.Length > 11)
                 {
-                    text = text.Length > 10 ? text.Substring(0, 10) : text;
-                    text = string.Format("{0:(###) ###-####}", double.Parse(text));
+                    // not numeric, or not a phone number
+                    text = string.Empty;
+                }
+                else
+                {
+                    text = string.Format("({0}) {1}-{2}", text.Substring(0, 3), text.Substring(3, 3), text.Substring(6, 4));
                 }
 
                 ((Entry)sender).Text = text;

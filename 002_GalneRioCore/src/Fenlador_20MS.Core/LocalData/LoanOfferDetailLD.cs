@@ -19,12 +19,12 @@ namespace GalneRio.LocalData
         public int MarketingLoanTemplateTypeId { get; set; }
         public string LoanNumber { get; set; }
 
-        public object IsUserInterested { get; set; }
-        public object UserRespondedDate { get; set; }
-        public object LODetail { get; set; }
+        [Ignore] public object IsUserInterested { get; set; }
+        [Ignore] public object UserRespondedDate { get; set; }
+        [Ignore] public object LODetail { get; set; }
         public string BorrowerFirstName { get; set; }
-        public object CRMOpportunityId { get; set; }
-        public object ViewName { get; set; }
+        [Ignore] public object CRMOpportunityId { get; set; }
+        [Ignore] public object ViewName { get; set; }
         public int IsUserActionNeeded { get; set; }
     }
 }

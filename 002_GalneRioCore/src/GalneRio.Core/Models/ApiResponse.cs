@@ -46,7 +46,7 @@ namespace GalneRio.Core.Models
         public string Email { get; set; }
         public LoanProfile LoanProfile { get; set; }
         public IList<PendingPayments> PendingPayments { get; set; }
-        public IList<WalletInfo> Wallets { get; set; }
+        public IList<Wallet> Wallets { get; set; }
         public bool HasPaymentsCreatedOnCurrentDate { get; set; }
         public string FirstName { get; set; }
         public Int64 ProfileModifiedDateTicks { get; set; }
@@ -118,7 +118,7 @@ namespace GalneRio.Core.Models
         public string DebitAccount { get; set; }
         public int Status { get; set; }
         public int TransferType { get; set; }
-        public IList<Splits> Splits { get; set; }
+        public IList<Split> Splits { get; set; }
         public IList<CustomPaymentInformation> CustomPaymentInformation { get; set; }
     }
 

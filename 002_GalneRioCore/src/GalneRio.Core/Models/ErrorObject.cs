@@ -2,6 +2,7 @@ using System;
 
 namespace GalneRio.Core.Models
 {
+    using Utilities = GalneRio.Utilities;
     public class ErrorObject
     {
         public string Title { get; set; }

@@ -208,7 +208,7 @@ namespace GalneRio.Core.Models
         public string Email { get; set; }
         public LoanProfile LoanProfile { get; set; }
         public IList<PendingPayments> PendingPayments { get; set; }
-        public IList<WalletInfo> Wallets { get; set; }
+        public IList<Wallet> Wallets { get; set; }
         public bool HasPaymentsCreatedOnCurrentDate { get; set; }
         public string FirstName { get; set; }
         public long ProfileModifiedDateTicks { get; set; }

@@ -29,6 +29,7 @@ namespace GalneRio.Core.ViewModels
         private string _zipErrorMessage = "";
         private string _cityErrorMessage = "";
         private string _cellPhoneErrorMessage = "";
+        private string _homePhoneErrorMessage = "";
 
         public LoanViewModel(ILoanServices services)
         {
@@ -1061,6 +1062,18 @@ namespace GalneRio.Core.ViewModels
                 {
                     _cellPhoneErrorMessage = value;
                     OnPropertyChanged("CellPhoneErrorMessage");
+                }
+            }
+        }
+        public string HomePhoneErrorMessage
+        {
+            get { return _homePhoneErrorMessage; }
+            set
+            {
+                if (_homePhoneErrorMessage != value)
+                {
+                    _homePhoneErrorMessage = value;
+                    OnPropertyChanged("HomePhoneErrorMessage");
                 }
             }
         }

@@ -65,6 +65,7 @@ namespace GalneRio.Core.ViewModels
         private string _usernameErrorMessage = "";
         private string _passwordErrorMessage = "";
         private string _newPasswordErrorMessage = "";
+        private string _passwordConfirmErrorMessage = "";
 
         private string _emailAddressErrorMessage = "";
         private string _cellNumberErrorMessage = "";
@@ -542,6 +543,20 @@ namespace GalneRio.Core.ViewModels
                 {
                     _newPasswordErrorMessage = value;
                     OnPropertyChanged(nameof(NewPasswordErrorMessage));
+                }
+            }
+        }
+
+        public string PasswordConfirmErrorMessage
+        {
+            get { return _passwordConfirmErrorMessage; }
+
+            set
+            {
+                if (_passwordConfirmErrorMessage != value)
+                {
+                    _passwordConfirmErrorMessage = value;
+                    OnPropertyChanged(nameof(PasswordConfirmErrorMessage));
                 }
             }
         }

@@ -131,6 +131,17 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
+        private string cmsUrl = "https://www.lender.example/";
+        public string CMSURL
+        {
+            get { return cmsUrl; }
+            set
+            {
+                cmsUrl = value;
+                OnPropertyChanged("CMSURL");
+            }
+        }
+
         private bool hideAd;
         public bool HideAd
         {

@@ -420,22 +420,6 @@ namespace GalneRio.Core.ViewModels
             ShowAd = false;
         }
 
-        public class InverseBoolConverter : IValueConverter
-        {
-            #region IValueConverter implementation
-
-            public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-            {
-                return !(bool)value;
-            }
-
-            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-            {
-                return !(bool)value;
-            }
-            #endregion
-        }
-
 
     }
 }

@@ -1,5 +1,4 @@
 using GalneRio.Core.Models;
-using GalneRio.Core.Repository;
 using GalneRio.Core.Resources;
 using GalneRio.Core.Services;
 using GalneRio.Core.Utilities;

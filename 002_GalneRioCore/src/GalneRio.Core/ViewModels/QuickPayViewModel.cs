@@ -2,8 +2,6 @@ using GalneRio.Core.Enumerator;
 using GalneRio.Core.Models;
 using GalneRio.Core.Services;
 using GalneRio.Core.Utilities;
-using GalneRio.Service;
-using GalneRio.Service.Interfaces;
 using GalneRio.Utilities;
 using GalneRio.Views;
 using Newtonsoft.Json;

@@ -3,14 +3,12 @@ using GalneRio.Core.DS;
 using GalneRio.Core.Services;
 using GalneRio.Core.Services;
 using GalneRio.Core.ViewModels;
-using TaldalioMobileSolution.Models;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using GalneRio.Core.Controls;
 using Xamarin.Forms;
 using Autofac;
-using ServiceLocator = GalneRio.Core.Services.ServiceLocator;
 using GalneRio.Core.Utils;
 using GalneRio.Core.Models;
 

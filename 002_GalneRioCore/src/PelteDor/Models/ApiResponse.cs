@@ -149,7 +149,7 @@ namespace GalneRio.Core.Models
         public string LossMitRepayCondition { get; set; }
         public ServiceReleaseInfoDTO NewServicer { get; set; }
         public string Loannumber { get; set; }
-        public Address PropertyAddress { get; set; }
+        public MSAddress PropertyAddress { get; set; }
         public bool ServiceReleasedFlag { get; set; }
         public GalneRio.Core.Enumerator.LoanStatus Status { get; set; }
         public string BorrowerFullName { get; set; }

@@ -131,7 +131,7 @@ namespace GalneRio
 
             builder.RegisterType<LoanViewModel>().AsSelf();
             builder.RegisterType<QuickPayViewModel>().AsSelf();
-            builder.RegisterType<QuickPayViewModel>().AsSelf();
+            builder.RegisterType<QuickPayViewModel2>().AsSelf();
             builder.RegisterType<PopUpQPThankYouViewModel>().AsSelf();
             builder.RegisterType<PaymentHistoryViewModel>().AsSelf();
             builder.RegisterType<PayOneTimeViewModel>().AsSelf();
@@ -142,6 +142,7 @@ namespace GalneRio
             builder.RegisterType<LoginViewModel>().AsSelf();
             builder.RegisterType<CampaignViewModel>().AsSelf();
             builder.RegisterType<MyLoanViewModel>().AsSelf();
+            builder.RegisterType<MyLoansViewModel>().AsSelf();
             builder.RegisterType<NCEnsureSecretViewModel>().AsSelf();
             builder.RegisterType<NCConfirmIdentityViewModel>().AsSelf();
             builder.RegisterType<MyAccountServices>().As<IMyAccountServices>();

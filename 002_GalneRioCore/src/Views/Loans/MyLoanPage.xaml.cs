@@ -204,17 +204,5 @@ namespace GalneRio.Core.Views
                 UserUtil.WriteLog("Exception SetContent()", LogLevel.Critical, string.Format("Message: {0} ;InnerException: {1}; StackTrace: {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
         }
-
-
-
-        public void TALDARENUrl_Clicked(object sender, EventArgs e)
-        {
-            service = DependencyService.Get<INativeBrowserService>();
-            if (service == null)
-            {
-                return;
-            }
-            service.LaunchNativeEmbeddedBrowser("https://www.lender.example/");
-        }
     }
 }

@@ -8,7 +8,6 @@ using GalneRio.Core.ViewModels;
 using System.Threading.Tasks;
 using GalneRio.Core.Helper;
 using GalneRio.Core.Resources;
-using GalneRio.Services;
 using GalneRio.DAL;
 using GalneRio.DAL.LOCAL;
 using GalneRio.LocalData;

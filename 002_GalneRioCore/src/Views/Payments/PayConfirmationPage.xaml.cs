@@ -1,5 +1,6 @@
 using System;
 using GalneRio.Core.Controls;
+using GalneRio.Core.Models;
 using GalneRio.Core.Resources;
 using GalneRio.Core.ViewModels;
 using Rg.Plugins.Popup.Pages;
@@ -11,6 +12,37 @@ namespace GalneRio.Core.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PayConfirmationPage : ContentPage
     {
+        private Grid grdPayInfo;
+        private Grid CCFInfo;
+        private Grid grdPayInfo2;
+        private Grid GrdAccDets2;
+
+        public PayConfirmationPage(InsertUserPayResults insertUserPayResults, string borrowersName, PaymentInfoDTO paymentInfoDTO)
+        {
+            InitializeComponent();
+
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            PayConfirmationViewModel pagedata = BindingContext as PayConfirmationViewModel;
+            pagedata.FirstName = paymentInfoDTO.FirstName;
+            pagedata.ThankYouHeader = string.Format("Thank you, {0}!", paymentInfoDTO.FirstName);
+            pagedata.PayerName = borrowersName;
+            pagedata.ConfirmationNumber = insertUserPayResults.ConfirmationNumber;
+            pagedata.ConfirmationDate = insertUserPayResults.CreateDate.ToString("MM/dd/yy");
+            pagedata.PaymentAmount = insertUserPayResults.PaymentAmount.ToString("C");
+            pagedata.TotalPaymentAmount = insertUserPayResults.PaymentSubTotal.ToString("C");
+            pagedata.TotalAppliedToLoan = paymentInfoDTO.TotalAppliedToLoan.ToString("C");
+            pagedata.ConvenienceFee = insertUserPayResults.ConvenienceFeeAmount.ToString("C");
+            pagedata.ScheduledPaymentDate = insertUserPayResults.ScheduledPaymentDate.ToString("MM/dd/yy");
+            pagedata.IsTORRILORVisible = insertUserPayResults.PaymentDonation > 0;
+            pagedata.TORRILORDonationAmount = insertUserPayResults.PaymentDonation.ToString("C");
+            pagedata.TotalAmountToBeWithdrawn = insertUserPayResults.PaymentTotal.ToString("C");
+            pagedata.BankRoutingNumber = insertUserPayResults.BankRoutingNumber;
+            pagedata.BankAccountNumber = insertUserPayResults.BankAccountNumber;
+            pagedata.BankAccountType = insertUserPayResults.BankAccountType == "CHECKING" ? "Checking" : "Savings";
+            pagedata.EmailAddress = insertUserPayResults.EmailAddress;
+        }
+
         private void InitializeComponent()
         {
             Resources = new ResourceDictionary { MergedWith = typeof(StyleSheet) };
@@ -89,12 +121,12 @@ namespace GalneRio.Core.Views
             content.Children.Add(payInfoDivider);
 
             var ccfStack = new StackLayout();
-            ccfStack.SetBinding(IsVisibleProperty, "IsCCFVisible");
+            ccfStack.SetBinding(IsVisibleProperty, "IsTORRILORVisible");
             CCFInfo = CreateDetailGrid(8, GridLength.Star, GridLength.Star);
             CCFInfo.Children.Add(CreateCaption(0, 0, "Total Payment Amount"));
             CCFInfo.Children.Add(CreateValue(0, 1, "TotalPaymentAmount"));
             CCFInfo.Children.Add(CreateCaption(1, 0, "CCF Donation"));
-            CCFInfo.Children.Add(CreateValue(1, 1, "CCFDonationAmount"));
+            CCFInfo.Children.Add(CreateValue(1, 1, "TORRILORDonationAmount"));
             ccfStack.Children.Add(CCFInfo);
             var ccfDivider = CreateDivider(1);
             ccfDivider.Opacity = 0.4;
@@ -147,14 +179,14 @@ namespace GalneRio.Core.Views
             {
                 Text = "Application of Payments",
                 Style = (Style)GetResource("TALDARENLabelBold"),
-                FontSize = (double)GetResource("FontSizeSmall")
+                FontSize = (OnIdiom<double>)GetResource("FontSizeSmall")
             });
             content.Children.Add(applicationStack);
 
             content.Children.Add(new Label
             {
                 Text = "In General, payments will be applied as described in your loan documents (including any loan modifications), subject to applicable law and any requirements, such as investor and insurer/guarantor requirements.",
-                FontSize = (double)GetResource("FontDisclaimer"),
+                FontSize = (OnIdiom<double>)GetResource("FontDisclaimer"),
                 Style = (Style)GetResource("TALDARENLabel"),
                 TextColor = Color.FromRgb(142, 142, 142)
             });
@@ -198,7 +230,7 @@ namespace GalneRio.Core.Views
             var grid = new Grid { ColumnSpacing = 0, RowSpacing = rowSpacing };
             foreach (var height in rowHeights)
                 grid.RowDefinitions.Add(new RowDefinition { Height = height });
-            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)GetResource("PayVerifyDivWidth") });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (OnIdiom<GridLength>)GetResource("PayVerifyDivWidth") });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             return grid;
         }
@@ -228,7 +260,7 @@ namespace GalneRio.Core.Views
                 HeightRequest = 5,
                 TextColor = (Color)GetResource("TALDARENDarkBlue2"),
                 FontSize = 10,
-                FontFamily = (string)GetResource("RegularFont")
+                FontFamily = GetResource("RegularFont") as string
             };
         }
 

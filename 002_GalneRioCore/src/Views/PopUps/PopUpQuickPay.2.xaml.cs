@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using GalneRio.Core.Controls;
-using GalneRio.Core.Helpers.TALDAREN;
-using GalneRio.Core.Helpers.Constants;
-using GalneRio.Core.Helpers.Events;
 using GalneRio.Core.ViewModels;
-using GalneRio.Core.ViewModels.PopupViewModels;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Xamarin.Forms;
@@ -13,9 +9,13 @@ using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PopUpQuickPay : Rg.Plugins.Popup.Pages.PopupPage
     {
+        private StackLayout stkMakePayment;
+        private Grid grdPayInfo;
+        private StackLayout stkSlider;
+        private CustomSwiper positionSlider;
+
         private void InitializeComponent()
         {
             stkMakePayment = new StackLayout();

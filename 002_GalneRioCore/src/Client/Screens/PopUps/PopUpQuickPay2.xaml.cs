@@ -1,6 +1,4 @@
-using GalneRio.Core.API;
 using GalneRio.Core.Models;
-using GalneRio.Core.Screens;
 using GalneRio.Core.Services;
 using GalneRio.Core.Utilities;
 using GalneRio.Core.ViewModels;
@@ -51,7 +49,7 @@ namespace GalneRio.Views
             }
             catch (Exception ex)
             {
-                UserUtil.WriteLog("Exception DoneLoadingData()", Enumerator.LogLevel.Critical, $"Message: {ex.Message} ;InnerException: {ex.InnerException}; StackTrace: {ex.StackTrace}");
+                UserUtil.WriteLog("Exception DoneLoadingData()", Core.Enumerator.LogLevel.Critical, $"Message: {ex.Message} ;InnerException: {ex.InnerException}; StackTrace: {ex.StackTrace}");
             }
         }
 

@@ -26,7 +26,7 @@ namespace GalneRio.Core.Controls
 			}
 			else
 			{
-				ErrorHandler.GenericError(new ErrorObject("Contact Fenlador", Resources.TALDARENStringResource.PhoneError, "OK", "Cancel"));
+				ErrorHandler.GenericError(new ErrorObject("Contact Fenlador", Core.Resources.TALDARENStringResource.PhoneError, "OK", "Cancel"));
 			}
 
 		}

@@ -5,9 +5,11 @@ namespace GalneRio.Core.Services.Login
 {
     public interface IUserAccountServices
     {
-        Task<string> AuthenticateUser();
+        Task<AppVersion> GetAppVersion();
 
-        Task<bool> ValidateUserName();
+        Task<string> AuthenticateUser(UserAccount useraccount);
+
+        Task<bool> ValidateUserName(string UserName);
 
         Task<APIResponse> CreateLogEntry(LoggingRequest loggingRequest);
     }

@@ -6,8 +6,6 @@ using GalneRio.Core.DS;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Services;
 using GalneRio.DAL.LOCAL;
-using GalneRio.Core.Views.Login.Popups;
-using GalneRio.Core.Models.Login;
 using GalneRio.Core.ViewModels;
 using GalneRio.Core.Utilities;
 

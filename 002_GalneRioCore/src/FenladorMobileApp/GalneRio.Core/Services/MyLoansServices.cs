@@ -1,5 +1,3 @@
-using GalneRio.Core.Common;
-using GalneRio.Core.Common.Utilities;
 using GalneRio.Core.DAL.API;
 using GalneRio.Core.Models;
 using GalneRio.Core.Resources;

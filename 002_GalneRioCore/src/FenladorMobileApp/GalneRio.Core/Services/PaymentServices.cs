@@ -1,4 +1,3 @@
-using GalneRio.Core.Common;
 using GalneRio.Core.Configuration;
 using GalneRio.Core.DAL.API;
 using GalneRio.Core.Models;

@@ -1,4 +1,3 @@
-using GalneRio.Core.Common;
 using GalneRio.Core.Models;
 
 namespace GalneRio.Core.Services

@@ -688,7 +688,7 @@ namespace GalneRio.Core.DAL.API
                 {                    
                     headerParameters.Add(apiconfig.Authentication.Key, apiconfig.Authentication.BearerType + " " + token);
                 }
-            });
+            }).Wait();
 
             return headerParameters;
         }

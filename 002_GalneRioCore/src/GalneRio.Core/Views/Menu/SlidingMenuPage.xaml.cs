@@ -9,7 +9,7 @@ namespace GalneRio.Core.Views
 {
     public partial class SlidingMenuPage : ContentPage
     {
-        private async void LoadLoans()
+        public async System.Threading.Tasks.Task GetDropDown()
         {
             var vm = BindingContext as SlidingMenuViewModel;
             var loans = await vm.GetLoanList();

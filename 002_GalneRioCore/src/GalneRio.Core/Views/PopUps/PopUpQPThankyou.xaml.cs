@@ -130,7 +130,7 @@ namespace GalneRio.Views
             }
             catch (Exception ex)
             {
-                UserUtil.WriteLog("PopUpQPThankyou Exception SetContent2()", Enumerator.LogLevel.Critical, string.Format("Message: {0} ;InnerException: {1}; StackTrace: {2}", ex.Message, ex.InnerException, ex.StackTrace));
+                UserUtil.WriteLog("PopUpQPThankyou Exception SetContent2()", Core.Enumerator.LogLevel.Critical, string.Format("Message: {0} ;InnerException: {1}; StackTrace: {2}", ex.Message, ex.InnerException, ex.StackTrace));
             }
 
         }

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 
 using GalneRio.Core.Resources;
 using GalneRio.Core.Views;
-using GalneRio.Core.Views.Contracts.Dashboard;
 
 namespace GalneRio.Core.Views.Web
 {

@@ -11,5 +11,7 @@ namespace GalneRio.Core.Controls
 		public CornerRadius CornerRadius { get; set; }
 
 		public string GradientOrientation { get; set; }
+
+		public GradientType BackgroundType { get; set; }
 	}
 }

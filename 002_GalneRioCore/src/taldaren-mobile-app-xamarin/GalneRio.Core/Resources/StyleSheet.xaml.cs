@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Core.Resources
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StyleSheet : ResourceDictionary
     {
         private void InitializeComponent()

@@ -1,14 +1,19 @@
 using GalneRio.Core.Controls;
-using GalneRio.Core.ViewModels.Loans;
+using MyLoanVM = GalneRio.Core.ViewModels.MyLoanViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyLoanPage : ContentPage
     {
+        private ActivityIndicator ActLoading;
+        private Label lblVisitWebsite;
+        private Frame RoundedFrameBottom;
+        private StackLayout CampaignHeader;
+        private StackLayout CampaignDetails;
+
         public MyLoanPage()
         {
             InitializeComponent();

@@ -3,10 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using GalneRio.LocalData;
-using Language;
 using GalneRio.Core.Resources;
 
-using GalneRio.Core.PopUps;
 using GalneRio.Core.ViewModels;
 
 namespace GalneRio.Core.Controls

@@ -1,4 +1,3 @@
-using GalneRio.Core.Communication;
 using GalneRio.Core.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -8,13 +8,25 @@ using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SlidingMenuPage : ContentPage
     {
-        public SlidingMenuPage()
-        {
-            InitializeComponent();
-        }
+        private StackLayout stkPkrLoan;
+        private Label lblAddress;
+        private Label lblLoan;
+        private FontAwesomeLabel LoanChevron;
+        private Xamarin.Forms.Picker PkrLoan;
+        private BoxView MyLoanTapArea1;
+        private BoxView MyLoansTapArea1;
+        private BoxView LogOutTapArea1;
+        private CircleImage LogOutTapArea2;
+        private FontAwesomeLabel LogOutTapArea3;
+        private Label LogOutTapArea4;
+        private BoxView LogOutTapArea5;
+        private BoxView MyAccountTapArea1;
+        private CircleImage MyAccountTapArea2;
+        private FontAwesomeLabel MyAccountTapArea3;
+        private Label MyAccountTapArea4;
+        private BoxView MyAccountTapArea5;
 
         private void InitializeComponent()
         {

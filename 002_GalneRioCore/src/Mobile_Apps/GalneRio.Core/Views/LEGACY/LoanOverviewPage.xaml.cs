@@ -1,7 +1,5 @@
 using System;
 using GalneRio.Core.Controls;
-using GalneRio.Core.CoreBusiness;
-using GalneRio.Core.Helpers;
 using GalneRio.Core.Resources;
 using GalneRio.Core.ViewModels;
 using GalneRio.Utilities;
@@ -10,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoanOverViewPage : ContentPage
     {
         private StackLayout stkLoanDetails;
@@ -231,9 +228,9 @@ namespace GalneRio.Core.Views
         private T FindResource<T>(string key)
         {
             object value;
-            if (Resources.TryGetValue(key, out value))
-                return (T)value;
-            return (T)Application.Current.Resources[key];
+            if (!Resources.TryGetValue(key, out value))
+                value = Application.Current.Resources[key];
+            return value is OnIdiom<T> idiomValue ? idiomValue : (T)value;
         }
 
         private Label CreateInfoLabel()

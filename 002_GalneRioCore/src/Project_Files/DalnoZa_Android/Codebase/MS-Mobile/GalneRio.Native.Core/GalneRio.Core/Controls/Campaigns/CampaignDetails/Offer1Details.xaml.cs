@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GalneRio.Core.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Offer1Details : ContentView
     {
         private Grid Grd1;

@@ -1,0 +1,6 @@
+namespace GalneRio.Core.Services
+{
+    public interface ISlidingMenuServices
+    {
+    }
+}

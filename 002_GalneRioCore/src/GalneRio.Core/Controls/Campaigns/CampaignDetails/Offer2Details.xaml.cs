@@ -1,0 +1,18 @@
+using GalneRio.Core.ViewModels;
+using GalneRio.LocalData;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Offer2Details : ContentView
+    {
+
+        public Offer2Details(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using GalneRio.Core.ViewModels;
+using GalneRio.LocalData;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalneRio.Core.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Offer8Details : ContentView
+    {
+
+        public Offer8Details(LoanOfferDetailLD myLoanViewModel)
+        {
+            InitializeComponent();
+            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace GalneRio.Core.Controls
+{
+    public class CustomViewCell : ViewCell
+    {
+    }
+}

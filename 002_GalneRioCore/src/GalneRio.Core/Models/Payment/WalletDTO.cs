@@ -1,0 +1,10 @@
+namespace GalneRio.Core.Models.Payment
+{
+    public class WalletDTO
+    {
+        public Wallet Wallet { get; set; }
+        public int ResponseCode { get; set; }
+        public object ErrorMessage { get; set; }
+        public bool Succeded { get; set; }
+    }
+}

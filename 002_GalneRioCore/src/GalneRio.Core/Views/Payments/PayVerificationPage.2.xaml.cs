@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace GalneRio.Core.Views
-{
-    public partial class PayVerificationPage : ContentPage
-    {
-    }
-}

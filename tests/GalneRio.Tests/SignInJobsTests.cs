@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using GalneRio.Core.Controls;
+using GalneRio.Core.DAL.API;
+using GalneRio.Core.Helper;
+using GalneRio.Core.Models;
+using GalneRio.Core.Services;
+using GalneRio.Core.Utilities;
+using GalneRio.Core.ViewModels;
+using GalneRio.Core.Views;
+using GalneRio.DAL.LOCAL;
+using GalneRio.Droid;
+using GalneRio.Views;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GalneRio.Tests
+{
+    // Issue 6's jobs, started from the host (MainActivity) against the stand-in server, as a user does them.
+    [Collection("SignIn")]
+    public class SignInJobsTests
+    {
+        readonly ServerFixture server;
+
+        public SignInJobsTests(ServerFixture server)
+        {
+            this.server = server;
+            DependencyService.Reset();
+            PopupNavigation.Instance.PopAllAsync(false).Wait();
+            Page.Alerts.Clear();
+            lock (Browser.OpenedUris) Browser.OpenedUris.Clear();
+        }
+
+        static LoginPage StartApp()
+        {
+            new Instrumentation().CallActivityOnCreate(new MainActivity(), null);
+            Assert.True(Device.RunUntilIdle());
+            return Assert.IsType<LoginPage>(Shown);
+        }
+
+        static Page Shown => ((NavigationPage)App.basePage.Detail).CurrentPage;
+
+        static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (Element child in element.LogicalChildren)
+            {
+                yield return child;
+                foreach (Element below in Descendants(child))
+                    yield return below;
+            }
+        }
+
+        static void SignIn(LoginPage login, string userName, string password)
+        {
+            login.FindByName<TALDARENEntry>("username").Text = userName;
+            login.FindByName<TALDARENEntry>("password").Text = password;
+            Descendants(login).OfType<Button>().Single(b => b.Text == "SIGN IN").SendClicked();
+            Assert.True(Device.RunUntilIdle());
+        }
+
+        static string[] AlertMessages => Page.Alerts.Select(a => a.Message).ToArray();
+
+        [Fact]
+        public void Start_ShowsTheLoginPage_WithTheAppsVersion()
+        {
+            LoginPage login = StartApp();
+
+            var vm = (LoginViewModel)login.BindingContext;
+            Assert.Equal(AppInfo.VersionString, vm.VersionNumber);
+            Assert.Contains(Descendants(login).OfType<Label>(), l => l.Text == AppInfo.VersionString);
+            Assert.True(vm.BtnLoginEnabled);
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.Empty(Page.Alerts);
+        }
+
+        [Fact]
+        public void Start_WhenTheServerNeedsANewerVersion_AgreeOpensTheStore_DeclineKeepsSignInDisabled()
+        {
+            server.Start("--min-version", "99.0");
+            try
+            {
+                LoginPage login = StartApp();
+                var popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Single());
+                Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
+                Assert.Contains(Descendants(popup).OfType<Label>(), l => (l.Text ?? "").Contains("99.0"));
+
+                Descendants(popup).OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
+                Assert.True(Device.RunUntilIdle());
+                Assert.Contains(Browser.OpenedUris.Concat(Launcher.OpenedUris).Concat(Device.OpenedUris), u => u.Host == "play.google.com");
+
+                login = StartApp();
+                popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Last());
+                Descendants(popup).OfType<Button>().Single(b => b.Text == "DECLINE").SendClicked();
+                Assert.True(Device.RunUntilIdle());
+                Assert.Contains("You have declined to upgrade and therefore will be unable to use the app", AlertMessages);
+                Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
+            }
+            finally
+            {
+                server.Start();
+            }
+        }
+
+        [Fact]
+        public void SignIn_LoadsTheLoans_AndShowsTheOverviewOfTheFirstLoan()
+        {
+            SignIn(StartApp(), "mgarcia", "Password2!");
+
+            var myLoan = Assert.IsType<MyLoanPage>(Shown);
+            Assert.Empty(Page.Alerts);
+            var loans = new LocalDataManager().GetAllLoanData().Result;
+            Assert.Equal(new[] { "1000000002", "1000000003" }, loans.Select(l => l.LoanNumber).OrderBy(n => n));
+            Assert.Equal(loans[0].LoanNumber, UserUtil.GetLoanNumber().Result);
+            var vm = (MyLoanViewModel)myLoan.BindingContext;
+            Assert.Equal("Loan: XXXXXX" + loans[0].LoanNumber.Substring(6), vm.LoanNumberMask);
+            Assert.Equal(loans[0].LoanNumber == "1000000002" ? "QUICK PAY" : "SET UP QUICK PAY", vm.QuickPayText);
+            Assert.NotNull(new LocalDataManager().GetAllLoanOfferDetails("1000000002").Result);
+        }
+
+        [Fact]
+        public void SignIn_WithoutUserNameOrPassword_OrWithAWrongPassword_StaysOnTheLoginPage()
+        {
+            LoginPage login = StartApp();
+            foreach (var (user, password, message) in new[]
+            {
+                ("", "Password1!", "User name is required."),
+                ("jsmith", "", "Password is required."),
+                ("jsmith", "wrong", "Invalid login. Please try again.")
+            })
+            {
+                Page.Alerts.Clear();
+                SignIn(login, user, password);
+                Assert.Equal(new[] { message }, AlertMessages);
+                Assert.Equal("Login", Page.Alerts.Single().Title);
+                Assert.Same(login, Shown);
+            }
+        }
+
+        [Fact]
+        public void DemoSignIn_WithThreeStars_UsesTheEmbeddedDemoLoanSummary()
+        {
+            SignIn(StartApp(), "***QUICKPAY100", "Demo1234!");
+
+            Assert.IsType<MyLoanPage>(Shown);
+            Assert.Empty(Page.Alerts);
+            Assert.Equal("DEMO", Core.Configuration.ConfigurationManager.GetConfigurationSettings("environment"));
+            Assert.Equal(APIManager.GetLoanSummaryTest().LoanSummaries.Select(l => l.Loannumber),
+                         new LocalDataManager().GetAllLoanData().Result.Select(l => l.LoanNumber));
+        }
+
+        [Fact]
+        public void LoginLinks_OpenTheirConfiguredPages_InTheBrowser()
+        {
+            LoginPage login = StartApp();
+            var endPoints = LoginViewModel.apiconfig.EndPoints;
+
+            var userNameLink = login.FindByName<Span>("spnForgotUserName");
+            ((TapGestureRecognizer)userNameLink.GestureRecognizers.Single()).SendTapped(null);
+            var passwordLink = login.FindByName<Span>("spnForgotPassword");
+            ((TapGestureRecognizer)passwordLink.GestureRecognizers.Single()).SendTapped(null);
+            login.FindByName<Button>("btnNewAccess").SendClicked();
+            Assert.True(Device.RunUntilIdle());
+
+            Assert.Equal(new[] { endPoints.ForgotUserName, endPoints.ForgotPassword, endPoints.NewCustomerAccess },
+                         Browser.OpenedUris.Select(u => u.ToString()));
+        }
+
+        [Fact]
+        public void LogOut_FromTheMenu_AfterConfirming_ShowsTheLoginPage()
+        {
+            SignIn(StartApp(), "jsmith", "Password1!");
+            Assert.IsType<MyLoanPage>(Shown);
+
+            var logOut = Descendants(App.basePage.Master).OfType<Label>().Single(l => l.Text == "LOG OUT");
+            logOut.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(logOut);
+            Assert.True(Device.RunUntilIdle());
+
+            var confirm = Page.Alerts.Single();
+            Assert.Equal(("Log Out", "Are you sure you want to logout?"), (confirm.Title, confirm.Message));
+            Assert.IsType<LoginPage>(Shown);
+            Assert.Null(UserUtil.GetToken().Result);
+        }
+
+        [Fact]
+        public void SessionTimeout_AfterInactivity_ShowsTheLoginPage()
+        {
+            SignIn(StartApp(), "jsmith", "Password1!");
+            Assert.IsType<MyLoanPage>(Shown);
+
+            SessionManager.Instance.SessionDuration = TimeSpan.FromMilliseconds(300);
+            SessionManager.Instance.StartTrackSessionAsync();
+            var deadline = DateTime.UtcNow.AddSeconds(5);
+            while (!(Shown is LoginPage) && DateTime.UtcNow < deadline)
+            {
+                Device.RunUntilIdle(50);
+                Thread.Sleep(20);
+            }
+            Assert.True(Device.RunUntilIdle());
+
+            Assert.IsType<LoginPage>(Shown);
+            Assert.Contains("You have been logged out due to inactivity", AlertMessages);
+        }
+
+        [Fact]
+        public void Server_RefusesAWrongPassword_AndACallWithoutAToken()
+        {
+            var accounts = new UserAccountServices();
+            Assert.Null(accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "wrong" }).Result);
+            string token = accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "Password1!" }).Result;
+            Assert.False(string.IsNullOrEmpty(token));
+
+            UserUtil.StoreToken("");
+            Assert.Null(APIManager.GetLoanSummary().Result);
+            UserUtil.StoreToken(token.Replace("\"", ""));
+            Assert.Equal("1000000001", APIManager.GetLoanSummary().Result.LoanSummaries.Single().Loannumber);
+        }
+    }
+}
