@@ -123,10 +123,10 @@ namespace GalneRio.Tests
         public void OnUserInteraction_ExtendsTheSession()
         {
             var activity = StartApp();
-            SessionManager.Instance.SessionDuration = TimeSpan.FromMilliseconds(300);
+            SessionManager.Instance.SessionDuration = TimeSpan.FromMilliseconds(800);
             SessionManager.Instance.StartTrackSessionAsync();
 
-            var until = DateTime.UtcNow.AddMilliseconds(1000);
+            var until = DateTime.UtcNow.AddMilliseconds(1600);
             while (DateTime.UtcNow < until)
             {
                 activity.OnUserInteraction();

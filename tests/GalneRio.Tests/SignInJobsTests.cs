@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using GalneRio.Core.Controls;
 using GalneRio.Core.DAL.API;
@@ -23,7 +24,7 @@ namespace GalneRio.Tests
 {
     // Issue 6's jobs, started from the host (MainActivity) against the stand-in server, as a user does them.
     [Collection("SignIn")]
-    public class SignInJobsTests
+    public class SignInJobsTests : IDisposable
     {
         readonly ServerFixture server;
 
@@ -34,6 +35,14 @@ namespace GalneRio.Tests
             PopupNavigation.Instance.PopAllAsync(false).Wait();
             Page.Alerts.Clear();
             lock (Browser.OpenedUris) Browser.OpenedUris.Clear();
+            Device.OpenedUris.Clear();
+        }
+
+        // the next start is a fresh install's (no remembered "***" demo user)
+        public void Dispose()
+        {
+            UserUtil.RemoveUserName();
+            UserUtil.RemovePassword();
         }
 
         static LoginPage StartApp()
@@ -63,6 +72,9 @@ namespace GalneRio.Tests
             Assert.True(Device.RunUntilIdle());
         }
 
+        // the app's async calls, awaited off the main thread (the test thread is the main thread once it ran the queue)
+        static T Await<T>(Func<Task<T>> call) => Task.Run(call).Result;
+
         static string[] AlertMessages => Page.Alerts.Select(a => a.Message).ToArray();
 
         [Fact]
@@ -91,7 +103,8 @@ namespace GalneRio.Tests
 
                 Descendants(popup).OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
                 Assert.True(Device.RunUntilIdle());
-                Assert.Contains(Browser.OpenedUris.Concat(Launcher.OpenedUris).Concat(Device.OpenedUris), u => u.Host == "play.google.com");
+                Assert.Equal("https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", Device.OpenedUris.Single().ToString());
+                Assert.Empty(PopupNavigation.Instance.PopupStack);
 
                 login = StartApp();
                 popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Last());
@@ -113,13 +126,16 @@ namespace GalneRio.Tests
 
             var myLoan = Assert.IsType<MyLoanPage>(Shown);
             Assert.Empty(Page.Alerts);
-            var loans = new LocalDataManager().GetAllLoanData().Result;
-            Assert.Equal(new[] { "1000000002", "1000000003" }, loans.Select(l => l.LoanNumber).OrderBy(n => n));
-            Assert.Equal(loans[0].LoanNumber, UserUtil.GetLoanNumber().Result);
-            var vm = (MyLoanViewModel)myLoan.BindingContext;
-            Assert.Equal("Loan: XXXXXX" + loans[0].LoanNumber.Substring(6), vm.LoanNumberMask);
-            Assert.Equal(loans[0].LoanNumber == "1000000002" ? "QUICK PAY" : "SET UP QUICK PAY", vm.QuickPayText);
-            Assert.NotNull(new LocalDataManager().GetAllLoanOfferDetails("1000000002").Result);
+            // both loans are kept in SQLite, the first one is the current loan, its offer is stored
+            var loans = Await(() => new LocalDataManager().GetAllLoanData());
+            Assert.Equal(new[] { "1000000002", "1000000003" }, loans.Select(l => l.LoanNumber));
+            Assert.Equal("1000000002", Await(UserUtil.GetLoanNumber));
+            Assert.NotNull(Await(() => new LocalDataManager().GetAllLoanOfferDetails("1000000002")));
+            // the overview shows it, with the quick pay set up on the server
+            Assert.Contains(Descendants(myLoan).OfType<Label>(), l => l.Text == "Loan: XXXXXX0002");
+            Assert.Contains(Descendants(myLoan).OfType<Label>(), l => l.Text == loans[0].PropertyStreet);
+            Assert.Contains(Descendants(myLoan).OfType<Button>(), b => b.Text == "QUICK PAY");
+            Assert.True(((MyLoanViewModel)myLoan.BindingContext).ShowCampaign);
         }
 
         [Fact]
@@ -150,7 +166,7 @@ namespace GalneRio.Tests
             Assert.Empty(Page.Alerts);
             Assert.Equal("DEMO", Core.Configuration.ConfigurationManager.GetConfigurationSettings("environment"));
             Assert.Equal(APIManager.GetLoanSummaryTest().LoanSummaries.Select(l => l.Loannumber),
-                         new LocalDataManager().GetAllLoanData().Result.Select(l => l.LoanNumber));
+                         Await(() => new LocalDataManager().GetAllLoanData()).Select(l => l.LoanNumber));
         }
 
         [Fact]
@@ -183,7 +199,7 @@ namespace GalneRio.Tests
             var confirm = Page.Alerts.Single();
             Assert.Equal(("Log Out", "Are you sure you want to logout?"), (confirm.Title, confirm.Message));
             Assert.IsType<LoginPage>(Shown);
-            Assert.Null(UserUtil.GetToken().Result);
+            Assert.Null(Await(UserUtil.GetToken));
         }
 
         [Fact]
@@ -210,14 +226,14 @@ namespace GalneRio.Tests
         public void Server_RefusesAWrongPassword_AndACallWithoutAToken()
         {
             var accounts = new UserAccountServices();
-            Assert.Null(accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "wrong" }).Result);
-            string token = accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "Password1!" }).Result;
+            Assert.Null(Await(() => accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "wrong" })));
+            string token = Await(() => accounts.AuthenticateUser(new UserAccount { User = "jsmith", Password = "Password1!" }));
             Assert.False(string.IsNullOrEmpty(token));
 
             UserUtil.StoreToken("");
-            Assert.Null(APIManager.GetLoanSummary().Result);
+            Assert.Null(Await(APIManager.GetLoanSummary));
             UserUtil.StoreToken(token.Replace("\"", ""));
-            Assert.Equal("1000000001", APIManager.GetLoanSummary().Result.LoanSummaries.Single().Loannumber);
+            Assert.Equal("1000000001", Await(APIManager.GetLoanSummary).LoanSummaries.Single().Loannumber);
         }
     }
 }

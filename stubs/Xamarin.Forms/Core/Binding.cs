@@ -99,7 +99,8 @@ namespace Xamarin.Forms
             _target = null;
         }
 
-        internal override void ContextChanged() => Apply();
+        // a binding with its own Source does not follow the binding context (it is applied once, when attached)
+        internal override void ContextChanged() { if (Source == null) Apply(); }
 
         string[] Parts()
         {

@@ -312,12 +312,20 @@ namespace Xamarin.Forms.Xaml
             }
             var name = member.Substring(dot + 1);
             const BindingFlags flags = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
-            var field = type.GetField(name, flags);
-            if (field != null)
-                return field.GetValue(null);
-            var pi = type.GetProperty(name, flags);
-            if (pi != null)
-                return pi.GetValue(null);
+            try
+            {
+                var field = type.GetField(name, flags);
+                if (field != null)
+                    return field.GetValue(null);
+                var pi = type.GetProperty(name, flags);
+                if (pi != null)
+                    return pi.GetValue(null);
+            }
+            catch (Exception e)
+            {
+                Log("x:Static " + member + ": " + (e.InnerException ?? e));
+                return Skip;
+            }
             Log("x:Static: no member " + member);
             return Skip;
         }

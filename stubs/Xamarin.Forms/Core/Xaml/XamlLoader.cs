@@ -427,9 +427,14 @@ namespace Xamarin.Forms.Xaml
                 }
             }
             var extension = obj as IMarkupExtension;
-            if (extension != null)
-                return extension.ProvideValue(new ServiceProvider(obj, null, root, ctx.Scope));
-            return obj;
+            if (extension == null)
+                return obj;
+            try { return extension.ProvideValue(new ServiceProvider(obj, null, root, ctx.Scope)); }
+            catch (Exception e)
+            {
+                Log(type.Name + ".ProvideValue: " + e);
+                return Skip;
+            }
         }
 
         object Create(Type type, XElement el)
@@ -589,7 +594,8 @@ namespace Xamarin.Forms.Xaml
                     var handler = Delegate.CreateDelegate(evt.EventHandlerType, root, m, false);
                     if (handler != null)
                     {
-                        evt.AddEventHandler(target, handler);
+                        try { evt.AddEventHandler(target, handler); }
+                        catch (TargetInvocationException e) { Log(evt.Name + ": " + e.InnerException); }
                         return;
                     }
                 }

@@ -437,9 +437,9 @@ namespace GalneRio.Core.Views
         {
             object value;
             if (Resources != null && Resources.TryGetValue(key, out value))
-                return (T)value;
+                return value is OnIdiom<T> idiom ? idiom : value is T ? (T)value : default(T);
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return (T)value;
+                return value is OnIdiom<T> appIdiom ? appIdiom : value is T ? (T)value : default(T);
             return default(T);
         }
 
