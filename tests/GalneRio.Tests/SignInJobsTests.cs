@@ -54,21 +54,11 @@ namespace GalneRio.Tests
 
         static Page Shown => ((NavigationPage)App.basePage.Detail).CurrentPage;
 
-        static IEnumerable<Element> Descendants(Element element)
-        {
-            foreach (Element child in element.LogicalChildren)
-            {
-                yield return child;
-                foreach (Element below in Descendants(child))
-                    yield return below;
-            }
-        }
-
         static void SignIn(LoginPage login, string userName, string password)
         {
             login.FindByName<TALDARENEntry>("username").Text = userName;
             login.FindByName<TALDARENEntry>("password").Text = password;
-            Descendants(login).OfType<Button>().Single(b => b.Text == "SIGN IN").SendClicked();
+            login.Descendants().OfType<Button>().Single(b => b.Text == "SIGN IN").SendClicked();
             Assert.True(Device.RunUntilIdle());
         }
 
@@ -84,7 +74,7 @@ namespace GalneRio.Tests
 
             var vm = (LoginViewModel)login.BindingContext;
             Assert.Equal(AppInfo.VersionString, vm.VersionNumber);
-            Assert.Contains(Descendants(login).OfType<Label>(), l => l.Text == AppInfo.VersionString);
+            Assert.Contains(login.Descendants().OfType<Label>(), l => l.Text == AppInfo.VersionString);
             Assert.True(vm.BtnLoginEnabled);
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Assert.Empty(Page.Alerts);
@@ -99,16 +89,16 @@ namespace GalneRio.Tests
                 LoginPage login = StartApp();
                 var popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Single());
                 Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
-                Assert.Contains(Descendants(popup).OfType<Label>(), l => (l.Text ?? "").Contains("99.0"));
+                Assert.Contains(popup.Descendants().OfType<Label>(), l => (l.Text ?? "").Contains("99.0"));
 
-                Descendants(popup).OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
+                popup.Descendants().OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
                 Assert.True(Device.RunUntilIdle());
                 Assert.Equal("https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", Device.OpenedUris.Single().ToString());
                 Assert.Empty(PopupNavigation.Instance.PopupStack);
 
                 login = StartApp();
                 popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Last());
-                Descendants(popup).OfType<Button>().Single(b => b.Text == "DECLINE").SendClicked();
+                popup.Descendants().OfType<Button>().Single(b => b.Text == "DECLINE").SendClicked();
                 Assert.True(Device.RunUntilIdle());
                 Assert.Contains("You have declined to upgrade and therefore will be unable to use the app", AlertMessages);
                 Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
@@ -132,9 +122,9 @@ namespace GalneRio.Tests
             Assert.Equal("1000000002", Await(UserUtil.GetLoanNumber));
             Assert.NotNull(Await(() => new LocalDataManager().GetAllLoanOfferDetails("1000000002")));
             // the overview shows it, with the quick pay set up on the server
-            Assert.Contains(Descendants(myLoan).OfType<Label>(), l => l.Text == "Loan: XXXXXX0002");
-            Assert.Contains(Descendants(myLoan).OfType<Label>(), l => l.Text == loans[0].PropertyStreet);
-            Assert.Contains(Descendants(myLoan).OfType<Button>(), b => b.Text == "QUICK PAY");
+            Assert.Contains(myLoan.Descendants().OfType<Label>(), l => l.Text == "Loan: XXXXXX0002");
+            Assert.Contains(myLoan.Descendants().OfType<Label>(), l => l.Text == loans[0].PropertyStreet);
+            Assert.Contains(myLoan.Descendants().OfType<Button>(), b => b.Text == "QUICK PAY");
             Assert.True(((MyLoanViewModel)myLoan.BindingContext).ShowCampaign);
         }
 
@@ -192,7 +182,7 @@ namespace GalneRio.Tests
             SignIn(StartApp(), "jsmith", "Password1!");
             Assert.IsType<MyLoanPage>(Shown);
 
-            var logOut = Descendants(App.basePage.Master).OfType<Label>().Single(l => l.Text == "LOG OUT");
+            var logOut = App.basePage.Master.Descendants().OfType<Label>().Single(l => l.Text == "LOG OUT");
             logOut.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(logOut);
             Assert.True(Device.RunUntilIdle());
 
