@@ -24,48 +24,11 @@ namespace GalneRio.Tests
 {
     // Issue 6's jobs, started from the host (MainActivity) against the stand-in server, as a user does them.
     [Collection("SignIn")]
-    public class SignInJobsTests : IDisposable
+    public class SignInJobsTests : UserJobs
     {
-        readonly ServerFixture server;
-
-        public SignInJobsTests(ServerFixture server)
+        public SignInJobsTests(ServerFixture server) : base(server)
         {
-            this.server = server;
-            DependencyService.Reset();
-            PopupNavigation.Instance.PopAllAsync(false).Wait();
-            Page.Alerts.Clear();
-            lock (Browser.OpenedUris) Browser.OpenedUris.Clear();
-            Device.OpenedUris.Clear();
         }
-
-        // the next start is a fresh install's (no remembered "***" demo user)
-        public void Dispose()
-        {
-            UserUtil.RemoveUserName();
-            UserUtil.RemovePassword();
-        }
-
-        static LoginPage StartApp()
-        {
-            new Instrumentation().CallActivityOnCreate(new MainActivity(), null);
-            Assert.True(Device.RunUntilIdle());
-            return Assert.IsType<LoginPage>(Shown);
-        }
-
-        static Page Shown => ((NavigationPage)App.basePage.Detail).CurrentPage;
-
-        static void SignIn(LoginPage login, string userName, string password)
-        {
-            login.FindByName<TALDARENEntry>("username").Text = userName;
-            login.FindByName<TALDARENEntry>("password").Text = password;
-            login.Descendants().OfType<Button>().Single(b => b.Text == "SIGN IN").SendClicked();
-            Assert.True(Device.RunUntilIdle());
-        }
-
-        // the app's async calls, awaited off the main thread (the test thread is the main thread once it ran the queue)
-        static T Await<T>(Func<Task<T>> call) => Task.Run(call).Result;
-
-        static string[] AlertMessages => Page.Alerts.Select(a => a.Message).ToArray();
 
         [Fact]
         public void Start_ShowsTheLoginPage_WithTheAppsVersion()
@@ -182,9 +145,7 @@ namespace GalneRio.Tests
             SignIn(StartApp(), "jsmith", "Password1!");
             Assert.IsType<MyLoanPage>(Shown);
 
-            var logOut = App.basePage.Master.Descendants().OfType<Label>().Single(l => l.Text == "LOG OUT");
-            logOut.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(logOut);
-            Assert.True(Device.RunUntilIdle());
+            Tap(App.basePage.Master, "LOG OUT");
 
             var confirm = Page.Alerts.Single();
             Assert.Equal(("Log Out", "Are you sure you want to logout?"), (confirm.Title, confirm.Message));
