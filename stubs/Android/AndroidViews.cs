@@ -200,6 +200,9 @@ namespace Android.Widget
         public EditText(Context context)
             : base(context)
         {
+            // the theme's underline and its padding, until a renderer sets others
+            Background = new ColorDrawable(Color.Black);
+            SetPadding(12, 12, 12, 12);
         }
     }
 

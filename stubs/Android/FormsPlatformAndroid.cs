@@ -1,11 +1,13 @@
 // Stands in for Xamarin.Forms.Platform.Android (the Android assembly of Xamarin.Forms, not served): Forms.Init,
 // FormsAppCompatActivity, the renderer base classes (an element attached with SetElement raises OnElementChanged;
-// nothing draws), the [assembly: ExportRenderer] registry, Color.ToAndroid and Context.ToPixels.
+// nothing draws), the [assembly: ExportRenderer] registry, Platform (the renderers of the shown pages' elements),
+// Color.ToAndroid and Context.ToPixels.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Android.Content;
 using Android.OS;
 using Xamarin.Forms.Platform.Android;
@@ -65,6 +67,9 @@ namespace Xamarin.Forms.Platform.Android
             if (application == null)
                 throw new ArgumentNullException(nameof(application));
             XApplication.Current = application;
+            application.PageAppearing += (sender, page) => Platform.ShowPage(page, this);
+            if (application.MainPage != null)
+                Platform.ShowPage(application.MainPage, this);
             application.SendStart();
         }
     }
@@ -304,6 +309,41 @@ namespace Xamarin.Forms.Platform.Android
             var renderer = (IVisualElementRenderer)(withContext != null ? withContext.Invoke(new object[] { context }) : Activator.CreateInstance(handler));
             renderer.SetElement(element);
             return renderer;
+        }
+    }
+
+    // What the platform does for the pages that show: the registered renderer of each of their elements, and of each
+    // element added to them later, made once and kept for GetRenderer.
+    public class Platform
+    {
+        static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+        static readonly ConditionalWeakTable<Page, Context> shownPages = new ConditionalWeakTable<Page, Context>();
+
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable)
+        {
+            return renderers.TryGetValue(bindable, out var renderer) ? renderer : null;
+        }
+
+        internal static void ShowPage(Page page, Context context)
+        {
+            if (!shownPages.TryGetValue(page, out _))
+            {
+                shownPages.Add(page, context);
+                page.DescendantAdded += (sender, e) => CreateRenderers(e.Element, context);
+            }
+            CreateRenderers(page, context);
+        }
+
+        static void CreateRenderers(Element element, Context context)
+        {
+            if (element is VisualElement visual && !renderers.TryGetValue(visual, out _))
+            {
+                var renderer = RendererRegistry.CreateRenderer(visual, context);
+                if (renderer != null)
+                    renderers.Add(visual, renderer);
+            }
+            foreach (var child in element.LogicalChildren)
+                CreateRenderers(child, context);
         }
     }
 }

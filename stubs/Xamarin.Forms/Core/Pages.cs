@@ -68,6 +68,7 @@ namespace Xamarin.Forms
             HasAppeared = true;
             OnAppearing();
             Appearing?.Invoke(this, EventArgs.Empty);
+            Application.Current?.OnPageAppearing(this);
             foreach (Page child in ShownChildren().ToList()) child?.SendAppearing();
         }
 
@@ -494,6 +495,11 @@ namespace Xamarin.Forms
         public void SendStart() => OnStart();
         public void SendSleep() => OnSleep();
         public void SendResume() => OnResume();
+
+        /// <summary>Raised for each page that appears (the platform makes its renderers then).</summary>
+        public event EventHandler<Page> PageAppearing;
+
+        internal void OnPageAppearing(Page page) => PageAppearing?.Invoke(this, page);
 
         public event EventHandler<ModalPushedEventArgs> ModalPushed;
         public event EventHandler<ModalPoppedEventArgs> ModalPopped;

@@ -16,7 +16,8 @@ namespace GalneRio.Core.Controls
 
         private static T GetResource<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnIdiom<T> idiom ? idiom : value is T ? (T)value : default(T);
         }
 
         private static Label CreateDetailLabel(TextAlignment alignment)
