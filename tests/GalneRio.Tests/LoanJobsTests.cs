@@ -100,38 +100,31 @@ namespace GalneRio.Tests
             Assert.Contains("thomas.lee@example.com", TextsShown(account));
 
             Tap(account, "EDIT PASSWORD");
-            try
+            foreach (var (newPassword, confirm, message) in new[]
             {
-                foreach (var (newPassword, confirm, message) in new[]
-                {
-                    ("Short3!", "Short3!", "Passwod must be at least 8 characters"),
-                    ("Password33!", "Password34!", "The new password entered does not match the confirmation password ")
-                })
-                {
-                    Page.Alerts.Clear();
-                    ChangePassword(account, "Password3!", newPassword, confirm);
-                    Assert.Contains(message, TextsShown(account));
-                    Assert.Equal(new[] { "There has been an unexpected error saving data. Please try again later" }, AlertMessages);
-                }
-
-                Page.Alerts.Clear();
-                ChangePassword(account, "Password3!", "Password33!", "Password33!");
-                Assert.Equal("Save Account", Page.Alerts.Single().Title);
-                Assert.NotEqual("There has been an unexpected error saving data. Please try again later", Page.Alerts.Single().Message);
-
-                // the next sign-in needs the new password
-                LoginPage login = StartApp();
-                Page.Alerts.Clear();
-                SignIn(login, "tlee", "Password3!");
-                Assert.Equal(new[] { "Invalid login. Please try again." }, AlertMessages);
-                Assert.Same(login, Shown);
-                SignIn(login, "tlee", "Password33!");
-                Assert.IsType<MyLoanPage>(Shown);
-            }
-            finally
+                ("Short3!", "Short3!", "Passwod must be at least 8 characters"),
+                ("Password33!", "Password34!", "The new password entered does not match the confirmation password ")
+            })
             {
-                server.Start(); // tlee's password as seeded again
+                Page.Alerts.Clear();
+                ChangePassword(account, "Password3!", newPassword, confirm);
+                Assert.Contains(message, TextsShown(account));
+                Assert.Equal(new[] { "There has been an unexpected error saving data. Please try again later" }, AlertMessages);
             }
+
+            Page.Alerts.Clear();
+            ChangePassword(account, "Password3!", "Password33!", "Password33!");
+            Assert.Equal("Save Account", Page.Alerts.Single().Title);
+            Assert.NotEqual("There has been an unexpected error saving data. Please try again later", Page.Alerts.Single().Message);
+
+            // the next sign-in needs the new password
+            LoginPage login = StartApp();
+            Page.Alerts.Clear();
+            SignIn(login, "tlee", "Password3!");
+            Assert.Equal(new[] { "Invalid login. Please try again." }, AlertMessages);
+            Assert.Same(login, Shown);
+            SignIn(login, "tlee", "Password33!");
+            Assert.IsType<MyLoanPage>(Shown);
         }
 
         [Fact]

@@ -24,7 +24,6 @@ namespace GalneRio.Tests
         [Fact]
         public void OfferCard_ShowsOnTheOverview_AndIAmInterestedReachesTheServer()
         {
-            server.Start();
             var overview = Assert.IsType<MyLoanPage>(SignIn("jsmith", "Password1!"));
 
             var card = overview.Descendants().OfType<Offer1Details>().Single();

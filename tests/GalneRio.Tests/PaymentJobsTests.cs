@@ -17,7 +17,6 @@ namespace GalneRio.Tests
     {
         public PaymentJobsTests(ServerFixture server) : base(server)
         {
-            server.Start();
         }
 
         [Fact]

@@ -20,9 +20,11 @@ namespace GalneRio.Tests
     {
         protected readonly ServerFixture server;
 
+        // each job starts on the server's seed data
         protected UserJobs(ServerFixture server)
         {
             this.server = server;
+            server.Start();
             DependencyService.Reset();
             PopupNavigation.Instance.PopAllAsync(false).Wait();
             Page.Alerts.Clear();
@@ -64,7 +66,7 @@ namespace GalneRio.Tests
         // taps the button, or the label with its tap gesture, that shows this text under the root, then runs the queue
         protected static void Tap(Element root, string text)
         {
-            var view = root.Descendants().OfType<View>().First(v => v.IsVisible &&
+            var view = root.Descendants().OfType<View>().First(v => Shows(v) &&
                 (v is Button b ? b.Text == text : v is Label l && l.Text == text));
             if (view is Button button)
                 button.SendClicked();
@@ -80,6 +82,8 @@ namespace GalneRio.Tests
                 }
             Assert.True(Device.RunUntilIdle());
         }
+
+        static bool Shows(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Shows(element.Parent);
 
         // the app's async calls, awaited off the main thread (the test thread is the main thread once it ran the queue)
         protected static T Await<T>(Func<Task<T>> call) => Task.Run(call).Result;
