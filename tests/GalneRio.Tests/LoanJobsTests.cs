@@ -14,7 +14,6 @@ namespace GalneRio.Tests
 {
     // Issue 11's loan jobs, started from the host (MainActivity) against the stand-in server, as a user does them.
     // Amounts are compared as the app's own CurrencyConverter shows them, so the tests do not depend on the locale.
-    [Collection("SignIn")]
     public class LoanJobsTests : UserJobs
     {
         public LoanJobsTests(ServerFixture server) : base(server)
@@ -168,12 +167,6 @@ namespace GalneRio.Tests
             ((TapGestureRecognizer)link.GestureRecognizers.Single()).SendTapped(null);
             Assert.True(Device.RunUntilIdle());
         }
-
-        // the texts of the labels (with their spans) and buttons under the root that show (they and their parents are visible)
-        static string[] TextsShown(Element root) => root.Descendants().OfType<View>()
-            .Where(v => { for (Element e = v; e != null && e != root.Parent; e = e.Parent) if (e is VisualElement ve && !ve.IsVisible) return false; return true; })
-            .Select(v => v is Button b ? b.Text : v is Label l ? (l.FormattedText == null ? l.Text : string.Concat(l.FormattedText.Spans.Select(s => s.Text))) : null)
-            .Where(t => t != null).ToArray();
 
         // an amount as the app shows it (its CurrencyConverter, in the machine's locale)
         static string Money(decimal amount) => (string)new CurrencyConverter().Convert(amount, typeof(string), null, CultureInfo.CurrentCulture);

@@ -11,8 +11,7 @@ using Xunit;
 namespace GalneRio.Tests
 {
     // Issue 9's jobs: one-time payment, Quick Pay set up from a payment, Quick Pay swipe, and what the server refuses.
-    // Each test starts the server afresh: a loan takes one payment a day.
-    [Collection("SignIn")]
+    // Each test starts on the server's seed data (UserJobs): a loan takes one payment a day.
     public class PaymentJobsTests : UserJobs
     {
         public PaymentJobsTests(ServerFixture server) : base(server)
@@ -31,13 +30,13 @@ namespace GalneRio.Tests
             var verify = Continue(pay);
 
             Assert.IsType<PayVerificationPage>(verify);
-            string[] shown = Texts(verify);
+            string[] shown = TextsShown(verify);
             Assert.Contains(date.ToString("MM/dd/yy"), shown);
             Assert.Contains(1579.85m.ToString("C"), shown);
             Assert.Contains("000123456789", shown);
             Assert.Contains("Checking", shown);
             var confirmation = Assert.IsType<PayConfirmationPage>(Agree(verify));
-            string number = Assert.Single(Texts(confirmation), t => t.StartsWith("GR"));
+            string number = Assert.Single(TextsShown(confirmation), t => t.StartsWith("GR"));
             var pending = Await(() => new PaymentServices().GetInitialPaymentInfo("1000000001")).PendingPayments.Single();
             Assert.Equal(number, pending.CustomPaymentInformation.Single().Item2);
         }
@@ -64,8 +63,8 @@ namespace GalneRio.Tests
             saveQuickPay.IsToggled = true;
             var verify = Continue(pay);
 
-            Assert.Contains("Sample Federal Savings", Texts(pay));
-            Assert.Contains("55501234", Texts(verify));
+            Assert.Contains("Sample Federal Savings", TextsShown(pay));
+            Assert.Contains("55501234", TextsShown(verify));
             Assert.IsType<PayConfirmationPage>(Agree(verify));
             Tap(Shown, "EXIT");
             var overview = Assert.IsType<MyLoanPage>(Shown);
@@ -109,20 +108,20 @@ namespace GalneRio.Tests
             var popup = Assert.IsType<PopUpQuickPay2>(PopupNavigation.Instance.PopupStack.Single());
             var cells = popup.FindByName<ListView>("lvwQuickPay").Cells.Select(c => ((ViewCell)c).View).ToList();
             Assert.Equal(new[] { "Payment Date", "Bank Account", "Payment Amount", "Additional Principal", "Total Payment Amount", "CCF Donation" },
-                         cells.Select(c => Texts(c)[0]));
-            Assert.Contains(1187.43m.ToString("C"), Texts(popup));
-            cells.Single(c => Texts(c)[0] == "Additional Principal").Descendants().OfType<Switch>().Single().IsToggled = false;
+                         cells.Select(c => TextsShown(c)[0]));
+            Assert.Contains(1187.43m.ToString("C"), TextsShown(popup));
+            cells.Single(c => TextsShown(c)[0] == "Additional Principal").Descendants().OfType<Switch>().Single().IsToggled = false;
             Assert.True(Device.RunUntilIdle());
-            Assert.Contains(1137.43m.ToString("C"), Texts(popup));
+            Assert.Contains(1137.43m.ToString("C"), TextsShown(popup));
 
             popup.FindByName<CustomSwiper>("positionSlider").Swipe();
             Assert.True(Device.RunUntilIdle());
 
             var thanks = Assert.IsType<PopUpQPThankyou>(PopupNavigation.Instance.PopupStack.Single());
-            Assert.Contains("Thank you for your payment!", Texts(thanks));
+            Assert.Contains("Thank you for your payment!", TextsShown(thanks));
             var paid = Await(() => new PaymentServices().GetPaymentHist("1000000002")).First();
             Assert.Equal(1136.43m, paid.TransactionAmount);
-            Assert.Contains(paid.Description.Split(' ').Last(), Texts(thanks));
+            Assert.Contains(paid.Description.Split(' ').Last(), TextsShown(thanks));
         }
 
         static PayOneTimePage OpenPayment()
@@ -144,7 +143,5 @@ namespace GalneRio.Tests
             Tap(verify, "CONTINUE");
             return Shown;
         }
-
-        static string[] Texts(Element root) => root.Descendants().OfType<Label>().Where(l => l.IsVisible && l.Text != null).Select(l => l.Text).ToArray();
     }
 }

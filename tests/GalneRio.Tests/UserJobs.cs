@@ -83,6 +83,11 @@ namespace GalneRio.Tests
             Assert.True(Device.RunUntilIdle());
         }
 
+        // the texts of the labels (with their spans) and buttons under the root that show (they and their parents are visible)
+        protected static string[] TextsShown(Element root) => root.Descendants().OfType<View>().Where(Shows)
+            .Select(v => v is Button b ? b.Text : v is Label l ? (l.FormattedText == null ? l.Text : string.Concat(l.FormattedText.Spans.Select(s => s.Text))) : null)
+            .Where(t => t != null).ToArray();
+
         static bool Shows(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Shows(element.Parent);
 
         // the app's async calls, awaited off the main thread (the test thread is the main thread once it ran the queue)
