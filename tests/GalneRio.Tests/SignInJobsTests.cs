@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
-using Android.App;
-using GalneRio.Core.Controls;
 using GalneRio.Core.DAL.API;
 using GalneRio.Core.Helper;
 using GalneRio.Core.Models;
@@ -13,7 +9,6 @@ using GalneRio.Core.Utilities;
 using GalneRio.Core.ViewModels;
 using GalneRio.Core.Views;
 using GalneRio.DAL.LOCAL;
-using GalneRio.Droid;
 using GalneRio.Views;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
@@ -23,7 +18,6 @@ using Xunit;
 namespace GalneRio.Tests
 {
     // Issue 6's jobs, started from the host (MainActivity) against the stand-in server, as a user does them.
-    [Collection("SignIn")]
     public class SignInJobsTests : UserJobs
     {
         public SignInJobsTests(ServerFixture server) : base(server)
@@ -47,29 +41,22 @@ namespace GalneRio.Tests
         public void Start_WhenTheServerNeedsANewerVersion_AgreeOpensTheStore_DeclineKeepsSignInDisabled()
         {
             server.Start("--min-version", "99.0");
-            try
-            {
-                LoginPage login = StartApp();
-                var popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Single());
-                Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
-                Assert.Contains(popup.Descendants().OfType<Label>(), l => (l.Text ?? "").Contains("99.0"));
+            LoginPage login = StartApp();
+            var popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Single());
+            Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
+            Assert.Contains(popup.Descendants().OfType<Label>(), l => (l.Text ?? "").Contains("99.0"));
 
-                popup.Descendants().OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
-                Assert.True(Device.RunUntilIdle());
-                Assert.Equal("https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", Device.OpenedUris.Single().ToString());
-                Assert.Empty(PopupNavigation.Instance.PopupStack);
+            popup.Descendants().OfType<Button>().Single(b => b.Text == "AGREE").SendClicked();
+            Assert.True(Device.RunUntilIdle());
+            Assert.Equal("https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", Device.OpenedUris.Single().ToString());
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
 
-                login = StartApp();
-                popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Last());
-                popup.Descendants().OfType<Button>().Single(b => b.Text == "DECLINE").SendClicked();
-                Assert.True(Device.RunUntilIdle());
-                Assert.Contains("You have declined to upgrade and therefore will be unable to use the app", AlertMessages);
-                Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
-            }
-            finally
-            {
-                server.Start();
-            }
+            login = StartApp();
+            popup = Assert.IsType<PopUpNewVersion>(PopupNavigation.Instance.PopupStack.Last());
+            popup.Descendants().OfType<Button>().Single(b => b.Text == "DECLINE").SendClicked();
+            Assert.True(Device.RunUntilIdle());
+            Assert.Contains("You have declined to upgrade and therefore will be unable to use the app", AlertMessages);
+            Assert.False(((LoginViewModel)login.BindingContext).BtnLoginEnabled);
         }
 
         [Fact]
