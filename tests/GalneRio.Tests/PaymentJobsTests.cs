@@ -10,7 +10,8 @@ using Xunit;
 
 namespace GalneRio.Tests
 {
-    // Issue 9's jobs: one-time payment, Quick Pay set up from a payment, Quick Pay swipe, and what the server refuses.
+    // Issue 9's jobs: one-time payment, Quick Pay set up from a payment, Quick Pay swipe, and what the app and the server refuse;
+    // issue 14's: a new account's type and nickname.
     // Each test starts on the server's seed data (UserJobs): a loan takes one payment a day.
     public class PaymentJobsTests : UserJobs
     {
@@ -42,7 +43,7 @@ namespace GalneRio.Tests
         }
 
         [Fact]
-        public void QuickPay_IsSetUpFromAPaymentFromANewAccount_BesideTheSavedOne()
+        public void QuickPay_IsSetUpFromAPaymentFromANewSavingsAccount_SavedUnderATypedNickName()
         {
             SignIn("jsmith", "Password1!");
             Assert.Contains(Shown.Descendants().OfType<Button>(), b => b.Text == "SET UP QUICK PAY");
@@ -57,7 +58,13 @@ namespace GalneRio.Tests
             pay.FindByName<Entry>("txtBankRoutingNumber").Text = "011000015";
             pay.FindByName<Entry>("txtBankAccountNumber").Text = "55501234";
             pay.FindByName<Entry>("txtBankAccountNumberConfirm").Text = "55501234";
-            pay.FindByName<Switch>("swtSaveAccount").IsToggled = true;
+            Tap(pay, "Savings");
+            Assert.False(pay.FindByName<Switch>("swtChecking").IsToggled);
+            Tap(pay, "Yes");
+            var nickName = pay.FindByName<Entry>("txtAccountNickName");
+            Assert.True(nickName.IsEnabled && pay.FindByName<Switch>("swtSaveAccount").IsToggled);
+            Assert.Equal("Savings *1234", nickName.Text);
+            nickName.Text = "Rainy Day";
             var saveQuickPay = pay.FindByName<Switch>("swtSaveQuickPay");
             Assert.True(saveQuickPay.IsVisible && saveQuickPay.IsEnabled);
             saveQuickPay.IsToggled = true;
@@ -65,17 +72,33 @@ namespace GalneRio.Tests
 
             Assert.Contains("Sample Federal Savings", TextsShown(pay));
             Assert.Contains("55501234", TextsShown(verify));
+            Assert.Contains("Savings", TextsShown(verify));
             Assert.IsType<PayConfirmationPage>(Agree(verify));
             Tap(Shown, "EXIT");
             var overview = Assert.IsType<MyLoanPage>(Shown);
             Assert.Contains(overview.Descendants().OfType<Button>(), b => b.Text == "QUICK PAY" && b.IsVisible);
+            var saved = Await(() => new PaymentServices().GetUserWallets("1000000001")).Wallets.Last();
+            Assert.Equal(("Rainy Day", "SAVINGS"), (saved.AccountNickname, saved.TransferType));
+            Assert.Contains("Rainy Day - ending " + saved.DebitAccount, OpenPayment().FindByName<Picker>("PkrWallets").ItemsSource.Cast<string>());
         }
 
         [Fact]
-        public void OneTimePayment_AboveTheMaximum_OutsideTheDates_OrASecondToday_IsRefused()
+        public void OneTimePayment_WithoutANickName_AboveTheMaximum_OutsideTheDates_OrASecondToday_IsRefused()
         {
             SignIn("jsmith", "Password1!");
             PayOneTimePage pay = OpenPayment();
+            Tap(pay, "New Account");
+            pay.FindByName<Entry>("txtPayerName").Text = "John Smith";
+            pay.FindByName<Entry>("txtBankRoutingNumber").Text = "011000015";
+            pay.FindByName<Entry>("txtBankAccountNumber").Text = "55501234";
+            pay.FindByName<Entry>("txtBankAccountNumberConfirm").Text = "55501234";
+            Tap(pay, "Yes");
+            var nickName = pay.FindByName<Entry>("txtAccountNickName");
+            nickName.Text = "";
+            Assert.Same(pay, Continue(pay));
+            Tap(pay, "No");
+            Assert.True(nickName.Text == "" && !nickName.IsEnabled && !pay.FindByName<Switch>("swtSaveAccount").IsToggled);
+            Tap(pay, "Saved Account");
             pay.FindByName<Picker>("PkrWallets").SelectedIndex = 0;
             var amount = pay.FindByName<Entry>("txtPaymentAmount");
             var date = pay.FindByName<DatePicker>("dtPicker");
@@ -85,7 +108,7 @@ namespace GalneRio.Tests
             amount.Text = "157985";
             date.Date = DateTime.Today.AddDays(31);
             Assert.Same(pay, Continue(pay));
-            Assert.Equal(new[] { "The payment cannot be more than $25,000.00.",
+            Assert.Equal(new[] { "Please enter an Account NickName", "The payment cannot be more than $25,000.00.",
                                  "Please choose a payment date from " + DateTime.Today.ToString("MM/dd/yyyy") + " to " + DateTime.Today.AddDays(30).ToString("MM/dd/yyyy") + "." },
                          AlertMessages);
 

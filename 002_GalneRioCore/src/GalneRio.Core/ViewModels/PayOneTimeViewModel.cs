@@ -151,6 +151,7 @@ namespace GalneRio.Core.ViewModels
 
 
                 OnPropertyChanged("SaveAccountNoChecked");
+                OnPropertyChanged("SaveAccountYesChecked");
             }
         }
 
@@ -861,6 +862,7 @@ namespace GalneRio.Core.ViewModels
         {
             ShowNewWallet = true;
             ShowExistingWallet = false;
+            NewWalletChecked = true;
         }
 
         private void UseExistingWallet()
