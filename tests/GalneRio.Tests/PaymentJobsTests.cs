@@ -53,11 +53,7 @@ namespace GalneRio.Tests
             Assert.Contains("Quick Pay is not set up for this loan. Set it up by checking the option on your One Time Payment page.", AlertMessages);
             PayOneTimePage pay = OpenPayment();
 
-            Tap(pay, "New Account");
-            pay.FindByName<Entry>("txtPayerName").Text = "John Smith";
-            pay.FindByName<Entry>("txtBankRoutingNumber").Text = "011000015";
-            pay.FindByName<Entry>("txtBankAccountNumber").Text = "55501234";
-            pay.FindByName<Entry>("txtBankAccountNumberConfirm").Text = "55501234";
+            NewAccount(pay);
             Tap(pay, "Savings");
             Assert.False(pay.FindByName<Switch>("swtChecking").IsToggled);
             Tap(pay, "Yes");
@@ -87,11 +83,7 @@ namespace GalneRio.Tests
         {
             SignIn("jsmith", "Password1!");
             PayOneTimePage pay = OpenPayment();
-            Tap(pay, "New Account");
-            pay.FindByName<Entry>("txtPayerName").Text = "John Smith";
-            pay.FindByName<Entry>("txtBankRoutingNumber").Text = "011000015";
-            pay.FindByName<Entry>("txtBankAccountNumber").Text = "55501234";
-            pay.FindByName<Entry>("txtBankAccountNumberConfirm").Text = "55501234";
+            NewAccount(pay);
             Tap(pay, "Yes");
             var nickName = pay.FindByName<Entry>("txtAccountNickName");
             nickName.Text = "";
@@ -151,6 +143,16 @@ namespace GalneRio.Tests
         {
             Tap(Shown, "MAKE A PAYMENT");
             return Assert.IsType<PayOneTimePage>(Shown);
+        }
+
+        // chooses New Account and fills it in: John Smith's account 55501234 at routing 011000015
+        static void NewAccount(PayOneTimePage pay)
+        {
+            Tap(pay, "New Account");
+            pay.FindByName<Entry>("txtPayerName").Text = "John Smith";
+            pay.FindByName<Entry>("txtBankRoutingNumber").Text = "011000015";
+            pay.FindByName<Entry>("txtBankAccountNumber").Text = "55501234";
+            pay.FindByName<Entry>("txtBankAccountNumberConfirm").Text = "55501234";
         }
 
         static Page Continue(PayOneTimePage pay)
