@@ -64,11 +64,11 @@ namespace GalneRio.Core.Controls
         {
             get
             {
-                return (ICommand)GetValue(CompletedProperty);
+                return (ICommand)GetValue(CommandProperty);
             }
             set
             {
-                SetValue(CompletedProperty, value);
+                SetValue(CommandProperty, value);
             }
         }
 
@@ -168,11 +168,11 @@ namespace GalneRio.Core.Controls
             }
         }
 
-        public string InputColor
+        public Color InputColor
         {
             get
             {
-                return (string)GetValue(InputColorProperty);
+                return (Color)GetValue(InputColorProperty);
             }
             set
             {
@@ -180,11 +180,11 @@ namespace GalneRio.Core.Controls
             }
         }
 
-        public string LabelColor
+        public Color LabelColor
         {
             get
             {
-                return (string)GetValue(LabelColorProperty);
+                return (Color)GetValue(LabelColorProperty);
             }
             set
             {
@@ -281,7 +281,7 @@ namespace GalneRio.Core.Controls
             {
                 return new Command(async () =>
                 {
-                    Command?.Execute(null);
+                    InvokeCompleted();
 
                 });
             }
@@ -394,7 +394,7 @@ namespace GalneRio.Core.Controls
         }
         public static readonly BindableProperty TextChangedProperty = BindableProperty.Create(
             propertyName: "TextChanged",
-            returnType: typeof(TextChangedEventArgs),
+            returnType: typeof(EventHandler<TextChangedEventArgs>),
             declaringType: typeof(TALDARENEntry),
             defaultValue: null,
             defaultBindingMode: BindingMode.TwoWay,
@@ -428,10 +428,10 @@ namespace GalneRio.Core.Controls
             defaultValue: ReturnKeyTypes.Done,
             defaultBindingMode: BindingMode.OneWay);
 
-        public static readonly BindableProperty CompletedProperty = BindableProperty.Create(
-            propertyName: "CompletedCommand",
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(
+            propertyName: nameof(Command),
             returnType: typeof(ICommand),
-            declaringType: typeof(CustomEntry),
+            declaringType: typeof(TALDARENEntry),
             defaultValue: null,
             defaultBindingMode: BindingMode.OneWay);
         #endregion
