@@ -232,12 +232,19 @@ namespace GalneRio.Tests
             entry.Entry.Completed += (s, e) => completed++;
             entry.Entry.InvokeCompleted();
             Assert.Equal(1, completed);
+            entry.Completed += (s, e) => completed++;
+            entry.Command.Execute(null); // the default command completes the control
+            Assert.Equal(2, completed);
 
             var picker = new TALDARENPicker();
             Assert.IsType<CustomPicker>(picker.Picker);
             Assert.True(picker.Picker.IsBold);
             Assert.Equal(Color.White, picker.Picker.LabelColor);
             Assert.Equal(Icon.FACaretDown, Named<FontAwesomeLabel>(picker, "_PickerIcon").Text);
+            picker.SelectedValue = 2; // bound before the items arrive
+            picker.ItemsSource = new List<TALDARENPickerListItem> { new TALDARENPickerListItem { Text = "One", Value = 1 }, new TALDARENPickerListItem { Text = "Two", Value = 2 } };
+            Assert.Equal(1, picker.Picker.SelectedIndex);
+            Assert.Equal(2, picker.SelectedValue);
 
             var stepped = new SteppedSlider();
             var slider = Named<TALDARENSlider>(stepped, "slider");

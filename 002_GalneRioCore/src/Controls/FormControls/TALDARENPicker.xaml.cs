@@ -148,7 +148,10 @@ namespace GalneRio.Core.Controls
 
         private static void ItemsSourceChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            ((TALDARENPicker)bindable).Picker.ItemsSource = ((List<TALDARENPickerListItem>)newValue);
+            TALDARENPicker picker = (TALDARENPicker)bindable;
+            object selectedValue = picker.SelectedValue;
+            picker.Picker.ItemsSource = ((List<TALDARENPickerListItem>)newValue);
+            SelectedValueChangedHandler(picker, null, selectedValue);
         }
 
         private static void LabelTextChangedHandler(BindableObject bindable, object oldValue, object newValue)
