@@ -397,7 +397,7 @@ namespace GalneRio.Core.Controls
             else
             {
                 Label.TextColor = LabelColor;
-                EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : LabelColor;
+                EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : BorderColor;
             }
             _Cancel.IsVisible = false;
         }
@@ -413,7 +413,7 @@ namespace GalneRio.Core.Controls
             else
             {
                 Label.TextColor = LabelColor;
-                EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : LabelColor;
+                EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : BorderColor;
             }
             _Cancel.IsVisible = false;
         }
@@ -514,14 +514,14 @@ namespace GalneRio.Core.Controls
                 formEntry.HelperMessage.Text = (string)newValue;
 
                 formEntry.Label.TextColor = Color.FromHex("#dc1400");
-                formEntry.EntryBorder.BorderColor = Color.FromHex("#dc1400");
+                formEntry.EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : Color.FromHex("#dc1400");
             }
             else
             {
                 formEntry.HelperIcon.IsVisible = false;
                 formEntry.HelperMessage.IsVisible = false;
                 formEntry.Label.TextColor = formEntry.LabelColor;
-                formEntry.EntryBorder.BorderColor = formEntry.BorderColor;
+                formEntry.EntryBorder.BorderColor = Device.RuntimePlatform == Device.iOS ? Color.Transparent : formEntry.BorderColor;
             }
         }
 
