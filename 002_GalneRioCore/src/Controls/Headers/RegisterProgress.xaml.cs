@@ -10,7 +10,7 @@ namespace GalneRio.Core.Controls
         public string RegisterStatus
         {
             get { return registerStatus; }
-            set { changeStatus(value); }
+            set { registerStatus = value; changeStatus(value); }
         }
         const string CONFIRMIDENTITY = "ConfirmIdentity";
         const string ENSURESECURITY = "EnsureSecurity";

@@ -25,7 +25,7 @@ namespace GalneRio.Core.ViewModels
         }
         public INavigation Navigation { get; set; }
 
-        public string RegisterStatus { get { return registerStatus; } set { registerStatus = value; } }
+        public string RegisterStatus { get { return registerStatus; } set { registerStatus = value; OnPropertyChanged(nameof(RegisterStatus)); ConfirmIdentityColor = GetConfirmIdentityColor(value); } }
 
         public ICommand ChangeProgressCommand { get { return changeProgressCommand; } }
         public Color ConfirmIdentityColor
