@@ -72,6 +72,10 @@ namespace GalneRio.Tests
             Assert.Contains("Property Address | 12 Harbor View Dr, Springfield, IL, 62704 | Mailing Address | 12 Harbor View Dr, Springfield, IL, 62704"
                 + " | Original Loan Amt | " + Money(250000m) + " | Unpaid Principal Bal | " + Money(231450.12m) + " | Escrow Balance | " + Money(2450m)
                 + " | Loan Orig.Date | 03/15/2019 | First Payment | 05/01/2019 | Loan Maturity | 04/01/2049 | Current Int. Rate | " + 0.0425.ToString("P"), shown);
+            // the bold and regular label styles give the bold and regular font
+            var labels = summary.Descendants().OfType<Label>().ToList();
+            Assert.Equal("RobotoBold", labels.First(l => l.Text == "Total Due").FontFamily);
+            Assert.Equal("RobotoRegular", labels.First(l => l.Text == Money(1579.85m)).FontFamily);
         }
 
         [Fact]

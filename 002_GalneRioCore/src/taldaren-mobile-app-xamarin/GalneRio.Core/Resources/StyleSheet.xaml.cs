@@ -77,84 +77,84 @@ namespace GalneRio.Core.Resources
             Add("FontSizeMicro", IdiomValue(13d, 11d, 13d, 11d));
 
             Add("TALDARENLabel", LabelStyle(
-                Set(Label.FontFamilyProperty, this["RegularFont"]),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.None),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENDarkGray"]),
                 Set(Label.FontSizeProperty, this["FontSizeMedium"])));
             Add("TALDARENLabelBold", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENLightBlack"]),
                 Set(Label.FontSizeProperty, this["FontSizeMedium"])));
             Add("TALDARENLabelBoldHeader", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, Color.FromHex("#15201E")),
                 Set(Label.FontSizeProperty, this["FontSizeSmall"])));
             Add("TALDARENLabelRegular", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("RegularFont")),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, Color.FromHex("#666666")),
                 Set(Label.FontSizeProperty, PlatformValue(18d, 14d))));
             Add("TALDARENQuickPayRegular", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("RegularFont")),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.None),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENLightBlack"]),
                 Set(Label.FontSizeProperty, PlatformValue(18d, 16d))));
             Add("TALDARENQuickPayBold", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("RegularFont")),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENLightBlue"]),
                 Set(Label.FontSizeProperty, PlatformValue(18d, 16d))));
             Add("TALDARENHeaderLabel", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENDarkBlue"]),
                 Set(Label.FontSizeProperty, PlatformValue(18d, 16d))));
             Add("TALDARENBlueHeader", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENDarkBlue2"]),
                 Set(Label.FontSizeProperty, PlatformValue(20d, 18d))));
             Add("CMSNCHeaderLabel", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENDarkBlue"]),
                 Set(Label.FontSizeProperty, PlatformValue(22d, 18d))));
             Add("TALDARENMainHeader", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENDarkGray"]),
                 Set(Label.FontSizeProperty, PlatformValue(17d, 17d))));
             Add("TALDARENSideMenuNav", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("BoldFont")),
+                Set(Label.FontFamilyProperty, "RobotoBold"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENDarkGray"]),
                 Set(Label.FontSizeProperty, PlatformValue(20d, 16d))));
             Add("TALDARENSideMenuSubNav", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("RegularFont")),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.None),
                 Set(Label.TextColorProperty, this["TALDARENDarkGray"]),
                 Set(Label.FontSizeProperty, PlatformValue(20d, 16d))));
             Add("TALDARENPayConfirmation", LabelStyle(
-                Set(Label.FontFamilyProperty, new DynamicResource("RegularFont")),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.Bold),
                 Set(Label.TextColorProperty, this["TALDARENGreen"]),
                 Set(Label.FontSizeProperty, PlatformValue(24d, 22d))));
             Add("TALDARENLabelMedium", LabelStyle(
-                Set(Label.FontFamilyProperty, this["RegularFont"]),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.None),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENLabelGray"]),
                 Set(Label.FontSizeProperty, PlatformValue(14d, 14d))));
             Add("TALDARENEntry", LabelStyle(
-                Set(Label.FontFamilyProperty, this["RegularFont"]),
+                Set(Label.FontFamilyProperty, "RobotoRegular"),
                 Set(Label.FontAttributesProperty, FontAttributes.None),
                 Set(Label.LineBreakModeProperty, LineBreakMode.WordWrap),
                 Set(Label.TextColorProperty, this["TALDARENDarkGray"]),
