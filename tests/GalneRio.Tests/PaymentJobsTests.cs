@@ -139,6 +139,16 @@ namespace GalneRio.Tests
             Assert.Contains(paid.Description.Split(' ').Last(), TextsShown(thanks));
         }
 
+        [Fact]
+        public void QuickPay_WithTheServerOutOfReach_LeavesNoSpinnerUp()
+        {
+            SignIn("mgarcia", "Password2!");
+            server.Stop();
+            Tap(Shown, "QUICK PAY");
+
+            Assert.Equal(new[] { typeof(PopUpQuickPay2) }, PopupNavigation.Instance.PopupStack.Select(p => p.GetType()));
+        }
+
         static PayOneTimePage OpenPayment()
         {
             Tap(Shown, "MAKE A PAYMENT");

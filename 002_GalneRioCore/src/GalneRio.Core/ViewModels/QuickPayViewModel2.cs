@@ -164,6 +164,10 @@ namespace GalneRio.Core.ViewModels
                 });
                 
 			}
+            else
+            {
+                ShowHideSpinner(false, "Loading Quick Pay Data...");
+            }
         }
 
 
