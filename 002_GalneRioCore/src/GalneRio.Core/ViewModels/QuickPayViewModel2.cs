@@ -263,6 +263,11 @@ namespace GalneRio.Core.ViewModels
                         });
                         return;
                     }
+                    else
+                    {
+                        Device.BeginInvokeOnMainThread(async () => await PopupNavigation.Instance.PopAllAsync(true));
+                        ErrorHandler.DisplayAlert(new ErrorObject("Quick Pay", Resources.TALDARENStringResource.ServerError, "OK", "Cancel"));
+                    }
                 }
             }
             else
