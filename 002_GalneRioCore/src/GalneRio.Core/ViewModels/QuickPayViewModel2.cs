@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -130,7 +131,7 @@ namespace GalneRio.Core.ViewModels
 
                         if (item.FieldName != null && item.FieldName == "TOTALPAYMENTAMOUNT")
                         {
-                            var quickPayFee1 = Convert.ToDecimal(item.ValueText.Replace("$", "").Replace(",", ""));
+                            var quickPayFee1 = Convert.ToDecimal(item.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
                             _origTotalPaymentAmount = quickPayFee1;
                         }
                     }
@@ -151,7 +152,7 @@ namespace GalneRio.Core.ViewModels
                             TotalAmountToBeWithdrawnLabel = quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnLabel;
                             TotalAmountToBeWithdrawnValue = quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue;
 
-                            var quickPayFee2 = Convert.ToDecimal(quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue.Replace("$", "").Replace(",", ""));
+                            var quickPayFee2 = Convert.ToDecimal(quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
                             _origTotalAmountToBeWithdrawn = quickPayFee2;
                         }
 
@@ -310,15 +311,15 @@ namespace GalneRio.Core.ViewModels
         private void UpdateTotal()
         {
             var ccfItem = _listOfItems.FirstOrDefault(item => item.FieldName == "CCFDONATION");
-            decimal ccfItemValue = ccfItem == null ? 0.00M : Convert.ToDecimal(ccfItem.ValueText.Replace("$", "").Replace(",", ""));
+            decimal ccfItemValue = ccfItem == null ? 0.00M : Convert.ToDecimal(ccfItem.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
             var newCcfItemValue = ccfItem == null ? 0.00M : ccfItem.IsOn ? 0.00M : ccfItemValue * (-1);
 
             var addlPrincipalItem = _listOfItems.FirstOrDefault(item => item.FieldName == "ADDITIONALPRINCIPAL");
-            decimal addlPrincipalItemValue = addlPrincipalItem == null ? 0.00M : Convert.ToDecimal(addlPrincipalItem.ValueText.Replace("$", "").Replace(",", ""));
+            decimal addlPrincipalItemValue = addlPrincipalItem == null ? 0.00M : Convert.ToDecimal(addlPrincipalItem.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
             var newAddlPrincipalItemValue = addlPrincipalItem == null ? 0.00M : addlPrincipalItem.IsOn ? 0.00M : addlPrincipalItemValue * (-1);
 
             var addlEscrowItem = _listOfItems.FirstOrDefault(item => item.FieldName == "ADDITIONALESCROW");
-            decimal addlEscrowItemValue = addlEscrowItem == null ? 0.00M : Convert.ToDecimal(addlEscrowItem.ValueText.Replace("$", "").Replace(",", ""));
+            decimal addlEscrowItemValue = addlEscrowItem == null ? 0.00M : Convert.ToDecimal(addlEscrowItem.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
             var newAddlEscrowItemValue = addlEscrowItem == null ? 0.00M : addlEscrowItem.IsOn ? 0.00M : addlEscrowItemValue * (-1);
 
             var totalPaymentAmountIndex = _listOfItems.IndexOf(_listOfItems.Where(item => item.FieldName == "TOTALPAYMENTAMOUNT").FirstOrDefault());
