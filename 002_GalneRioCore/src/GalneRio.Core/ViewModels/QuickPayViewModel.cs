@@ -495,7 +495,7 @@ namespace GalneRio.Core.ViewModels
         Color quickPayColor;
         public Color QuickPayColor
         {
-            get => GetQuickPayColor("UnSwiped");
+            get => quickPayColor;
             set
             {
                 quickPayColor = value;
@@ -594,8 +594,8 @@ namespace GalneRio.Core.ViewModels
                     TotalPaymentAmountLabel = quickPayData.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnLabel;
                     TotalPaymentAmountValue = quickPayData.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue;
                 }
-                ShowHideSpinner(false, "Loading Quick Pay Data...");
             }
+            ShowHideSpinner(false, "Loading Quick Pay Data...");
         }
         /// <summary>
         /// Make QuickPay
@@ -650,6 +650,11 @@ namespace GalneRio.Core.ViewModels
 
                             await PopupNavigation.Instance.PopAllAsync(true);
                         }
+                    }
+                    else
+                    {
+                        await PopupNavigation.Instance.PopAllAsync(true);
+                        ErrorHandler.DisplayAlert(new ErrorObject("Quick Pay", Resources.TALDARENStringResource.ServerError, "OK", "Cancel"));
                     }
                 }
             }
