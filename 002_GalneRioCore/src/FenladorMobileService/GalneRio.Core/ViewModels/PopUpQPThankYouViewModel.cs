@@ -199,6 +199,7 @@ namespace GalneRio.Core.ViewModels
 
             catch (Exception E)
             {
+                ShowHideSpinner(false, "Finalizing Quick Pay...");
                 Core.Utilities.UserUtil.WriteLog("PopUpQPThankYouViewModel.LoadData() Exception", Core.Enumerator.LogLevel.Error, "Error msg: " + E.Message);
             }
         }
