@@ -41,6 +41,7 @@ namespace GalneRio.Views
         }
         public void Close_Clicked(object sender, EventArgs e)
         {
+            MessagingCenter.Unsubscribe<string, LoanOfferDetailLD>("PopUpQPThankyou", "SetContent2");
             PopupNavigation.Instance.PopAsync(true);
         }
 
