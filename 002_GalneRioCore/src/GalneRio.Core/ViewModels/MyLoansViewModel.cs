@@ -317,7 +317,7 @@ namespace GalneRio.Core.ViewModels
 
         public async Task QuickPayment(string LoanNumber)
         {
-            if (myLoansData.First().QuickPay)
+            if (myLoansData.FirstOrDefault(loan => loan.LoanNumber == LoanNumber)?.QuickPay == true)
             {
                 PopUpQuickPay2 popUp = new PopUpQuickPay2(null);
                 await App.Navigation.PushPopupAsync(popUp);

@@ -32,7 +32,7 @@ namespace GalneRio.Core.Views
             var vm = this.BindingContext as ViewModels.MyLoansViewModel;
             if (vm.QuickPayTapCommand.CanExecute(null))
             {
-                vm.QuickPayTapCommand.Execute(null);
+                vm.QuickPayTapCommand.Execute(item.CommandParameter);
 
             }
         }
