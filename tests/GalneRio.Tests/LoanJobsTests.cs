@@ -38,12 +38,23 @@ namespace GalneRio.Tests
             var dialled = CrossMessaging.Current.PhoneDialer.DialledNumbers.Count;
             Tap(overview, "Please contact us\nat 1-555-010-0199");
             Assert.Equal("5550100199", CrossMessaging.Current.PhoneDialer.DialledNumbers.Skip(dialled).Single());
+
+            // the menu's Make a Payment shows the problem loan's overview instead, each time it is tapped
+            Tap(App.basePage.Master, "Make a Payment");
+            var again = Assert.IsType<MyLoanPage>(Shown);
+            Assert.NotSame(overview, again);
+            Tap(App.basePage.Master, "Make a Payment");
+            Assert.NotSame(again, Assert.IsType<MyLoanPage>(Shown));
         }
 
         [Fact]
         public void SwitchLoan_FromTheMenusLoanPicker_ShowsTheOverviewOfTheOtherLoan()
         {
             var first = Assert.IsType<MyLoanPage>(SignIn("mgarcia", "Password2!"));
+            Tap(first, Icon.FABars);
+            Assert.True(App.basePage.IsPresented);
+            Tap(first, Icon.FABars); // the menu button closes the open menu
+            Assert.False(App.basePage.IsPresented);
             Tap(first, Icon.FABars);
             Assert.True(App.basePage.IsPresented);
             Tap(App.basePage.Master, Icon.FAChevronDown); // the current loan's header opens the loan picker
@@ -58,6 +69,7 @@ namespace GalneRio.Tests
             Assert.NotSame(first, second);
             Assert.Superset(new[] { "7 Pine Court", "Loan: XXXXXX0003", "Due Date: " + Day(-20) }.ToHashSet(), TextsShown(second).ToHashSet());
             Assert.Equal("1000000003", Await(UserUtil.GetLoanNumber));
+            Assert.Contains("7 Pine Court", TextsShown(App.basePage.Master));
         }
 
         [Fact]

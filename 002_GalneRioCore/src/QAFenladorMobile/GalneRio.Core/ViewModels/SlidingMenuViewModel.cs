@@ -181,7 +181,7 @@ namespace GalneRio.Core.ViewModels
 					selectedLoan = value;
 					if(selectedLoan != null)
 					{
-						var idx = selectedLoan.IndexOf("Loan:") - 2;
+						var idx = selectedLoan.IndexOf("Loan:") - 1;
 						if (idx > 0)
 						{
 							LoanAddress = value.Substring(0, idx);
@@ -450,6 +450,7 @@ namespace GalneRio.Core.ViewModels
 						UIHelper.NavigatePage = UIHelper.PageType.LoanOverview;
 						App.basePage.IsPresented = false;
 						await App.Navigation.PushAsync(new MyLoanPage(null), false);
+						CanInitiateOneTimePayment(true);
 						return;
 					}
 				}
@@ -475,6 +476,7 @@ namespace GalneRio.Core.ViewModels
 						UIHelper.NavigatePage = UIHelper.PageType.LoanOverview;
 						App.basePage.IsPresented = false;
 						await App.Navigation.PushAsync(new MyLoanPage(null), false);
+						CanInitiateQuickPay(true);
 						return;
 					}
 				}

@@ -67,13 +67,16 @@ namespace GalneRio.Core.Controls
             {
                 LoanNumber = await UserUtil.GetLoanNumber();
                 LoanDataLD loan = await localDataManager.GetLoanDataLOCAL(LoanNumber);
-                HdrLoan.Text = "LOAN: " + LoanNumber;
-                if(loan != null)
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    HdrLoan.Text = loan.PropertyStreet + " (" + HdrLoan.Text + ")";
-                }                
+                    HdrLoan.Text = "LOAN: " + LoanNumber;
+                    if(loan != null)
+                    {
+                        HdrLoan.Text = loan.PropertyStreet + " (" + HdrLoan.Text + ")";
+                    }
+                });
             });
-            basePage = new BasePage();
+            basePage = App.basePage;
         }
         public void Menu_Clicked(object sender, EventArgs e)
         {
@@ -82,7 +85,7 @@ namespace GalneRio.Core.Controls
                 (Xamarin.Forms.Application.Current.MainPage as BasePage).IsPresented = (this.basePage.IsPresented == true) ? false : true;
                 if(Device.RuntimePlatform == "iOS")
                 {
-                    if(this.basePage.IsPresented == false)
+                    if(this.basePage.IsPresented == true)
                     {
                         UIHelper.UpdatePageColorsToBehindMenu();
                     }
