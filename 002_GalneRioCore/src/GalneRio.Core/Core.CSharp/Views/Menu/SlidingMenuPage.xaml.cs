@@ -201,6 +201,7 @@ namespace GalneRio.Core.Views
             {
                 ShowLoanListDropDown();
             };
+            stkPkrLoan.GestureRecognizers.Clear();
             stkPkrLoan.GestureRecognizers.Add(tapGestureRecognizerPK);
 
         }

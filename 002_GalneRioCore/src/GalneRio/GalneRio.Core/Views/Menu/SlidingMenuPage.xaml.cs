@@ -395,8 +395,8 @@ namespace GalneRio.Core.Views
             object value;
             if (Resources != null && Resources.TryGetValue(key, out value) && value is T)
                 return (T)value;
-            if (Application.Current != null && Application.Current.Resources != null
-                && Application.Current.Resources.TryGetValue(key, out value) && value is T)
+            if (Xamarin.Forms.Application.Current != null && Xamarin.Forms.Application.Current.Resources != null
+                && Xamarin.Forms.Application.Current.Resources.TryGetValue(key, out value) && value is T)
                 return (T)value;
             return default(T);
         }
