@@ -220,7 +220,7 @@ namespace Android.App
 
     public class Activity : Context
     {
-        public ActionBar ActionBar { get; } = new ActionBar();
+        public virtual ActionBar ActionBar { get; } = new ActionBar();
 
         public bool IsFinishing { get; private set; }
 

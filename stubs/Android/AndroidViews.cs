@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Views, Android.Views.InputMethods, Android.Widget and Android.Text, and the
-// support library's Android.Support.V4.View/V4.Content/V7.App (Xamarin.Android, not served): views that keep their
+// support library's Android.Support.V4.View/V4.Content/V7.App/V7.Widget (Xamarin.Android, not served): views that keep their
 // values (padding, layout parameters, background, IME options), the editor action an input method raises, and toasts.
 using System;
 using System.Collections.Generic;
@@ -271,5 +271,35 @@ namespace Android.Support.V7.App
 {
     public class AppCompatActivity : Android.App.Activity
     {
+        // An AppCompat theme has no framework action bar; the support action bar is the toolbar set with SetSupportActionBar.
+        public override Android.App.ActionBar ActionBar => null;
+
+        public ActionBar SupportActionBar { get; private set; }
+
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+            SupportActionBar = toolbar == null ? null : new ActionBar();
+        }
+    }
+
+    public class ActionBar
+    {
+        public Drawable BackgroundDrawable { get; private set; }
+
+        public void SetBackgroundDrawable(Drawable d)
+        {
+            BackgroundDrawable = d;
+        }
+    }
+}
+
+namespace Android.Support.V7.Widget
+{
+    public class Toolbar : Android.Views.ViewGroup
+    {
+        public Toolbar(Context context)
+            : base(context)
+        {
+        }
     }
 }

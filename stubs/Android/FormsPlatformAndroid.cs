@@ -47,6 +47,8 @@ namespace Xamarin.Forms.Platform.Android
         protected internal override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            // the toolbar of ToolbarResource becomes the support action bar
+            SetSupportActionBar(new global::Android.Support.V7.Widget.Toolbar(this));
         }
 
         public override void OnUserInteraction()

@@ -157,6 +157,13 @@ namespace GalneRio.Tests
             Assert.Same(GradientDrawable.Orientation.LeftRight, gradient.GetOrientation());
             Assert.Equal(new[] { unchecked((int)0xFFFFFFFF), unchecked((int)0xFF000000) }, gradient.GetColors());
 
+            // gradient header: the activity's toolbar runs from the right to the left colour
+            var header = new NavigationPageGradientHeader(new ContentPage()) { LeftColor = Color.White, RightColor = Color.Black };
+            Assert.IsType<NavigationPageGradientHeaderRenderer>(RendererRegistry.CreateRenderer(header, activity));
+            gradient = Assert.IsType<GradientDrawable>(activity.SupportActionBar.BackgroundDrawable);
+            Assert.Same(GradientDrawable.Orientation.RightLeft, gradient.GetOrientation());
+            Assert.Equal(new[] { unchecked((int)0xFF000000), unchecked((int)0xFFFFFFFF) }, gradient.GetColors());
+
             // entry: the keyboard's action key is the entry's return type; pressing it completes the entry and,
             // unless the return type is Next, leaves it
             var send = new CustomEntry { ReturnType = ReturnType.Send };

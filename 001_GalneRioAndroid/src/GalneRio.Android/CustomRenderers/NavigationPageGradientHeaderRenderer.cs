@@ -29,7 +29,7 @@ namespace GalneRio.Droid.CustomRenderer
 			NavigationPageGradientHeader navpage = (NavigationPageGradientHeader)this.Element;
 
 			// this is a ViewGroup - so should be able to load
-			((Activity)(MainActivity)this.Context).ActionBar.SetBackgroundDrawable(new GradientDrawable(
+			((MainActivity)this.Context).SupportActionBar.SetBackgroundDrawable(new GradientDrawable(
 								GradientDrawable.Orientation.RightLeft,
 								new[]
 							   {
