@@ -67,6 +67,10 @@ namespace GalneRio.Tests
             // A paste longer by several characters is cut back to MaxLength
             entry.Text = "abcdefghij";
             Assert.Equal("abcde", entry.Text);
+
+            // A binding that clears the text
+            entry.Text = null;
+            Assert.Null(entry.Text);
         }
 
         [Fact]
@@ -104,6 +108,17 @@ namespace GalneRio.Tests
         }
 
         [Fact]
+        public void PhoneMaskBehavior_KeepsEveryDigitOfAnElevenDigitNumber()
+        {
+            var entry = new Entry();
+            entry.Behaviors.Add(new PhoneMaskBehavior());
+            entry.Focus();
+            entry.Text = "1-555-012-0199";
+            entry.Unfocus();
+            Assert.Equal("1 (555) 012-0199", entry.Text);
+        }
+
+        [Fact]
         public void RegexUtilities_AcceptsOnlyWellFormedEmails_AndStripsHtmlFromMessages()
         {
             Assert.True(RegexUtilities.IsValidEmail("jane.doe@example.com"));
@@ -137,6 +152,10 @@ namespace GalneRio.Tests
             Assert.Equal(0m, Back("abc"));
             Assert.Equal(0m, Back("$0.00"));
             Assert.Equal(0m, Back("12345678901234567890123")); // too many digits for a long
+
+            // before the data loads there is no amount to show
+            Assert.Equal("", converter.Convert(null, typeof(string), null, CultureInfo.InvariantCulture));
+            Assert.Equal("", converter.Convert("", typeof(string), null, CultureInfo.InvariantCulture));
         }
 
         static object Sample(Type type)

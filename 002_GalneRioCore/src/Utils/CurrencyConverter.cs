@@ -10,6 +10,8 @@ namespace GalneRio.Utilities
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (string.IsNullOrEmpty(value?.ToString())) return string.Empty;
+
             return decimal.Parse(value.ToString()).ToString("C");
         }
 

@@ -25,7 +25,7 @@ namespace GalneRio.Core.Behaviors
         {
             Entry entry = (Entry)sender;
 
-            if (entry.Text.Length > MaxLength)
+            if (entry.Text != null && entry.Text.Length > MaxLength)
             {
                 string text = entry.Text;
                 text = text.Remove(text.Length - 1);

@@ -36,7 +36,9 @@ namespace GalneRio.Core.Behaviors
                 }
                 else
                 {
-                    text = string.Format("({0}) {1}-{2}", text.Substring(0, 3), text.Substring(3, 3), text.Substring(6, 4));
+                    // an 11-digit number keeps its leading (country) digit before the area code
+                    int start = text.Length - 10;
+                    text = (start > 0 ? text.Substring(0, start) + " " : "") + string.Format("({0}) {1}-{2}", text.Substring(start, 3), text.Substring(start + 3, 3), text.Substring(start + 6, 4));
                 }
 
                 ((Entry)sender).Text = text;
