@@ -127,6 +127,24 @@ namespace GalneRio.Tests
         }
 
         [Fact]
+        public void ForgotUserName_ResettingTheSecondQuestion_OffersEveryQuestionForTheFirstAgain()
+        {
+            StartApp();
+            var options = new ForgotUserNameOptsPage();
+            App.Navigation.PushAsync(options, false);
+            Assert.True(Device.RunUntilIdle());
+            var first = options.FindByName<Picker>("PkrSecurityQuestion1");
+            var second = options.FindByName<Picker>("PkrSecurityQuestion2");
+
+            second.SelectedItem = "Full SSN";
+            Assert.True(Device.RunUntilIdle());
+            Assert.Equal(new[] { "Select", "Loan Number" }, first.ItemsSource.Cast<string>());
+            second.SelectedItem = "Select";
+            Assert.True(Device.RunUntilIdle());
+            Assert.Equal(new[] { "Select", "Loan Number", "Full SSN" }, first.ItemsSource.Cast<string>());
+        }
+
+        [Fact]
         public void LogOut_FromTheMenu_AfterConfirming_ShowsTheLoginPage()
         {
             SignIn(StartApp(), "jsmith", "Password1!");

@@ -198,8 +198,8 @@ namespace GalneRio.Core.ViewModels
                 SecretQuestionForOpt1 = "What was your high school mascot?";
                 if (value == "Select")
                 {
-                    SecretQuestionsOpt2 = SecretQuestionsOrig;
                     SecretQuestions2 = this.SecretQuestionsOrig;
+                    SecretQuestionsOpt2 = SecretQuestionsOrig;
                 }
                 if (value != "Select")
                 {
@@ -241,8 +241,8 @@ namespace GalneRio.Core.ViewModels
                 SecretQuestionForOpt2 = "What was your high school mascot?";
                 if (value == "Select")
                 {
-                    SecretQuestionsOpt1 = SecretQuestionsOrig;
                     SecretQuestions1 = this.SecretQuestionsOrig;
+                    SecretQuestionsOpt1 = SecretQuestionsOrig;
                 }
                 if (value != "Select")
                 {

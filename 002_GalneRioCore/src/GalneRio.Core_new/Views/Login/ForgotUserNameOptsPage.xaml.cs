@@ -37,10 +37,12 @@ namespace GalneRio.Core.Views
 
 			var tapGestureRecognizerSecQ1 = new TapGestureRecognizer();
 			tapGestureRecognizerSecQ1.Tapped += (s, e) => { ShowSecretQuestion1DropDown(); };
+			stkOption1.GestureRecognizers.Clear();
 			stkOption1.GestureRecognizers.Add(tapGestureRecognizerSecQ1);
 
 			var tapGestureRecognizerSecQ2 = new TapGestureRecognizer();
 			tapGestureRecognizerSecQ2.Tapped += (s, e) => { ShowSecretQuestion2DropDown(); };
+			stkOption2.GestureRecognizers.Clear();
 			stkOption2.GestureRecognizers.Add(tapGestureRecognizerSecQ2);
 
 			BindingContext = new ForgotUsernameViewModel(Navigation);
