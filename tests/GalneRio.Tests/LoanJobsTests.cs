@@ -1,9 +1,13 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using GalneRio.Core.Controls;
 using GalneRio.Core.Utilities;
+using GalneRio.Core.ViewModels;
 using GalneRio.Core.Views;
+using GalneRio.DAL.LOCAL;
+using GalneRio.LocalData;
 using GalneRio.Utilities;
 using Plugin.Messaging;
 using Xamarin.Essentials;
@@ -72,6 +76,27 @@ namespace GalneRio.Tests
             Assert.Contains("Property Address | 12 Harbor View Dr, Springfield, IL, 62704 | Mailing Address | 12 Harbor View Dr, Springfield, IL, 62704"
                 + " | Original Loan Amt | " + Money(250000m) + " | Unpaid Principal Bal | " + Money(231450.12m) + " | Escrow Balance | " + Money(2450m)
                 + " | Loan Orig.Date | 03/15/2019 | First Payment | 05/01/2019 | Loan Maturity | 04/01/2049 | Current Int. Rate | " + 0.0425.ToString("P"), shown);
+        }
+
+        [Fact]
+        public void LoanEdit_SavesTheNewAddress_KeepsTheLoansAmounts_AndEndsTheEdit()
+        {
+            SignIn("jsmith", "Password1!");
+            var edit = new LoanEditPage();
+            var loan = Assert.IsType<LoanViewModel>(edit.BindingContext);
+            Task.Run(loan.LoadData).Wait();
+            Tap(edit, "EDIT");
+            var street = edit.FindByName<TALDARENFormEntry>("txtAddress").Entry;
+            street.Focus();
+            street.Text = "14 Harbor View Dr";
+            street.Unfocus();
+            Tap(edit, "SAVE");
+
+            Assert.Equal(("EDIT", false), (loan.EditText, loan.Enabled));
+            LoanDataLD saved = Await(() => new LocalDataManager().GetLoanDataLOCAL("1000000001"));
+            Assert.Equal(("14 Harbor View Dr", 1579.85m, 231450.12m), (saved.PropertyStreet, saved.TotalDue, saved.UnpaidPrincipalBal));
+            SignIn("jsmith", "Password1!"); // the server has it too
+            Assert.Equal("14 Harbor View Dr", Await(() => new LocalDataManager().GetLoanDataLOCAL("1000000001")).MailingStreet);
         }
 
         [Fact]

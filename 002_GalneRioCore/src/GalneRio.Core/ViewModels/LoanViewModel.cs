@@ -252,7 +252,13 @@ namespace GalneRio.Core.ViewModels
                 editloan.CellPhone = CellPhone;
                 editloan.Fax = Fax;
 
-                LoanDataLD loanData = new LoanDataLD();
+                if (!await _services.SaveLoanEditData(editloan))
+                {
+                    await ErrorHandler.DisplayAlert(new ErrorObject("Error", Resources.TALDARENStringResource.MyAccountSaveError, "OK", "Cancel"));
+                    return;
+                }
+
+                LoanDataLD loanData = await localDataManager.GetLoanDataLOCAL(LoanNumber) ?? new LoanDataLD();
 
                 loanData.LoanNumber = LoanNumber;
                 loanData.BorrowerFullName = BorrowerFullName;
@@ -265,29 +271,20 @@ namespace GalneRio.Core.ViewModels
                 loanData.WorkPhone = WorkPhone;
                 loanData.CellPhone = CellPhone;
                 loanData.Fax = Fax;
-                loanData.NextPaymentDue = "11/3/19";
-                loanData.TotalDue = 2500;
-                loanData.PreviousPaymentReceived = 2500;
-                loanData.PendingPayment = 1000;
-                loanData.LienType = "First Mortgage";
-                loanData.LoanTerm = "30yrs";
-                loanData.OrigLoanAmount = 500000;
-                loanData.UnpaidPrincipalBal = 420000;
-                loanData.EscrowBal = 12000;
-                loanData.LoanOrigDate = "8/3/19";
-                loanData.FirstPaymentDate = "2/3/19";
-                loanData.LoanMaturityDate = "10/20";
-                loanData.CurrentInterestRate = Convert.ToDouble(0.055746);
                 loanData.MailingStreet = MailingStreet;
                 loanData.MailingCity = MailingCity;
                 loanData.MailingState = MailingState;
                 loanData.MailingZipCode = MailingZipCode;
-                loanData.QuickPay = 0;
 
                 localDataManager = new LocalDataManager();
                 FullAddress = PropertyStreet + ", " + PropertyCity + ", " + PropertyState + ", " + PropertyZipCode;
                 await localDataManager.PopulateLoansLD(loanData);
                 UserUtil.LongAlert(Resources.TALDARENStringResource.EditLoanConfirm);
+                Enabled = false;
+                SaveEnabled = false;
+                EditEnabled = true;
+                EditText = "EDIT";
+                BdrColor = Color.Transparent;
 
 
             }
