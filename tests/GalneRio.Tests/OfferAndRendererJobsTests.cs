@@ -2,9 +2,11 @@ using System.Linq;
 using Android.Views.InputMethods;
 using GalneRio.Core.Controls;
 using GalneRio.Core.DAL.API;
+using GalneRio.Core.ViewModels;
 using GalneRio.Core.Views;
 using GalneRio.Droid.CustomRenderer;
 using GalneRio.Droid.Renderer;
+using GalneRio.LocalData;
 using GalneRio.Views;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -33,6 +35,17 @@ namespace GalneRio.Tests
             Assert.Contains(Page.Alerts, a => (a.Title, a.Message) == ("My Loans", "I Am Interested"));
             var offer = Await(() => APIManager.GetQualifyOfferByLoanNumber("1000000001")).Single(o => o.MarketingLoanTemplateTypeId == 1);
             Assert.True(offer.IsUserInterested);
+        }
+
+        [Fact]
+        public void OfferCard_WithoutOfferOrItsItems_ShowsWithoutTheSavingsHeader()
+        {
+            SignIn("jsmith", "Password1!");
+            var noOffer = new Offer1Details(null);
+            var noItems = new Offer1Details(new LoanOfferDetailLD { MarketingLoanTemplateTypeId = 1, LnOfferDetailItemsBlobbed = "null" });
+
+            Assert.Equal("See Our Offer Below", ((CampaignViewModel)noOffer.BindingContext).AdvertisementeHeader);
+            Assert.Equal("", ((CampaignViewModel)noItems.BindingContext).AdvertisementeHeader);
         }
 
         [Fact]

@@ -563,7 +563,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 stkCampaignHeightRequest = value;
-                OnPropertyChanged("stkCampaignHeightRequest");
+                OnPropertyChanged("StkCampaignHeightRequest");
             }
         }
 
@@ -725,10 +725,10 @@ namespace GalneRio.Core.ViewModels
         /// <param name="LoanOfferDetailLocalData"></param>
         public void PopulateData(LoanOfferDetailLD LoanOfferDetailLocalData)
         {
-            MarketingLoanTemplateTypeId = LoanOfferDetailLocalData.MarketingLoanTemplateTypeId;
-            BorrowerFirstName = LoanOfferDetailLocalData.BorrowerFirstName;
-            LoanTypeId = LoanOfferDetailLocalData.LoanTypeId;
-            TandC = LoanOfferDetailLocalData.LoanTypeDisclaimer;
+            MarketingLoanTemplateTypeId = LoanOfferDetailLocalData?.MarketingLoanTemplateTypeId ?? 0;
+            BorrowerFirstName = LoanOfferDetailLocalData?.BorrowerFirstName;
+            LoanTypeId = LoanOfferDetailLocalData?.LoanTypeId ?? 0;
+            TandC = LoanOfferDetailLocalData?.LoanTypeDisclaimer;
             CashoutHeader = $"You may qualify to take cash out!<sup>#</sup>";
             if (LoanOfferDetailLocalData != null)
             {
@@ -808,14 +808,14 @@ namespace GalneRio.Core.ViewModels
             switch (MarketingLoanTemplateTypeId)
             {
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Save_Money:
-                    headerText = LnOfferDetailLD.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
                     headerText2 = "by lowering your interest rate and monthly payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Cash_Available:
                     headerText = "<b>Access to cash in your home!<sup>*</sup></b>";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Consolidation:
-                    headerText = LnOfferDetailLD.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
                     headerText2 = "by lowering your interest rate and monthly payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Save:
@@ -828,11 +828,11 @@ namespace GalneRio.Core.ViewModels
                     headerText = "FREE loan analysis and consultation!";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.VA_Streamline:
-                    headerText = LnOfferDetailLD.MonthlySavings == null ? string.Empty : string.Format("<b>SAVE {0:C} per year<sup>#</sup></b>", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("<b>SAVE {0:C} per year<sup>#</sup></b>", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
                     headerText2 = "Refinance to a Conventional Loan & eliminate Mortgage Insurance Premiums";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.FHA_Streamline:
-                    headerText = LnOfferDetailLD.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
                     headerText2 = "by stopping Mortgage Insurance Premiums payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Cash_Available_Hand:
