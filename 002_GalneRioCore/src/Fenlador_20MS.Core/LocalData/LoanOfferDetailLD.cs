@@ -13,7 +13,6 @@ namespace GalneRio.LocalData
 
         public string LoanTypeDisclaimer { get; set; }
 
-        [TextBlob ("LnOfferDetailItemsBlobbed")]
         public string LnOfferDetailItemsBlobbed { get; set; }
 
         public int MarketingLoanTemplateTypeId { get; set; }
