@@ -94,7 +94,7 @@ namespace GalneRio.DAL.LOCAL
 
             try
             {
-                return await TALDARENLocalDB.InsertOrReplaceMAsync<LoanDataLD>(paymentDataLD);
+                return await TALDARENLocalDB.InsertOrReplaceMAsync<PaymentDataLD>(paymentDataLD);
             }
             catch (Exception ex)
             {
