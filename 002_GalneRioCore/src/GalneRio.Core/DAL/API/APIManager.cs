@@ -140,8 +140,9 @@ namespace GalneRio.Core.DAL.API
                 requestParameters.bodyParameters = SerializationUtil.SerializeToJSON(loanEdit);
                 apiresponse = await HttpPut<APIResponse>(requestParameters);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                UserUtil.WriteLog(await UserUtil.GetUserName(), LogLevel.Critical, "Error in APIManager: SaveLoanEdit. Error=" + ex.Message);
                 return null;
             }
             return apiresponse;
@@ -558,7 +559,7 @@ namespace GalneRio.Core.DAL.API
             }
             catch (Exception ex)
             {
-                loggingRequest.Message = String.Format(DateTime.Now.ToString("MM/dd/yyyy HH: mm:ss") + ";CreateLogEntry2: {0}; Original Error Message: {1}", ex.Message, loggingRequest.Message);
+                loggingRequest.Message = String.Format(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + ";CreateLogEntry2: {0}; Original Error Message: {1}", ex.Message, loggingRequest.Message);
                 await CreateLogEntry2(loggingRequest);
             }
 
