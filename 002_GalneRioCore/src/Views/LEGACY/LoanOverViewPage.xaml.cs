@@ -15,7 +15,7 @@ namespace GalneRio.Core.Views
                 await Task.Delay(2000);
                 await stkAd.FadeTo(.8, 4000);
                 await Task.Delay(2000);
-                await stkAd.FadeTo(3, 4000);
+                await stkAd.FadeTo(1, 4000);
             }
         }
 

@@ -12,17 +12,17 @@ namespace GalneRio.Core.Views
     {
         private async void yo()
         {
-            CampaignDetails.IsVisible = !CampaignDetails.IsVisible;
-
             var x = BindingContext;
 
-            if (CampaignDetails.IsVisible)
+            if (!CampaignDetails.IsVisible)
             {
+                CampaignDetails.IsVisible = true;
                 await CampaignDetails.FadeTo(1, 1200);
             }
             else
             {
                 await CampaignDetails.FadeTo(0, 1200, Easing.Linear);
+                CampaignDetails.IsVisible = false;
             }
         }
 
