@@ -1,9 +1,13 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using GalneRio.Core.Controls;
 using GalneRio.Core.Utilities;
+using GalneRio.Core.ViewModels;
 using GalneRio.Core.Views;
+using GalneRio.DAL.LOCAL;
+using GalneRio.LocalData;
 using GalneRio.Utilities;
 using Plugin.Messaging;
 using Xamarin.Essentials;
@@ -88,6 +92,27 @@ namespace GalneRio.Tests
             var labels = summary.Descendants().OfType<Label>().ToList();
             Assert.Equal("RobotoBold", labels.First(l => l.Text == "Total Due").FontFamily);
             Assert.Equal("RobotoRegular", labels.First(l => l.Text == Money(1579.85m)).FontFamily);
+        }
+
+        [Fact]
+        public void LoanEdit_SavesTheNewAddress_KeepsTheLoansAmounts_AndEndsTheEdit()
+        {
+            SignIn("jsmith", "Password1!");
+            var edit = new LoanEditPage();
+            var loan = Assert.IsType<LoanViewModel>(edit.BindingContext);
+            Task.Run(loan.LoadData).Wait();
+            Tap(edit, "EDIT");
+            var street = edit.FindByName<TALDARENFormEntry>("txtAddress").Entry;
+            street.Focus();
+            street.Text = "14 Harbor View Dr";
+            street.Unfocus();
+            Tap(edit, "SAVE");
+
+            Assert.Equal(("EDIT", false), (loan.EditText, loan.Enabled));
+            LoanDataLD saved = Await(() => new LocalDataManager().GetLoanDataLOCAL("1000000001"));
+            Assert.Equal(("14 Harbor View Dr", 1579.85m, 231450.12m), (saved.PropertyStreet, saved.TotalDue, saved.UnpaidPrincipalBal));
+            SignIn("jsmith", "Password1!"); // the server has it too
+            Assert.Equal("14 Harbor View Dr", Await(() => new LocalDataManager().GetLoanDataLOCAL("1000000001")).MailingStreet);
         }
 
         [Fact]
