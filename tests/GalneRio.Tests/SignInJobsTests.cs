@@ -60,6 +60,14 @@ namespace GalneRio.Tests
         }
 
         [Fact]
+        public void Start_WhenTheServersMinimumVersionDoesNotParse_SignInStillWorks()
+        {
+            server.Start("--min-version", "2.0-beta");
+            Assert.IsType<MyLoanPage>(SignIn("jsmith", "Password1!"));
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
         public void SignIn_LoadsTheLoans_AndShowsTheOverviewOfTheFirstLoan()
         {
             SignIn(StartApp(), "mgarcia", "Password2!");

@@ -535,9 +535,8 @@ namespace GalneRio.Core.ViewModels
                 ForcedVersion = (Device.RuntimePlatform == Device.iOS) ? appver.MinVersionIOS : appver.MinVersionAndroid;
             }
 
-            if (!string.IsNullOrEmpty(ForcedVersion))
+            if (Version.TryParse(ForcedVersion, out Version fver))
             {
-                Version fver = new Version(ForcedVersion);
                 Version cver = new Version(CurrentVersionNumber);
 
                 if (cver.CompareTo(fver) < 0)
