@@ -592,7 +592,7 @@ namespace GalneRio.Core.ViewModels
         {
             try
             {
-                Device.BeginInvokeOnMainThread(async () =>
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     await UserUtil.RemoveStorageItems();
 
@@ -1168,7 +1168,7 @@ namespace GalneRio.Core.ViewModels
                         await UserUtil.WriteLog($"In SignInLive - After PopulateLoansLOCAL", LogLevel.Information, $"Username: {UserName}, IsFaceTouchIDToggled: {IsFaceTouchIDToggled}, environment: {environment}");
                     }
                 
-                    Device.BeginInvokeOnMainThread(async () =>
+                    await Device.InvokeOnMainThreadAsync(async () =>
                                 {
                                     #region Get Loan offers
                                     List<LoanDataLD> LoanDataLD = new List<LoanDataLD>();
