@@ -1179,6 +1179,8 @@ namespace GalneRio.Core.ViewModels
                             LoanNumber = LoanDataLD[0].LoanNumber;
                         else
                         { // No Loans exist
+                            ActLoadingVisible = false;
+                            HasSignedIn = false;
                             return;
                         }
 
