@@ -1193,7 +1193,7 @@ namespace GalneRio.Core.ViewModels
                             loanlist.Add(item.LoanNumber);
 
                             List<LoanOfferDetail> loanOfferDetail = null;
-                            Task.Run(async () => loanOfferDetail = await GetQualifyingOfferByLoanNumber(item.LoanNumber)).Wait();
+                            loanOfferDetail = await GetQualifyingOfferByLoanNumber(item.LoanNumber);
 
                             if (loanOfferDetail != null && loanOfferDetail.Count > 0 && loanOfferDetail[0] != null)
                             {
