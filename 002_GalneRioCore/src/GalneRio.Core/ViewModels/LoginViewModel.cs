@@ -471,7 +471,7 @@ namespace GalneRio.Core.ViewModels
                         {
                             #region IOS Biometric Check Login Events
 
-                            messageIOS.Completed += async (bool s) => await MessageIOS_Completed(s);
+                            messageIOS.Completed += MessageIOS_Completed;
 
                             authenticationLogic.Authenticated += async (s, t) => await AuthenticationLogic_Authenticated(s, t);
 
@@ -705,12 +705,12 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private async Task MessageIOS_Completed(bool isCompleted)
+        private async void MessageIOS_Completed(bool isCompleted)
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // Remove event and Logical Y is not pressed
-                messageIOS.Completed -= async (bool s) => await MessageIOS_Completed(s);
+                messageIOS.Completed -= MessageIOS_Completed;
 
                 IsFaceTouchIDToggled = false;
                 IsFaceTouchIDEnabled = true;
