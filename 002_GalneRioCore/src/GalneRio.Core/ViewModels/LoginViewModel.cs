@@ -473,7 +473,7 @@ namespace GalneRio.Core.ViewModels
 
                             messageIOS.Completed += MessageIOS_Completed;
 
-                            authenticationLogic.Authenticated += async (s, t) => await AuthenticationLogic_Authenticated(s, t);
+                            authenticationLogic.Authenticated += AuthenticationLogic_Authenticated;
 
                             authenticationLogic.BiometricsChecked += AuthenticationLogic_BiometricsChecked;
 
@@ -732,7 +732,7 @@ namespace GalneRio.Core.ViewModels
                 });
         }
 
-        private async Task AuthenticationLogic_Authenticated(BiometricTypes biometricType, bool success)
+        private async void AuthenticationLogic_Authenticated(BiometricTypes biometricType, bool success)
         {
             try
             {
@@ -753,7 +753,7 @@ namespace GalneRio.Core.ViewModels
                         IsFaceTouchIDEnabled = true;
                         ActLoadingVisible = false;
                     }
-                    authenticationLogic.Authenticated -= async (s, t) => await AuthenticationLogic_Authenticated(s, t);
+                    authenticationLogic.Authenticated -= AuthenticationLogic_Authenticated;
                 });
             }
             catch (Exception ex)
