@@ -471,9 +471,9 @@ namespace GalneRio.Core.ViewModels
                         {
                             #region IOS Biometric Check Login Events
 
-                            messageIOS.Completed += async (bool s) => await MessageIOS_Completed(s);
+                            messageIOS.Completed += MessageIOS_Completed;
 
-                            authenticationLogic.Authenticated += async (s, t) => await AuthenticationLogic_Authenticated(s, t);
+                            authenticationLogic.Authenticated += AuthenticationLogic_Authenticated;
 
                             authenticationLogic.BiometricsChecked += AuthenticationLogic_BiometricsChecked;
 
@@ -535,9 +535,8 @@ namespace GalneRio.Core.ViewModels
                 ForcedVersion = (Device.RuntimePlatform == Device.iOS) ? appver.MinVersionIOS : appver.MinVersionAndroid;
             }
 
-            if (!string.IsNullOrEmpty(ForcedVersion))
+            if (Version.TryParse(ForcedVersion, out Version fver))
             {
-                Version fver = new Version(ForcedVersion);
                 Version cver = new Version(CurrentVersionNumber);
 
                 if (cver.CompareTo(fver) < 0)
@@ -593,7 +592,7 @@ namespace GalneRio.Core.ViewModels
         {
             try
             {
-                Device.BeginInvokeOnMainThread(async () =>
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     await UserUtil.RemoveStorageItems();
 
@@ -706,12 +705,12 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private async Task MessageIOS_Completed(bool isCompleted)
+        private async void MessageIOS_Completed(bool isCompleted)
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // Remove event and Logical Y is not pressed
-                messageIOS.Completed -= async (bool s) => await MessageIOS_Completed(s);
+                messageIOS.Completed -= MessageIOS_Completed;
 
                 IsFaceTouchIDToggled = false;
                 IsFaceTouchIDEnabled = true;
@@ -733,7 +732,7 @@ namespace GalneRio.Core.ViewModels
                 });
         }
 
-        private async Task AuthenticationLogic_Authenticated(BiometricTypes biometricType, bool success)
+        private async void AuthenticationLogic_Authenticated(BiometricTypes biometricType, bool success)
         {
             try
             {
@@ -754,7 +753,7 @@ namespace GalneRio.Core.ViewModels
                         IsFaceTouchIDEnabled = true;
                         ActLoadingVisible = false;
                     }
-                    authenticationLogic.Authenticated -= async (s, t) => await AuthenticationLogic_Authenticated(s, t);
+                    authenticationLogic.Authenticated -= AuthenticationLogic_Authenticated;
                 });
             }
             catch (Exception ex)
@@ -1169,7 +1168,7 @@ namespace GalneRio.Core.ViewModels
                         await UserUtil.WriteLog($"In SignInLive - After PopulateLoansLOCAL", LogLevel.Information, $"Username: {UserName}, IsFaceTouchIDToggled: {IsFaceTouchIDToggled}, environment: {environment}");
                     }
                 
-                    Device.BeginInvokeOnMainThread(async () =>
+                    await Device.InvokeOnMainThreadAsync(async () =>
                                 {
                                     #region Get Loan offers
                                     List<LoanDataLD> LoanDataLD = new List<LoanDataLD>();
@@ -1180,6 +1179,8 @@ namespace GalneRio.Core.ViewModels
                             LoanNumber = LoanDataLD[0].LoanNumber;
                         else
                         { // No Loans exist
+                            ActLoadingVisible = false;
+                            HasSignedIn = false;
                             return;
                         }
 
@@ -1192,7 +1193,7 @@ namespace GalneRio.Core.ViewModels
                             loanlist.Add(item.LoanNumber);
 
                             List<LoanOfferDetail> loanOfferDetail = null;
-                            Task.Run(async () => loanOfferDetail = await GetQualifyingOfferByLoanNumber(item.LoanNumber)).Wait();
+                            loanOfferDetail = await GetQualifyingOfferByLoanNumber(item.LoanNumber);
 
                             if (loanOfferDetail != null && loanOfferDetail.Count > 0 && loanOfferDetail[0] != null)
                             {
