@@ -98,7 +98,16 @@ namespace GalneRio.Core.DAL.API
                             string content = await response.Content.ReadAsStringAsync();
                             if (response.IsSuccessStatusCode)
                             {
-                                return string.IsNullOrWhiteSpace(content) ? default(T) : JsonConvert.DeserializeObject<T>(content);
+                                //the request went through: a body that cannot be read is not sent again
+                                try
+                                {
+                                    return string.IsNullOrWhiteSpace(content) ? default(T) : JsonConvert.DeserializeObject<T>(content);
+                                }
+                                catch (Exception ex)
+                                {
+                                    Debug.WriteLine(string.Format("APIGateway {0} {1}: {2}", method, requestUri, ex.Message));
+                                    return default(T);
+                                }
                             }
 
                             Debug.WriteLine(string.Format("APIGateway {0} {1}: {2} {3}", method, requestUri, (int)response.StatusCode, content));
