@@ -79,7 +79,7 @@ namespace GalneRio.Tests
         }
 
         [Fact]
-        public void OneTimePayment_WithoutANickName_AboveTheMaximum_OutsideTheDates_OrASecondToday_IsRefused()
+        public void OneTimePayment_WithoutANickName_OrAChosenAccount_AboveTheMaximum_OutsideTheDates_OrASecondToday_IsRefused()
         {
             SignIn("jsmith", "Password1!");
             PayOneTimePage pay = OpenPayment();
@@ -91,6 +91,7 @@ namespace GalneRio.Tests
             Tap(pay, "No");
             Assert.True(nickName.Text == "" && !nickName.IsEnabled && !pay.FindByName<Switch>("swtSaveAccount").IsToggled);
             Tap(pay, "Saved Account");
+            Assert.Same(pay, Continue(pay));
             pay.FindByName<Picker>("PkrWallets").SelectedIndex = 0;
             var amount = pay.FindByName<Entry>("txtPaymentAmount");
             var date = pay.FindByName<DatePicker>("dtPicker");
@@ -100,7 +101,7 @@ namespace GalneRio.Tests
             amount.Text = "157985";
             date.Date = DateTime.Today.AddDays(31);
             Assert.Same(pay, Continue(pay));
-            Assert.Equal(new[] { "Please enter an Account NickName", "The payment cannot be more than $25,000.00.",
+            Assert.Equal(new[] { "Please enter an Account NickName", "There are no wallets. Please add one to proceed with quick pay.", "The payment cannot be more than $25,000.00.",
                                  "Please choose a payment date from " + DateTime.Today.ToString("MM/dd/yyyy") + " to " + DateTime.Today.AddDays(30).ToString("MM/dd/yyyy") + "." },
                          AlertMessages);
 

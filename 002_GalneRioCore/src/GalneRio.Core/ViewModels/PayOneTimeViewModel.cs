@@ -1380,7 +1380,7 @@ namespace GalneRio.Core.ViewModels
 
         private void ValidateWallet()
         {
-            if (string.IsNullOrEmpty(Wallet))
+            if (string.IsNullOrEmpty(Wallet) || WalletId == null)
             {
                 _ = ErrorHandler.DisplayAlert(new ErrorObject("Payment", Resources.TALDARENStringResource.WalletError, "OK", "Cancel"));
                 IsValid = false;
