@@ -335,7 +335,7 @@ namespace GalneRio.Core.ViewModels
                 if (DonationValue.Replace("$", "") != OldDonationValue)
                 {
                     OldDonationValue = DonationValue.Replace("$", "");
-                    decimal newDonation = Convert.ToDecimal(donationValue.Replace("$", "")); ;
+                    decimal newDonation = String.IsNullOrEmpty(OldDonationValue) ? decimal.Zero : Convert.ToDecimal(donationValue.Replace("$", "")); ;
                     decimal currentSubtotal = Convert.ToDecimal(PaymentSubTotal.Replace("$", ""));
                     decimal subTotal = decimal.Zero;
                     subTotal = newDonation + currentSubtotal;
@@ -1079,7 +1079,7 @@ namespace GalneRio.Core.ViewModels
 
                 }
                 validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
-                validatePaymentInfo.CCFDonation = Convert.ToDecimal(DonationValue.Replace("$", ""));
+                validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
 
 
@@ -1281,7 +1281,7 @@ namespace GalneRio.Core.ViewModels
 
             validatePaymentInfo.WalletId = this.WalletId;
             validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
-            validatePaymentInfo.CCFDonation = Convert.ToDecimal(DonationValue.Replace("$", ""));
+            validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
             return await paymentServices.ValidatePaymentInfo(validatePaymentInfo);
         }
