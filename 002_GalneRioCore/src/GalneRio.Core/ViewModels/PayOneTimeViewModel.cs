@@ -260,7 +260,7 @@ namespace GalneRio.Core.ViewModels
         public string AccountNickName { get { return accountNickName; } set { accountNickName = value; OnPropertyChanged("AccountNickName"); } }
 
         private int? walletId;
-        public int? WalletId { get { return walletId; } set { walletId = value; OnPropertyChanged("WalletId "); } }
+        public int? WalletId { get { return walletId; } set { walletId = value; OnPropertyChanged("WalletId"); } }
 
         private string feesAndCharges;
         public string FeesAndCharges { get { return feesAndCharges; } set { feesAndCharges = value; OnPropertyChanged("FeesAndCharges"); } }
@@ -432,7 +432,7 @@ namespace GalneRio.Core.ViewModels
         public string ConfirmBankAccountErrorMessage { get { return _confirmBankAccountErrorMessage; } set { if (_confirmBankAccountErrorMessage != value) { _confirmBankAccountErrorMessage = value; OnPropertyChanged("ConfirmBankAccountErrorMessage"); } } }
 
         private InitialPaymentDTO initialPaymentData;
-        public InitialPaymentDTO InitialPaymentData { get { return initialPaymentData; } set { initialPaymentDTO = value; OnPropertyChanged("InitialPaymentData"); } }
+        public InitialPaymentDTO InitialPaymentData { get { return initialPaymentData; } set { initialPaymentData = value; OnPropertyChanged("InitialPaymentData"); } }
 
         private List<string> donationAmounts;
         public List<string> DonationAmounts { get { return donationAmounts; } set { donationAmounts = value; OnPropertyChanged("DonationAmounts"); } }
