@@ -442,7 +442,7 @@ namespace GalneRio.Core.ViewModels
                 }
                 
             }
-            else if (res != null && !res.OK)
+            else if (res != null && (!res.OK || insertUserPayResultsDS == null))
             {
                 #region Close Popup in stack
                 if (PopupNavigation.Instance.PopupStack.Any())
@@ -453,8 +453,8 @@ namespace GalneRio.Core.ViewModels
                 await ErrorHandler.DisplayAlert(new ErrorObject(
                     "Payment", res.Message, "OK", "Cancel"));
 
-                #region if One Pay limit
-                if (res.Message.Contains("one transaction is allowed per day"))
+                #region if One Pay limit, or paid but the result could not be read: back to the loan
+                if (res.OK || res.Message.Contains("one transaction is allowed per day"))
                 {
                     #region Remove 
                     Navigation.RemovePage(App.Navigation.NavigationStack[App.Navigation.NavigationStack.Count - 1]);
