@@ -260,7 +260,7 @@ namespace GalneRio.Core.ViewModels
         public string AccountNickName { get { return accountNickName; } set { accountNickName = value; OnPropertyChanged("AccountNickName"); } }
 
         private int? walletId;
-        public int? WalletId { get { return walletId; } set { walletId = value; OnPropertyChanged("WalletId "); } }
+        public int? WalletId { get { return walletId; } set { walletId = value; OnPropertyChanged("WalletId"); } }
 
         private string feesAndCharges;
         public string FeesAndCharges { get { return feesAndCharges; } set { feesAndCharges = value; OnPropertyChanged("FeesAndCharges"); } }
@@ -335,7 +335,7 @@ namespace GalneRio.Core.ViewModels
                 if (DonationValue.Replace("$", "") != OldDonationValue)
                 {
                     OldDonationValue = DonationValue.Replace("$", "");
-                    decimal newDonation = Convert.ToDecimal(donationValue.Replace("$", "")); ;
+                    decimal newDonation = String.IsNullOrEmpty(OldDonationValue) ? decimal.Zero : Convert.ToDecimal(donationValue.Replace("$", "")); ;
                     decimal currentSubtotal = Convert.ToDecimal(PaymentSubTotal.Replace("$", ""));
                     decimal subTotal = decimal.Zero;
                     subTotal = newDonation + currentSubtotal;
@@ -432,7 +432,7 @@ namespace GalneRio.Core.ViewModels
         public string ConfirmBankAccountErrorMessage { get { return _confirmBankAccountErrorMessage; } set { if (_confirmBankAccountErrorMessage != value) { _confirmBankAccountErrorMessage = value; OnPropertyChanged("ConfirmBankAccountErrorMessage"); } } }
 
         private InitialPaymentDTO initialPaymentData;
-        public InitialPaymentDTO InitialPaymentData { get { return initialPaymentData; } set { initialPaymentDTO = value; OnPropertyChanged("InitialPaymentData"); } }
+        public InitialPaymentDTO InitialPaymentData { get { return initialPaymentData; } set { initialPaymentData = value; OnPropertyChanged("InitialPaymentData"); } }
 
         private List<string> donationAmounts;
         public List<string> DonationAmounts { get { return donationAmounts; } set { donationAmounts = value; OnPropertyChanged("DonationAmounts"); } }
@@ -1079,7 +1079,7 @@ namespace GalneRio.Core.ViewModels
 
                 }
                 validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
-                validatePaymentInfo.CCFDonation = Convert.ToDecimal(DonationValue.Replace("$", ""));
+                validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
 
 
@@ -1281,7 +1281,7 @@ namespace GalneRio.Core.ViewModels
 
             validatePaymentInfo.WalletId = this.WalletId;
             validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
-            validatePaymentInfo.CCFDonation = Convert.ToDecimal(DonationValue.Replace("$", ""));
+            validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
             return await paymentServices.ValidatePaymentInfo(validatePaymentInfo);
         }
@@ -1380,7 +1380,7 @@ namespace GalneRio.Core.ViewModels
 
         private void ValidateWallet()
         {
-            if (string.IsNullOrEmpty(Wallet))
+            if (string.IsNullOrEmpty(Wallet) || WalletId == null)
             {
                 _ = ErrorHandler.DisplayAlert(new ErrorObject("Payment", Resources.TALDARENStringResource.WalletError, "OK", "Cancel"));
                 IsValid = false;
