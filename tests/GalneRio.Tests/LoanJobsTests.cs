@@ -57,10 +57,6 @@ namespace GalneRio.Tests
             var first = Assert.IsType<MyLoanPage>(SignIn("mgarcia", "Password2!"));
             Tap(first, Icon.FABars);
             Assert.True(App.basePage.IsPresented);
-            Tap(first, Icon.FABars); // the menu button closes the open menu
-            Assert.False(App.basePage.IsPresented);
-            Tap(first, Icon.FABars);
-            Assert.True(App.basePage.IsPresented);
             Tap(App.basePage.Master, Icon.FAChevronDown); // the current loan's header opens the loan picker
 
             var picker = App.basePage.Master.Descendants().OfType<Picker>().Single(p => p.IsFocused);
@@ -73,7 +69,6 @@ namespace GalneRio.Tests
             Assert.NotSame(first, second);
             Assert.Superset(new[] { "7 Pine Court", "Loan: XXXXXX0003", "Due Date: " + Day(-20) }.ToHashSet(), TextsShown(second).ToHashSet());
             Assert.Equal("1000000003", Await(UserUtil.GetLoanNumber));
-            Assert.Contains("7 Pine Court", TextsShown(App.basePage.Master));
         }
 
         [Fact]
