@@ -19,8 +19,8 @@ namespace GalneRio.Droid
         public double calculateWidth(string text)
         {
             Rect bounds = new Rect();
-            TextView tv = new Android.Widget.TextView(Xamarin.Forms.Forms.Context);
-            Paint paint = tv.Paint;
+            TextView textView = new TextView(Forms.Context);
+            Paint paint = textView.Paint;
             paint.GetTextBounds(text, 0, text.Length, bounds); 
 
             int width = bounds.Width();

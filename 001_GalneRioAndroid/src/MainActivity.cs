@@ -35,8 +35,8 @@ namespace GalneRio.Droid
     {
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            AndroidEnvironment.UnhandledExceptionRaiser -= MainActivityException;
-            AndroidEnvironment.UnhandledExceptionRaiser += MainActivityException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= OnUnhandledException;
+            AndroidEnvironment.UnhandledExceptionRaiser += OnUnhandledException;
 
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
 
@@ -51,8 +51,8 @@ namespace GalneRio.Droid
 
             var configuration = new ConfigurationState();
 
-            SessionManager.Instance.SessionDuration = System.TimeSpan.FromMinutes(configuration.SessionTimeMins);
-            SessionManager.Instance.OnSessionExpired = new EventHandler(HandleSessionExpired);
+            SessionManager.Instance.SessionDuration = TimeSpan.FromMinutes(configuration.SessionTimeMins);
+            SessionManager.Instance.OnSessionExpired = HandleSessionExpired;
 
             Config.Init(this, savedInstanceState);
             ImageCircleRenderer.Init();
@@ -69,7 +69,7 @@ namespace GalneRio.Droid
             LoadApplication(new App());
         }
 
-        private void MainActivityException(object sender, RaiseThrowableEventArgs e)
+        private void OnUnhandledException(object sender, RaiseThrowableEventArgs e)
         {
             try
             {                
@@ -87,7 +87,7 @@ namespace GalneRio.Droid
             SessionManager.Instance.ExtendSession();
         }
 
-        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);

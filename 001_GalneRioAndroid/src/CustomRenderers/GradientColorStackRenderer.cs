@@ -35,12 +35,7 @@ namespace GalneRio.Droid.CustomRenderer
 
 		Canvas DrawOutline(Canvas canvas, int width, int height, float cornerRadius)
 		{
-			var paint = new Paint
-			{
-				AntiAlias = true,
-			};
-
-			using (paint)
+			using (var paint = new Paint { AntiAlias = true })
 			{
 				using (var path = new Android.Graphics.Path())
 				{
@@ -50,12 +45,12 @@ namespace GalneRio.Droid.CustomRenderer
 						{
 							using (var rect = new RectF(0, 0, width, height))
 							{
-								float topLeftCornerRadius = (Forms.Context).ToPixels(cornerRadius);
-								float bottomLeftCornerRadius = (Forms.Context).ToPixels(cornerRadius);
+								float radiusX = Forms.Context.ToPixels(cornerRadius);
+								float radiusY = Forms.Context.ToPixels(cornerRadius);
 
-								path.AddRoundRect(rect, topLeftCornerRadius, bottomLeftCornerRadius, direction);
+								path.AddRoundRect(rect, radiusX, radiusY, direction);
 
-								paint.StrokeWidth = (float)0;
+								paint.StrokeWidth = 0;
 								paint.SetStyle(style);
 
 								canvas.DrawPath(path, paint);
@@ -85,14 +80,14 @@ namespace GalneRio.Droid.CustomRenderer
 				StartColor = selectedElement.StartColor;
 				EndColor = selectedElement.EndColor;
 				GradientOrientation = selectedElement.GradientOrientation;
-				CornerRadius = (double)6;
+				CornerRadius = 6;
 
 				//Create a GradientDrawable. This will allow us to create a <shape type="rectangle">
 				var gradient = new GradientDrawable(GradientOrientation == "Vertical" ? GradientDrawable.Orientation.TopBottom : GradientDrawable.Orientation.LeftRight,
 							new[]
 						   {
-								StartColor.ToAndroid().ToArgb(), ///Start Color
-								EndColor.ToAndroid().ToArgb()    ///End Color/
+								StartColor.ToAndroid().ToArgb(), // start color
+								EndColor.ToAndroid().ToArgb()    // end color
 						   });
 				//Set the GradientDrawable as the background of this layout.
 				ViewCompat.SetBackground(this, gradient);

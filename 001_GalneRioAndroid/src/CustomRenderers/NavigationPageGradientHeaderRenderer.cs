@@ -33,8 +33,8 @@ namespace GalneRio.Droid.CustomRenderer
 								GradientDrawable.Orientation.RightLeft,
 								new[]
 							   {
-									(int)navpage.RightColor.ToAndroid(), ///Start Color
-									(int)navpage.LeftColor.ToAndroid()    ///End Color/
+									(int)navpage.RightColor.ToAndroid(), // start color
+									(int)navpage.LeftColor.ToAndroid()    // end color
 							   }));
 		}
 	}

@@ -23,20 +23,18 @@ namespace GalneRio.Droid.Renderer
 			var entry = (CustomEntryV2)Element;
 			if (Control != null)
 			{
-
-
 				if (entry != null)
 				{
 					SetReturnType(entry);
 
 					Control.EditorAction += (sender, args) =>
 						{
-							if (entry?.ReturnType != ReturnType.Next)
+							if (entry.ReturnType != ReturnType.Next)
 							{
-								entry?.Unfocus();
+								entry.Unfocus();
 							}
 
-							entry?.InvokeCompleted();
+							entry.InvokeCompleted();
 						};
 				}
 
