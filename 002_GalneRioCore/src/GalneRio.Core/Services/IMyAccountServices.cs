@@ -7,6 +7,6 @@ namespace GalneRio.Core.Services
     {
         Task<MyAccountDTO> GetMyAccount();
 
-        Task<bool> SaveyAccount(MyAccount myAccount);
+        Task<bool> SaveMyAccount(MyAccount myAccount);
     }
 }

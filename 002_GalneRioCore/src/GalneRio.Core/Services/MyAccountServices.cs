@@ -15,7 +15,7 @@ namespace GalneRio.Core.Services
             return await APIManager.GetAccountInfo();
         }
 
-        public async Task<bool> SaveyAccount(MyAccount myAccount)
+        public async Task<bool> SaveMyAccount(MyAccount myAccount)
         {
             APIResponse response = await APIManager.SaveMyAccount(myAccount);
             return response != null && (response.Status == null || response.Status.code == "200");

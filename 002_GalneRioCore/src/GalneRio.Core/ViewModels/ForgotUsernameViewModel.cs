@@ -152,7 +152,7 @@ namespace GalneRio.Core.ViewModels
             signInTapCommand = new Command(async () => await SignIn());
             continueTapCommand = new Command(async () => await ForgotUsernamePt2());
             cancelTapCommand = new Command(async () => await Cancel());
-            rbEmailTapCommand = new Command(Togglerb);
+            rbEmailTapCommand = new Command(ToggleRadioButtons);
             SecretQuestion1 = "Select";
             SecretQuestion2 = "Select";
 
@@ -417,9 +417,9 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        public void Togglerb()
+        public void ToggleRadioButtons()
         {
-            ShowTextlrb = !ShowEmailrb;
+            ShowTextrb = !ShowEmailrb;
         }
 
         bool showEmailrb;
@@ -432,11 +432,11 @@ namespace GalneRio.Core.ViewModels
                 OnPropertyChanged("ShowEmailrb");
             }
         }
-        public bool ShowTextlrb
+        public bool ShowTextrb
         {
             get { return showTextrb; }
             set { showTextrb = value;
-                OnPropertyChanged("ShowTextlrb");
+                OnPropertyChanged("ShowTextrb");
             }
         }
         #endregion

@@ -177,7 +177,7 @@ namespace GalneRio.Core.ViewModels
                 MailingState = loanSummary.MailingState;
                 MailingZipCode = loanSummary.MailingZipCode;
                 FullAddress = FormatPropertyAddress();
-                FullMailingAddress = FormatMailingyAddress();
+                FullMailingAddress = FormatMailingAddress();
                 HomePhone = loanSummary.HomePhone;
                 WorkPhone = loanSummary.WorkPhone;
                 CellPhone = loanSummary.CellPhone;
@@ -213,7 +213,7 @@ namespace GalneRio.Core.ViewModels
 
             return fullAddress;
         }
-        string FormatMailingyAddress()
+        string FormatMailingAddress()
         {
             string fullAddress = string.Empty;
 

@@ -772,7 +772,7 @@ namespace GalneRio.Core.ViewModels
         {
             if (!IsDroidFingerPrintToggled)
             {
-                UpdatateProfileDroid(0);
+                UpdateProfileDroid(0);
                 return;
             }
 
@@ -787,7 +787,7 @@ namespace GalneRio.Core.ViewModels
 
             if (AuthResult)         // Finger print matches or there is no fingerprint set up on device
             {
-                UpdatateProfileDroid(1);
+                UpdateProfileDroid(1);
                 var Authenticate = await this.Authenticate(BiometricTypes.DroidFingerPrint, UName, Pwd);
 
                 if (Authenticate == 1)
@@ -962,7 +962,7 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        public async Task<int> UpdatateProfile(int FaceIDAuthenticate)
+        public async Task<int> UpdateProfile(int FaceIDAuthenticate)
         {
             UserProfileLD userProfileLD = new UserProfileLD();
             userProfileLD.UserID = 1;
@@ -971,7 +971,7 @@ namespace GalneRio.Core.ViewModels
             return await localDataManager.PopulateUserProfileLD(userProfileLD);
         }
 
-        public async void UpdatateProfileDroid(int DroidFingerPrint)
+        public async void UpdateProfileDroid(int DroidFingerPrint)
         {
             UserProfileLD userProfileLD = new UserProfileLD();
             userProfileLD.UserID = 1;
@@ -1002,7 +1002,7 @@ namespace GalneRio.Core.ViewModels
 
         private async Task DeclineTermsIOS()
         {
-            var RecCount = await UpdatateProfile(0);
+            var RecCount = await UpdateProfile(0);
             Device.BeginInvokeOnMainThread(async () =>
             {
                 string FaceOrTouch = (authenticationLogic.IsTouchID() ? "Touch ID" : "Face ID");

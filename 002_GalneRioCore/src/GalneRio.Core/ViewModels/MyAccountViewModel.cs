@@ -446,7 +446,7 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        public bool IsPasswwordExpanded
+        public bool IsPasswordExpanded
         {
             get
             {
@@ -456,7 +456,7 @@ namespace GalneRio.Core.ViewModels
             {
                 isPasswordExpanded = value;
 
-                OnPropertyChanged(nameof(IsPasswwordExpanded));
+                OnPropertyChanged(nameof(IsPasswordExpanded));
             }
         }
 
@@ -629,7 +629,7 @@ namespace GalneRio.Core.ViewModels
             BdrColor = Color.Transparent;
             SecurityAnswer1Enabled = false;
             EditEnabled = false;
-            IsPasswwordExpanded = false;
+            IsPasswordExpanded = false;
             IsEmailExpanded = false;
             ChevronUp = false;
             ChevronDown = !ChevronUp;
@@ -744,10 +744,10 @@ namespace GalneRio.Core.ViewModels
 
             try
             {
-                if (IsPasswwordExpanded)
+                if (IsPasswordExpanded)
                 {
                     if (ValidatePwd())
-                        result = await UpdatePassowrd();
+                        result = await UpdatePassword();
                 }
 
                 if (FaceIDVisible)
@@ -767,24 +767,24 @@ namespace GalneRio.Core.ViewModels
 
         void ExpandPassword()
         {
-            IsPasswwordExpanded = !IsPasswwordExpanded;
+            IsPasswordExpanded = !IsPasswordExpanded;
             IsEmailExpanded = false;
             ChevronUpEmail = false;
             ChevronDownEmail = true;
-            ChevronUp = IsPasswwordExpanded;
-            ChevronDown = !IsPasswwordExpanded;
-            SaveEnabled = (IsPasswwordExpanded || FaceIDVisible);
+            ChevronUp = IsPasswordExpanded;
+            ChevronDown = !IsPasswordExpanded;
+            SaveEnabled = (IsPasswordExpanded || FaceIDVisible);
         }
 
         void ExpandEmail()
         {
             IsEmailExpanded = !IsEmailExpanded;
-            IsPasswwordExpanded = false;
+            IsPasswordExpanded = false;
             ChevronUpEmail = IsEmailExpanded;
             ChevronDownEmail = !IsEmailExpanded;
             ChevronUp = false;
             ChevronDown = true;
-            SaveEnabled = (IsPasswwordExpanded || FaceIDVisible);
+            SaveEnabled = (IsPasswordExpanded || FaceIDVisible);
         }
 
         async Task<bool> UpdateFaceIDTouchID()
@@ -805,7 +805,7 @@ namespace GalneRio.Core.ViewModels
             return result = true;
         }
 
-        async Task<bool> UpdatePassowrd()
+        async Task<bool> UpdatePassword()
         {
             bool result = false;
 

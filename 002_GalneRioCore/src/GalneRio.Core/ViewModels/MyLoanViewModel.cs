@@ -30,7 +30,7 @@ namespace GalneRio.Core.ViewModels
         private List<LoanDataLD> LoanDataLOCAL;
         private string _loanNumber;
         private LocalDataManager localDataManager;
-        private TALDARENLocalDB taldaRenLocalDB;
+        private TALDARENLocalDB taldarenLocalDB;
 
         private LoanOfferDetailLD loanOfferDetailLocalData;
         public LoanOfferDetailLD LoanOfferDetailLocalData
@@ -264,7 +264,7 @@ namespace GalneRio.Core.ViewModels
                 (loannumber) => { return canLoadQuickPay; });
 
                 localDataManager = new LocalDataManager();
-                taldaRenLocalDB = new TALDARENLocalDB();
+                taldarenLocalDB = new TALDARENLocalDB();
                 Task.Run(async () =>
                 {
                     LoanDataLOCAL = await localDataManager.GetAllLoanData();

@@ -266,10 +266,10 @@ namespace GalneRio.Core.ViewModels
         {
             get { return interestTapCommand; }
         }
-        ICommand notIinterestTapCommand;
+        ICommand notInterestedTapCommand;
         public ICommand NotInterestedTapCommand
         {
-            get { return notIinterestTapCommand; }
+            get { return notInterestedTapCommand; }
         }
 
         string token = string.Empty;
@@ -295,7 +295,7 @@ namespace GalneRio.Core.ViewModels
                 });
 
             interestTapCommand = new Command(Interested);
-            notIinterestTapCommand = new Command(NotInterested);
+            notInterestedTapCommand = new Command(NotInterested);
             termsandConditionsTapCommand = new Command(async () => await TermsandConditions());
             headerTapCommand = new Command(HeaderTapped);
 

@@ -556,7 +556,7 @@ namespace GalneRio.Core.ViewModels
 
         #endregion
 
-        #region Constructior
+        #region Constructor
 
 
         public PayOneTimeViewModel(IPaymentServices services)
@@ -574,7 +574,7 @@ namespace GalneRio.Core.ViewModels
 
             tapclose = new Command(() => { ClosePage(); });
             tapcontinue = new Command(() => { Continue(); });
-            chkCheckingCommand = new Command(() => { CheckingrCheckedChanged(); });
+            chkCheckingCommand = new Command(() => { CheckingCheckedChanged(); });
             chkSavingsCommand = new Command(() => { SavingsCheckedChanged(); });
             newWalletCheckedCommand = new Command(() => { UseNewWallet(); });
             existingRoutingCheckedCommand = new Command(() => { UseExistingWallet(); });
@@ -593,7 +593,7 @@ namespace GalneRio.Core.ViewModels
 
         #region ## Methods ##
 
-        public async Task LoanInitialPaymentInfo()
+        public async Task LoadInitialPaymentInfo()
         {
 
             try
@@ -632,9 +632,9 @@ namespace GalneRio.Core.ViewModels
                     this.NewWalletChecked = false;
                     this.ShowExistingWallet = true;
                 }
-                UserUtil.WriteLog("PayOneTimeViewModel.LoanInitialPaymentInfo() Before GetInitialPaymentInfo", LogLevel.Information, "LoanNumber: " + LoanNumber);
+                UserUtil.WriteLog("PayOneTimeViewModel.LoadInitialPaymentInfo() Before GetInitialPaymentInfo", LogLevel.Information, "LoanNumber: " + LoanNumber);
                 initialPaymentDTO = await _services.GetInitialPaymentInfo(LoanNumber);
-                UserUtil.WriteLog("PayOneTimeViewModel.LoanInitialPaymentInfo() After GetInitialPaymentInfo", LogLevel.Information, "LoanNumber: " + LoanNumber);
+                UserUtil.WriteLog("PayOneTimeViewModel.LoadInitialPaymentInfo() After GetInitialPaymentInfo", LogLevel.Information, "LoanNumber: " + LoanNumber);
 
                 if (initialPaymentDTO == null)
                 {
@@ -723,7 +723,7 @@ namespace GalneRio.Core.ViewModels
 
                 if (validatePaymentResponse == null)
                 {
-                    UserUtil.WriteLog("PayOneTimeViewModel.LoanInitialPaymentInfo()", LogLevel.Critical, "validatePaymentResponse==null");
+                    UserUtil.WriteLog("PayOneTimeViewModel.LoadInitialPaymentInfo()", LogLevel.Critical, "validatePaymentResponse==null");
                     ShowHideSpinner(false, "Loading Payment Data...");
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -787,7 +787,7 @@ namespace GalneRio.Core.ViewModels
             }
             catch (Exception ex)
             {
-                UserUtil.WriteLog("PayOneTimeViewModel.LoanInitialPaymentInfo()", LogLevel.Critical, "Exception: " + ex.Message + ", StackTrace: " + ex.StackTrace);
+                UserUtil.WriteLog("PayOneTimeViewModel.LoadInitialPaymentInfo()", LogLevel.Critical, "Exception: " + ex.Message + ", StackTrace: " + ex.StackTrace);
                 ShowHideSpinner(false, "Loading Payment Data...");
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -897,9 +897,9 @@ namespace GalneRio.Core.ViewModels
         }
 
         /// <summary>
-        /// CheckingrCheckedChanged
+        /// CheckingCheckedChanged
         /// </summary>
-        public void CheckingrCheckedChanged()
+        public void CheckingCheckedChanged()
         {
             if (checkingChecked == false)
             {
@@ -1137,30 +1137,30 @@ namespace GalneRio.Core.ViewModels
                 CurrentPage = "PayVerificationPage";
 
 
-                InsertUserPaymentDTO inserUserPaymentDTO = new InsertUserPaymentDTO();
+                InsertUserPaymentDTO insertUserPaymentDTO = new InsertUserPaymentDTO();
 
-                inserUserPaymentDTO.BankAccountType = this.checkingChecked == true ? "CHECKING" : "SAVINGS";
-                inserUserPaymentDTO.LoanNumber = this.LoanNumber.ToString();
-                inserUserPaymentDTO.PaymentTotal = validateData.TotalAmountToBeWithdrawn;
-                inserUserPaymentDTO.PaymentAmount = validateData.PaymentAmount;
-                inserUserPaymentDTO.PaymentSubTotal = validateData.TotalPaymentAmount;
-                inserUserPaymentDTO.PaymentAdditionalPrincipal = validateData.AdditionalPrincipal;
-                inserUserPaymentDTO.PaymentAdditionalEscrow = validateData.AdditionalEscrow;
-                inserUserPaymentDTO.BankRoutingNumber = validatePaymentInfo.BankRoutingNumber;
-                inserUserPaymentDTO.BankAccountNumber = validatePaymentInfo.BankAccountNumber;
-                inserUserPaymentDTO.ScheduledPaymentDate = ScheduledPaymentDate;
-                inserUserPaymentDTO.WalletId = validatePaymentInfo.WalletId;
-                inserUserPaymentDTO.AccountNickName = validateData.AccountNickName;
-                inserUserPaymentDTO.EmailAddress = validateData.Email;
-                inserUserPaymentDTO.HasAuthorizedDebit = true;
-                inserUserPaymentDTO.UserId = string.Empty;
-                inserUserPaymentDTO.CreatedBy = string.Empty;
-                inserUserPaymentDTO.DebitName = PayerName;
-                inserUserPaymentDTO.ProfileModifiedDateTicks = ProfileModifiedDateTicks;
-                inserUserPaymentDTO.SavePaymentForQuickPay = this.SaveQuickPay;
-                inserUserPaymentDTO.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
-                inserUserPaymentDTO.PaymentDonation = validateData.CCFDonation;
-                inserUserPaymentDTO.TotalAmountToBeWithdrawn = validateData.TotalAmountToBeWithdrawn;
+                insertUserPaymentDTO.BankAccountType = this.checkingChecked == true ? "CHECKING" : "SAVINGS";
+                insertUserPaymentDTO.LoanNumber = this.LoanNumber.ToString();
+                insertUserPaymentDTO.PaymentTotal = validateData.TotalAmountToBeWithdrawn;
+                insertUserPaymentDTO.PaymentAmount = validateData.PaymentAmount;
+                insertUserPaymentDTO.PaymentSubTotal = validateData.TotalPaymentAmount;
+                insertUserPaymentDTO.PaymentAdditionalPrincipal = validateData.AdditionalPrincipal;
+                insertUserPaymentDTO.PaymentAdditionalEscrow = validateData.AdditionalEscrow;
+                insertUserPaymentDTO.BankRoutingNumber = validatePaymentInfo.BankRoutingNumber;
+                insertUserPaymentDTO.BankAccountNumber = validatePaymentInfo.BankAccountNumber;
+                insertUserPaymentDTO.ScheduledPaymentDate = ScheduledPaymentDate;
+                insertUserPaymentDTO.WalletId = validatePaymentInfo.WalletId;
+                insertUserPaymentDTO.AccountNickName = validateData.AccountNickName;
+                insertUserPaymentDTO.EmailAddress = validateData.Email;
+                insertUserPaymentDTO.HasAuthorizedDebit = true;
+                insertUserPaymentDTO.UserId = string.Empty;
+                insertUserPaymentDTO.CreatedBy = string.Empty;
+                insertUserPaymentDTO.DebitName = PayerName;
+                insertUserPaymentDTO.ProfileModifiedDateTicks = ProfileModifiedDateTicks;
+                insertUserPaymentDTO.SavePaymentForQuickPay = this.SaveQuickPay;
+                insertUserPaymentDTO.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+                insertUserPaymentDTO.PaymentDonation = validateData.CCFDonation;
+                insertUserPaymentDTO.TotalAmountToBeWithdrawn = validateData.TotalAmountToBeWithdrawn;
                 this.PayOneTimeEnabled = true;
                 PaymentInfoDTO paymentInfoDTO = new PaymentInfoDTO();
                 paymentInfoDTO.ConvenienceFee = validateData.ConvenienceFee;
@@ -1173,7 +1173,7 @@ namespace GalneRio.Core.ViewModels
 
 
 
-                await App.Navigation.PushAsync(new Views.PayVerificationPage(inserUserPaymentDTO, paymentInfoDTO), false);
+                await App.Navigation.PushAsync(new Views.PayVerificationPage(insertUserPaymentDTO, paymentInfoDTO), false);
 
                 this.PayOneTimeEnabled = true;
                 this.ShowProcessing = false;

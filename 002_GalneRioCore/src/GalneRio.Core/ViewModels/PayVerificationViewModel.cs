@@ -308,7 +308,7 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        public ICommand ToggledAgreeCommand1
+        public ICommand ToggleAgreeCommand
         {
             get
             {

@@ -34,7 +34,7 @@ namespace GalneRio.Core.ViewModels
         {
             _services = services;
         }
-        public async Task LoanHistoryData()
+        public async Task LoadHistoryData()
         {
             ShowHideSpinner(true, "Loading History Payment Data...");
             try

@@ -18,7 +18,7 @@ namespace GalneRio.Core.ViewModels
         private string _loanNumber;
         private System.Collections.Generic.List<LoanDataLD> LoanDataLOCAL;
         private LocalDataManager localDataManager;
-        private TALDARENLocalDB taldaRenLocalDB;
+        private TALDARENLocalDB taldarenLocalDB;
         private string _confirmationNumber;
         private LoanOfferDetailLD loanOfferDetailLocalData;
         private bool actLoadingVisible;

@@ -212,8 +212,8 @@ namespace GalneRio.Core.Controls
             Entry.Unfocused += Entry_Unfocused; 
             if (ShowCancelButton)
             {
-                var tapGestureReocgnizer = new TapGestureRecognizer();
-                tapGestureReocgnizer.Command = new Command(() =>
+                var tapGestureRecognizer = new TapGestureRecognizer();
+                tapGestureRecognizer.Command = new Command(() =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -221,7 +221,7 @@ namespace GalneRio.Core.Controls
                         _Entry.Focus();
                     });
                 });
-                this._Cancel.GestureRecognizers.Add(tapGestureReocgnizer);
+                this._Cancel.GestureRecognizers.Add(tapGestureRecognizer);
             }
             SetPositions();
         }

@@ -279,14 +279,14 @@ namespace GalneRio.Core.DAL.API
         /// issue a POST InsertUserPayment request and return an InsertUserPaymentResult
         /// </summary>
         /// <returns></returns>
-        public static async Task<InsertUserPaymentResult> InsertUserPayment(InsertUserPaymentDTO insertUserPaymentDTOr)
+        public static async Task<InsertUserPaymentResult> InsertUserPayment(InsertUserPaymentDTO insertUserPaymentDTO)
         {
             InsertUserPaymentResult insertUserPaymentResponse = new InsertUserPaymentResult();
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.InsertUserPayment, apiconfig.TimeOut.secs);
             try
             {
                 requestParameters.headerParameters = GetHeaderParameters(bearerAuthentication: true);
-                JObject data = JObject.Parse(JsonConvert.SerializeObject(insertUserPaymentDTOr, Newtonsoft.Json.Formatting.Indented));
+                JObject data = JObject.Parse(JsonConvert.SerializeObject(insertUserPaymentDTO, Newtonsoft.Json.Formatting.Indented));
                 requestParameters.bodyParameters = new StringContent(data.ToString(), Encoding.UTF8, "application/json");
                 requestParameters.bodyParameters = data;
                 insertUserPaymentResponse = await HttpPost<InsertUserPaymentResult>(requestParameters);

@@ -38,7 +38,7 @@ namespace GalneRio.DAL.LOCAL
         /// <returns>Result of the database operation.</returns>
         public async Task<int> PopulateLoansLD(LoanDataLD loanDataLD)
         {
-            #region Setup SQLLite Fields
+            #region Setup SQLite Fields
             loanDataLD.TimeToLive = DEFAULT_TIME_TO_LIVE;
             loanDataLD.Sync = 0;
             loanDataLD.CreatedDate = DateTime.Now;
@@ -61,7 +61,7 @@ namespace GalneRio.DAL.LOCAL
         /// <returns>Result of the database operation.</returns>
         public async Task<int> PopulateLoanOfferDetailLD(LoanOfferDetailLD loanOfferDetailLD)
         {
-            #region Setup SQLLite Fields
+            #region Setup SQLite Fields
             loanOfferDetailLD.TimeToLive = DEFAULT_TIME_TO_LIVE;
             loanOfferDetailLD.Sync = 0;
             loanOfferDetailLD.CreatedDate = DateTime.Now;
@@ -84,7 +84,7 @@ namespace GalneRio.DAL.LOCAL
         /// <returns>Result of the database operation.</returns>
         public async Task<int> PopulatePaymentDataLD(PaymentDataLD paymentDataLD)
         {
-            #region Setup SQLLite Fields
+            #region Setup SQLite Fields
             paymentDataLD.TimeToLive = DEFAULT_TIME_TO_LIVE;
             paymentDataLD.Sync = 0;
             paymentDataLD.CreatedDate = DateTime.Now;

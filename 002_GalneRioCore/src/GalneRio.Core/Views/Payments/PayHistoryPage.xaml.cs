@@ -38,7 +38,7 @@ namespace GalneRio.Core.Views
                 PaymentHistoryViewModel vm = BindingContext as PaymentHistoryViewModel;
 
                 UIHelper.UpdateBackgroundColor();
-                await vm.LoanHistoryData();
+                await vm.LoadHistoryData();
 
                 if (vm.PaymentHistoryData != null)
                 {

@@ -62,7 +62,7 @@ namespace GalneRio.Core.Views {
 
         }
         private async Task LoadInitialPaymentInfo() {
-            await (this.BindingContext as PayOneTimeViewModel).LoanInitialPaymentInfo();
+            await (this.BindingContext as PayOneTimeViewModel).LoadInitialPaymentInfo();
         }
 
         protected override void OnAppearing()
