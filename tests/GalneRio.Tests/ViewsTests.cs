@@ -142,19 +142,19 @@ namespace GalneRio.Tests
             Assert.True(verifyVm.SwtAgree);
             Assert.Same(verifyVm.TapcontinuePayment, Named<Button>(verify, "btnContinue").Command);
 
-            // Payment confirmation: the constructor fills VMLocator.PaymentConfirmationVM; the CCF rows bind its TORRILOR fields
+            // Payment confirmation: the constructor fills VMLocator.PaymentConfirmationVM; the CCF rows bind its CCF fields
             var confirmation = new PayConfirmationPage(
                 new InsertUserPayResults { ConfirmationNumber = "C-778", PaymentDonation = 5m, PaymentTotal = 1015m, BankAccountType = "SAVINGS" },
                 "Jane Doe",
                 new PaymentInfoDTO { FirstName = "Jane", TotalAppliedToLoan = 1000m });
             var confirmationVm = Assert.IsType<PayConfirmationViewModel>(confirmation.BindingContext);
             Assert.Equal("C-778", confirmationVm.ConfirmationNumber);
-            Assert.True(confirmationVm.IsTORRILORVisible);
+            Assert.True(confirmationVm.IsCCFVisible);
             Assert.Equal("Savings", confirmationVm.BankAccountType);
             var labels = Tree(confirmation).OfType<Label>().Select(l => l.Text).ToList();
             Assert.Contains("C-778", labels);
             Assert.Contains("Jane Doe", labels);
-            Assert.Contains(confirmationVm.TORRILORDonationAmount, labels);
+            Assert.Contains(confirmationVm.CCFDonationAmount, labels);
 
             // Headers and results
             var modalHeader = new ModalHeader { Title = "Search Results" };
@@ -340,7 +340,7 @@ namespace GalneRio.Tests
             Assert.Equal(Color.Black, new BoolToColorConverter().Convert(true, typeof(Color), null, CultureInfo.InvariantCulture));
             Assert.Equal(Color.LightGray, new BoolToColorConverter().Convert(false, typeof(Color), null, CultureInfo.InvariantCulture));
 
-            var date = DataStringConverter.ToDateFormatString2;
+            var date = DataStringConverter.ToDateFormatString;
             Assert.Equal("03/05/2024", date.Convert(new DateTime(2024, 3, 5), typeof(string), null, CultureInfo.InvariantCulture));
             Assert.Equal("03/05/2024", date.Convert("2024-03-05", typeof(string), null, CultureInfo.InvariantCulture));
             Assert.Equal(string.Empty, date.Convert(null, typeof(string), null, CultureInfo.InvariantCulture));

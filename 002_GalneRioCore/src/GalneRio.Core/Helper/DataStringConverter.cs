@@ -12,7 +12,7 @@ namespace GalneRio.Core.Helper
         /// <summary>
         /// A date (DateTime or text) as MM/dd/yyyy
         /// </summary>
-        public static readonly IValueConverter ToDateFormatString2 = new DataStringConverter(ToDateString);
+        public static readonly IValueConverter ToDateFormatString = new DataStringConverter(ToDateString);
 
         /// <summary>
         /// An amount (number or text) as currency, e.g. $1,234.50

@@ -736,7 +736,7 @@ namespace GalneRio.Core.ViewModels
                 lnOfferDetailLD = JsonConvert.DeserializeObject<LnOfferDetailLD>(LoanOfferDetailLdJson);
             }
 
-            GetHeaderText(MarketingLoanTemplateTypeId);
+            SetHeaderText(MarketingLoanTemplateTypeId);
 
             if (LnOfferDetailLD != null)
             {
@@ -797,10 +797,10 @@ namespace GalneRio.Core.ViewModels
         /// Set the header and advertisement header text
         /// </summary>
         /// <param name="MarketingLoanTemplateTypeId"></param>
-        public void GetHeaderText(int MarketingLoanTemplateTypeId)
+        public void SetHeaderText(int MarketingLoanTemplateTypeId)
         {
 
-            decimal mutipledByNumber1 = 12;
+            decimal monthsPerYear = 12;
 
             var headerText = string.Empty;
             var headerText2 = string.Empty;
@@ -808,14 +808,14 @@ namespace GalneRio.Core.ViewModels
             switch (MarketingLoanTemplateTypeId)
             {
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Save_Money:
-                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * monthsPerYear);
                     headerText2 = "by lowering your interest rate and monthly payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Cash_Available:
                     headerText = "<b>Access to cash in your home!<sup>*</sup></b>";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Consolidation:
-                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * monthsPerYear);
                     headerText2 = "by lowering your interest rate and monthly payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Save:
@@ -828,11 +828,11 @@ namespace GalneRio.Core.ViewModels
                     headerText = "FREE loan analysis and consultation!";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.VA_Streamline:
-                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("<b>SAVE {0:C} per year<sup>#</sup></b>", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("<b>SAVE {0:C} per year<sup>#</sup></b>", LnOfferDetailLD.MonthlySavings * monthsPerYear);
                     headerText2 = "Refinance to a Conventional Loan & eliminate Mortgage Insurance Premiums";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.FHA_Streamline:
-                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * mutipledByNumber1);
+                    headerText = LnOfferDetailLD?.MonthlySavings == null ? string.Empty : string.Format("SAVE {0:C} per year", LnOfferDetailLD.MonthlySavings * monthsPerYear);
                     headerText2 = "by stopping Mortgage Insurance Premiums payment";
                     break;
                 case (int)Enumerator.MarketingLoanTemplateType.Refinance_Cash_Available_Hand:

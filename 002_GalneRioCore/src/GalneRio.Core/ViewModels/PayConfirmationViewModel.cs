@@ -169,25 +169,25 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private string torriLorDonationAmount;
-        public string TORRILORDonationAmount
+        private string ccfDonationAmount;
+        public string CCFDonationAmount
         {
-            get { return torriLorDonationAmount; }
+            get { return ccfDonationAmount; }
             set
             {
-                torriLorDonationAmount = value;
-                OnPropertyChanged(nameof(TORRILORDonationAmount));
+                ccfDonationAmount = value;
+                OnPropertyChanged(nameof(CCFDonationAmount));
             }
         }
 
-        private bool isTORRILORVisible;
-        public bool IsTORRILORVisible
+        private bool isCCFVisible;
+        public bool IsCCFVisible
         {
-            get { return isTORRILORVisible; }
+            get { return isCCFVisible; }
             set
             {
-                isTORRILORVisible = value;
-                OnPropertyChanged(nameof(IsTORRILORVisible));
+                isCCFVisible = value;
+                OnPropertyChanged(nameof(IsCCFVisible));
             }
         }
         private string payerName;

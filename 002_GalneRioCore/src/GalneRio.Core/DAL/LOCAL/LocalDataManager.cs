@@ -182,14 +182,13 @@ namespace GalneRio.DAL.LOCAL
         /// <summary>
         ///     Find the values of none or many entries whose key contains the given key.
         /// </summary>
-        /// <param name="Dict"></param>
-        /// <param name="FindKey"></param>
-        public static string[] LookUpPeerIpMany(Dictionary<string, object> Dict, string FindKey)
+        /// <param name="dictionary"></param>
+        /// <param name="keyPart"></param>
+        public static string[] FindValuesWhereKeyContains(Dictionary<string, object> dictionary, string keyPart)
         {
             try
             {
-                var thisList = Dict.Where(q => q.Key.Contains(FindKey)).Select(q => q.Value.ToString()).ToArray();
-                return thisList;
+                return dictionary.Where(q => q.Key.Contains(keyPart)).Select(q => q.Value.ToString()).ToArray();
             }
             catch (Exception err)
             {

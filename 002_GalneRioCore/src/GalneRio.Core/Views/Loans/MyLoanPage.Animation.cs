@@ -10,10 +10,8 @@ namespace GalneRio.Core.Views
 {
     public partial class MyLoanPage : ContentPage
     {
-        private async void yo()
+        private async void ToggleCampaignDetails()
         {
-            var x = BindingContext;
-
             if (!CampaignDetails.IsVisible)
             {
                 CampaignDetails.IsVisible = true;
@@ -30,7 +28,7 @@ namespace GalneRio.Core.Views
         {
             try
             {
-                Device.BeginInvokeOnMainThread(yo);
+                Device.BeginInvokeOnMainThread(ToggleCampaignDetails);
             }
             catch (Exception ex)
             {

@@ -34,8 +34,8 @@ namespace GalneRio.Core.Views
             pagedata.TotalAppliedToLoan = paymentInfoDTO.TotalAppliedToLoan.ToString("C");
             pagedata.ConvenienceFee = insertUserPayResults.ConvenienceFeeAmount.ToString("C");
             pagedata.ScheduledPaymentDate = insertUserPayResults.ScheduledPaymentDate.ToString("MM/dd/yy");
-            pagedata.IsTORRILORVisible = insertUserPayResults.PaymentDonation > 0;
-            pagedata.TORRILORDonationAmount = insertUserPayResults.PaymentDonation.ToString("C");
+            pagedata.IsCCFVisible = insertUserPayResults.PaymentDonation > 0;
+            pagedata.CCFDonationAmount = insertUserPayResults.PaymentDonation.ToString("C");
             pagedata.TotalAmountToBeWithdrawn = insertUserPayResults.PaymentTotal.ToString("C");
             pagedata.BankRoutingNumber = insertUserPayResults.BankRoutingNumber;
             pagedata.BankAccountNumber = insertUserPayResults.BankAccountNumber;
@@ -121,12 +121,12 @@ namespace GalneRio.Core.Views
             content.Children.Add(payInfoDivider);
 
             var ccfStack = new StackLayout();
-            ccfStack.SetBinding(IsVisibleProperty, "IsTORRILORVisible");
+            ccfStack.SetBinding(IsVisibleProperty, "IsCCFVisible");
             CCFInfo = CreateDetailGrid(8, GridLength.Star, GridLength.Star);
             CCFInfo.Children.Add(CreateCaption(0, 0, "Total Payment Amount"));
             CCFInfo.Children.Add(CreateValue(0, 1, "TotalPaymentAmount"));
             CCFInfo.Children.Add(CreateCaption(1, 0, "CCF Donation"));
-            CCFInfo.Children.Add(CreateValue(1, 1, "TORRILORDonationAmount"));
+            CCFInfo.Children.Add(CreateValue(1, 1, "CCFDonationAmount"));
             ccfStack.Children.Add(CCFInfo);
             var ccfDivider = CreateDivider(1);
             ccfDivider.Opacity = 0.4;

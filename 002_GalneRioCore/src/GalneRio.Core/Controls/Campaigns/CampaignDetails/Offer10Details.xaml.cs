@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer10Details : ContentView
     {
 
-        public Offer10Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer10Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer11Details : ContentView
     {
 
-        public Offer11Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer11Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer2Details : ContentView
     {
 
-        public Offer2Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer2Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer3Details : ContentView
     {
 
-        public Offer3Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer3Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

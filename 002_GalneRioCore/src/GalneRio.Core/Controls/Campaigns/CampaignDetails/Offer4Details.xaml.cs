@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer4Details : ContentView
     {
 
-        public Offer4Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer4Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

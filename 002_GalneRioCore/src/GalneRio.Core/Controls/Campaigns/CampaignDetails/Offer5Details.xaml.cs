@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Offer5Details : ContentView
     {
-        public Offer5Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer5Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

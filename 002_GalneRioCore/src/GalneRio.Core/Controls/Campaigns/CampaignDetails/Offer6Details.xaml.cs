@@ -9,11 +9,11 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Offer6Details : ContentView
     {
-        public Offer6Details (LoanOfferDetailLD myLoanViewModel)
+        public Offer6Details (LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
 
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

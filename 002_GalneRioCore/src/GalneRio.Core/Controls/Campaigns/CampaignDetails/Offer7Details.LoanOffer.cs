@@ -7,10 +7,10 @@ namespace GalneRio.Core.Controls
 {
     public partial class Offer7Details : ContentView
     {
-        public Offer7Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer7Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
 
         }
        

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class Offer8Details : ContentView
     {
 
-        public Offer8Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer8Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -8,10 +8,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Offer9Details : ContentView
     {
-        public Offer9Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer9Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as ViewModels.CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as ViewModels.CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -8,10 +8,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OfferView10Header : ContentView
     {
-        public OfferView10Header(LoanOfferDetailLD myLoanViewModel)
+        public OfferView10Header(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent ();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -8,10 +8,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OfferView11Header : ContentView
     {
-        public OfferView11Header(LoanOfferDetailLD myLoanViewModel)
+        public OfferView11Header(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -10,13 +10,13 @@ namespace GalneRio.Core.Controls
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class OfferView2Header : ContentView
 	{
-		public OfferView2Header(LoanOfferDetailLD myLoanViewModel)
+		public OfferView2Header(LoanOfferDetailLD loanOfferDetail)
 		{
 			InitializeComponent();
 
 			var model = (this.BindingContext as CampaignViewModel);
 
-			model.PopulateData(myLoanViewModel);
+			model.PopulateData(loanOfferDetail);
 		}
 	}
 }

@@ -8,10 +8,10 @@ namespace GalneRio.Core.Controls
     public partial class OfferView3Header : Xamarin.Forms.ContentView
     {
 
-        public OfferView3Header(LoanOfferDetailLD myLoanViewModel)
+        public OfferView3Header(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -8,10 +8,10 @@ namespace GalneRio.Core.Controls
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class OfferView4Header : ContentView
 	{
-		public OfferView4Header(LoanOfferDetailLD myLoanViewModel)
+		public OfferView4Header(LoanOfferDetailLD loanOfferDetail)
 		{
 			InitializeComponent();
-			(BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+			(BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
 		}
 	}
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     public partial class OfferView5Header : ContentView
     {
 
-        public OfferView5Header(GalneRio.LocalData.LoanOfferDetailLD myLoanViewModel)
+        public OfferView5Header(GalneRio.LocalData.LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OfferView6Header : ContentView
 	{
-		public OfferView6Header(LoanOfferDetailLD myLoanViewModel)
+		public OfferView6Header(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent ();
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
 	}
 }

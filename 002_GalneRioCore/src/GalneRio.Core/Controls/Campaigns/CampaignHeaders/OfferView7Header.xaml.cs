@@ -12,11 +12,11 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OfferView7Header : ContentView
     {
-        public OfferView7Header(LoanOfferDetailLD myLoanViewModel)
+        public OfferView7Header(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
 
-            (this.BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (this.BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }

@@ -9,10 +9,10 @@ namespace GalneRio.Core.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Offer1Details : ContentView
     {
-        public Offer1Details(LoanOfferDetailLD myLoanViewModel)
+        public Offer1Details(LoanOfferDetailLD loanOfferDetail)
         {
             InitializeComponent();
-            (BindingContext as CampaignViewModel).PopulateData(myLoanViewModel);
+            (BindingContext as CampaignViewModel).PopulateData(loanOfferDetail);
         }
     }
 }
