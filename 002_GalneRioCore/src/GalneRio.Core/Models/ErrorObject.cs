@@ -19,12 +19,12 @@ namespace GalneRio.Core.Models
         {
             Initialize(Title, Description, Confirmation, Cancel);
         }
-        private void Initialize(string t , string d, string c, string cn)
+        private void Initialize(string title, string description, string confirmation, string cancel)
         {
-            Title = Utilities.RegexUtilities.SanitizeString(t);
-            Description = Utilities.RegexUtilities.SanitizeString(d);
-            Confirmation = Utilities.RegexUtilities.SanitizeString(c);
-            Cancel = Utilities.RegexUtilities.SanitizeString(cn);
+            Title = Utilities.RegexUtilities.SanitizeString(title);
+            Description = Utilities.RegexUtilities.SanitizeString(description);
+            Confirmation = Utilities.RegexUtilities.SanitizeString(confirmation);
+            Cancel = Utilities.RegexUtilities.SanitizeString(cancel);
         }
     }
 }

@@ -231,7 +231,7 @@ namespace GalneRio.Core.ViewModels
         private string AppName = "";
         private string CurrentVersionNumber = "";
         private string ForcedVersion = "";
-        private TALDARENLocalDB TALDARENLocalDB = new TALDARENLocalDB();
+        private TALDARENLocalDB taldarenLocalDB = new TALDARENLocalDB();
         private string environment = ConfigurationManager.GetConfigurationSettings("environment");
         private string token = string.Empty;
 
@@ -449,7 +449,7 @@ namespace GalneRio.Core.ViewModels
                     Task.Run(async () =>
                     {
                         localDataManager = new LocalDataManager();
-                        if (!await TALDARENLocalDB.TableExists<UserProfileLD>("UserProfileLD"))
+                        if (!await taldarenLocalDB.TableExists<UserProfileLD>("UserProfileLD"))
                             localDataManager.RefreshUserProfileLD();
 
                         var UserProfileLDData = await localDataManager.GetUserProfileLD();
@@ -1171,12 +1171,12 @@ namespace GalneRio.Core.ViewModels
                     await Device.InvokeOnMainThreadAsync(async () =>
                                 {
                                     #region Get Loan offers
-                                    List<LoanDataLD> LoanDataLD = new List<LoanDataLD>();
-                                    LoanDataLD = await GetAllLoanData();
+                                    List<LoanDataLD> loans = new List<LoanDataLD>();
+                                    loans = await GetAllLoanData();
                                     List<string> loanlist = new List<string>();
                         String LoanNumber = "0"; // use first loan as default.  Will be used to initialize main menu after signing in.
-                        if (LoanDataLD.Count > 0)
-                            LoanNumber = LoanDataLD[0].LoanNumber;
+                        if (loans.Count > 0)
+                            LoanNumber = loans[0].LoanNumber;
                         else
                         { // No Loans exist
                             ActLoadingVisible = false;
@@ -1188,7 +1188,7 @@ namespace GalneRio.Core.ViewModels
 
                         localDataManager.RefreshLoanOfferDetailLD();
 
-                        foreach (LoanDataLD item in LoanDataLD)
+                        foreach (LoanDataLD item in loans)
                         {
                             loanlist.Add(item.LoanNumber);
 
@@ -1328,83 +1328,83 @@ namespace GalneRio.Core.ViewModels
                 loanOfferDetailLD.ViewName = item.ViewName;
                 loanOfferDetailLD.IsUserActionNeeded = (item.IsUserActionNeeded) ? 1 : 0;
 
-                var LnOfferDetail = new LnOfferDetailLD();
-                LnOfferDetail.EncompassLoanNumber = item.LnOfferDetail.EncompassLoanNumber;
-                LnOfferDetail.TotalScore = item.LnOfferDetail.TotalScore;
-                LnOfferDetail.PandI = item.LnOfferDetail.PandI;
-                LnOfferDetail.BalancePrincipal = item.LnOfferDetail.BalancePrincipal;
-                LnOfferDetail.OriginalTerm = item.LnOfferDetail.OriginalTerm;
-                LnOfferDetail.EndorsementDate = item.LnOfferDetail.EndorsementDate;
-                LnOfferDetail.TargetType = item.LnOfferDetail.TargetType;
-                LnOfferDetail.IsEligible = item.LnOfferDetail.IsEligible;
-                LnOfferDetail.IsEligibleNonPrime = item.LnOfferDetail.IsEligibleNonPrime;
-                LnOfferDetail.NewRate = item.LnOfferDetail.NewRate;
-                LnOfferDetail.NewTerm = item.LnOfferDetail.NewTerm;
-                LnOfferDetail.NewBalancePrincipal = item.LnOfferDetail.NewBalancePrincipal;
-                LnOfferDetail.MetricValue1 = item.LnOfferDetail.MetricValue1;
-                LnOfferDetail.MetricValue2 = item.LnOfferDetail.MetricValue2;
-                LnOfferDetail.MetricValue3 = item.LnOfferDetail.MetricValue3;
-                LnOfferDetail.MetricValue4 = item.LnOfferDetail.MetricValue4;
-                LnOfferDetail.Apr = item.LnOfferDetail.Apr;
-                LnOfferDetail.Apr1 = item.LnOfferDetail.Apr1;
-                LnOfferDetail.Apr2 = item.LnOfferDetail.Apr2;
-                LnOfferDetail.Apr3 = item.LnOfferDetail.Apr3;
-                LnOfferDetail.Apr4 = item.LnOfferDetail.Apr4;
-                LnOfferDetail.MaxCashOutAmount = item.LnOfferDetail.MaxCashOutAmount;
-                LnOfferDetail.MaxCashOutAmount1 = item.LnOfferDetail.MaxCashOutAmount1;
-                LnOfferDetail.MaxCashOutAmount2 = item.LnOfferDetail.MaxCashOutAmount2;
-                LnOfferDetail.MaxCashOutAmount3 = item.LnOfferDetail.MaxCashOutAmount3;
-                LnOfferDetail.MaxCashOutAmount4 = item.LnOfferDetail.MaxCashOutAmount4;
-                LnOfferDetail.MonthlyMip = item.LnOfferDetail.MonthlyMip;
-                LnOfferDetail.MonthlyMip1 = item.LnOfferDetail.MonthlyMip1;
-                LnOfferDetail.MonthlyMip2 = item.LnOfferDetail.MonthlyMip2;
-                LnOfferDetail.MonthlyMip3 = item.LnOfferDetail.MonthlyMip3;
-                LnOfferDetail.MonthlyMip4 = item.LnOfferDetail.MonthlyMip4;
-                LnOfferDetail.MonthlyMipfactor = item.LnOfferDetail.MonthlyMipfactor;
-                LnOfferDetail.MonthlyMipfactor1 = item.LnOfferDetail.MonthlyMipfactor1;
-                LnOfferDetail.MonthlyMipfactor2 = item.LnOfferDetail.MonthlyMipfactor2;
-                LnOfferDetail.MonthlyMipfactor3 = item.LnOfferDetail.MonthlyMipfactor3;
-                LnOfferDetail.MonthlyMipfactor4 = item.LnOfferDetail.MonthlyMipfactor4;
-                LnOfferDetail.MonthlySavings = item.LnOfferDetail.MonthlySavings;
-                LnOfferDetail.MonthlySavings1 = item.LnOfferDetail.MonthlySavings1;
-                LnOfferDetail.MonthlySavings2 = item.LnOfferDetail.MonthlySavings2;
-                LnOfferDetail.MonthlySavings3 = item.LnOfferDetail.MonthlySavings3;
-                LnOfferDetail.MonthlySavings4 = item.LnOfferDetail.MonthlySavings4;
-                LnOfferDetail.NewPandI = item.LnOfferDetail.NewPandI;
-                LnOfferDetail.NewPandI1 = item.LnOfferDetail.NewPandI1;
-                LnOfferDetail.NewPandI2 = item.LnOfferDetail.NewPandI2;
-                LnOfferDetail.NewPandI3 = item.LnOfferDetail.NewPandI3;
-                LnOfferDetail.NewPandI4 = item.LnOfferDetail.NewPandI4;
-                LnOfferDetail.Ufmip = item.LnOfferDetail.Ufmip;
-                LnOfferDetail.Ufmip1 = item.LnOfferDetail.Ufmip1;
-                LnOfferDetail.Ufmip2 = item.LnOfferDetail.Ufmip2;
-                LnOfferDetail.Ufmip3 = item.LnOfferDetail.Ufmip3;
-                LnOfferDetail.Ufmip4 = item.LnOfferDetail.Ufmip4;
-                LnOfferDetail.Ufmipfactor = item.LnOfferDetail.Ufmipfactor;
-                LnOfferDetail.Ufmipfactor1 = item.LnOfferDetail.Ufmipfactor1;
-                LnOfferDetail.Ufmipfactor2 = item.LnOfferDetail.Ufmipfactor2;
-                LnOfferDetail.Ufmipfactor3 = item.LnOfferDetail.Ufmipfactor3;
-                LnOfferDetail.Ufmipfactor4 = item.LnOfferDetail.Ufmipfactor4;
-                LnOfferDetail.BuyDownRate = item.LnOfferDetail.BuyDownRate;
-                LnOfferDetail.BuyDownRateDay30Spread = item.LnOfferDetail.BuyDownRateDay30Spread;
-                LnOfferDetail.BuyDownDay30SpreadPandI = item.LnOfferDetail.BuyDownDay30SpreadPandI;
-                LnOfferDetail.Day30SpreadAdditionalSavings = item.LnOfferDetail.Day30SpreadAdditionalSavings;
-                LnOfferDetail.BuyDownDay30SpreadCost = item.LnOfferDetail.BuyDownDay30SpreadCost;
-                LnOfferDetail.OpportunityId = item.LnOfferDetail.OpportunityId;
-                LnOfferDetail.BorrowerId = item.LnOfferDetail.BorrowerId;
-                LnOfferDetail.CoBorrowerId = item.LnOfferDetail.CoBorrowerId;
-                LnOfferDetail.PropertyId = item.LnOfferDetail.PropertyId;
-                LnOfferDetail.PotentialNewLoanAmount = item.LnOfferDetail.PotentialNewLoanAmount;
-                LnOfferDetail.PotentialInitialNewRateWeOffer = item.LnOfferDetail.PotentialInitialNewRateWeOffer;
-                LnOfferDetail.PotentialInitialNewPayment = item.LnOfferDetail.PotentialInitialNewPayment;
-                LnOfferDetail.PotentialInitialNewApr = item.LnOfferDetail.PotentialInitialNewApr;
-                LnOfferDetail.PotentialMonthlyChange = item.LnOfferDetail.PotentialMonthlyChange;
-                LnOfferDetail.PotentialNewLoanAmount1 = item.LnOfferDetail.PotentialNewLoanAmount1;
-                LnOfferDetail.PotentialNewLoanAmount2 = item.LnOfferDetail.PotentialNewLoanAmount2;
-                LnOfferDetail.PotentialNewLoanAmount3 = item.LnOfferDetail.PotentialNewLoanAmount3;
-                LnOfferDetail.PotentialNewLoanAmount4 = item.LnOfferDetail.PotentialNewLoanAmount4;
+                var offerDetail = new LnOfferDetailLD();
+                offerDetail.EncompassLoanNumber = item.LnOfferDetail.EncompassLoanNumber;
+                offerDetail.TotalScore = item.LnOfferDetail.TotalScore;
+                offerDetail.PandI = item.LnOfferDetail.PandI;
+                offerDetail.BalancePrincipal = item.LnOfferDetail.BalancePrincipal;
+                offerDetail.OriginalTerm = item.LnOfferDetail.OriginalTerm;
+                offerDetail.EndorsementDate = item.LnOfferDetail.EndorsementDate;
+                offerDetail.TargetType = item.LnOfferDetail.TargetType;
+                offerDetail.IsEligible = item.LnOfferDetail.IsEligible;
+                offerDetail.IsEligibleNonPrime = item.LnOfferDetail.IsEligibleNonPrime;
+                offerDetail.NewRate = item.LnOfferDetail.NewRate;
+                offerDetail.NewTerm = item.LnOfferDetail.NewTerm;
+                offerDetail.NewBalancePrincipal = item.LnOfferDetail.NewBalancePrincipal;
+                offerDetail.MetricValue1 = item.LnOfferDetail.MetricValue1;
+                offerDetail.MetricValue2 = item.LnOfferDetail.MetricValue2;
+                offerDetail.MetricValue3 = item.LnOfferDetail.MetricValue3;
+                offerDetail.MetricValue4 = item.LnOfferDetail.MetricValue4;
+                offerDetail.Apr = item.LnOfferDetail.Apr;
+                offerDetail.Apr1 = item.LnOfferDetail.Apr1;
+                offerDetail.Apr2 = item.LnOfferDetail.Apr2;
+                offerDetail.Apr3 = item.LnOfferDetail.Apr3;
+                offerDetail.Apr4 = item.LnOfferDetail.Apr4;
+                offerDetail.MaxCashOutAmount = item.LnOfferDetail.MaxCashOutAmount;
+                offerDetail.MaxCashOutAmount1 = item.LnOfferDetail.MaxCashOutAmount1;
+                offerDetail.MaxCashOutAmount2 = item.LnOfferDetail.MaxCashOutAmount2;
+                offerDetail.MaxCashOutAmount3 = item.LnOfferDetail.MaxCashOutAmount3;
+                offerDetail.MaxCashOutAmount4 = item.LnOfferDetail.MaxCashOutAmount4;
+                offerDetail.MonthlyMip = item.LnOfferDetail.MonthlyMip;
+                offerDetail.MonthlyMip1 = item.LnOfferDetail.MonthlyMip1;
+                offerDetail.MonthlyMip2 = item.LnOfferDetail.MonthlyMip2;
+                offerDetail.MonthlyMip3 = item.LnOfferDetail.MonthlyMip3;
+                offerDetail.MonthlyMip4 = item.LnOfferDetail.MonthlyMip4;
+                offerDetail.MonthlyMipfactor = item.LnOfferDetail.MonthlyMipfactor;
+                offerDetail.MonthlyMipfactor1 = item.LnOfferDetail.MonthlyMipfactor1;
+                offerDetail.MonthlyMipfactor2 = item.LnOfferDetail.MonthlyMipfactor2;
+                offerDetail.MonthlyMipfactor3 = item.LnOfferDetail.MonthlyMipfactor3;
+                offerDetail.MonthlyMipfactor4 = item.LnOfferDetail.MonthlyMipfactor4;
+                offerDetail.MonthlySavings = item.LnOfferDetail.MonthlySavings;
+                offerDetail.MonthlySavings1 = item.LnOfferDetail.MonthlySavings1;
+                offerDetail.MonthlySavings2 = item.LnOfferDetail.MonthlySavings2;
+                offerDetail.MonthlySavings3 = item.LnOfferDetail.MonthlySavings3;
+                offerDetail.MonthlySavings4 = item.LnOfferDetail.MonthlySavings4;
+                offerDetail.NewPandI = item.LnOfferDetail.NewPandI;
+                offerDetail.NewPandI1 = item.LnOfferDetail.NewPandI1;
+                offerDetail.NewPandI2 = item.LnOfferDetail.NewPandI2;
+                offerDetail.NewPandI3 = item.LnOfferDetail.NewPandI3;
+                offerDetail.NewPandI4 = item.LnOfferDetail.NewPandI4;
+                offerDetail.Ufmip = item.LnOfferDetail.Ufmip;
+                offerDetail.Ufmip1 = item.LnOfferDetail.Ufmip1;
+                offerDetail.Ufmip2 = item.LnOfferDetail.Ufmip2;
+                offerDetail.Ufmip3 = item.LnOfferDetail.Ufmip3;
+                offerDetail.Ufmip4 = item.LnOfferDetail.Ufmip4;
+                offerDetail.Ufmipfactor = item.LnOfferDetail.Ufmipfactor;
+                offerDetail.Ufmipfactor1 = item.LnOfferDetail.Ufmipfactor1;
+                offerDetail.Ufmipfactor2 = item.LnOfferDetail.Ufmipfactor2;
+                offerDetail.Ufmipfactor3 = item.LnOfferDetail.Ufmipfactor3;
+                offerDetail.Ufmipfactor4 = item.LnOfferDetail.Ufmipfactor4;
+                offerDetail.BuyDownRate = item.LnOfferDetail.BuyDownRate;
+                offerDetail.BuyDownRateDay30Spread = item.LnOfferDetail.BuyDownRateDay30Spread;
+                offerDetail.BuyDownDay30SpreadPandI = item.LnOfferDetail.BuyDownDay30SpreadPandI;
+                offerDetail.Day30SpreadAdditionalSavings = item.LnOfferDetail.Day30SpreadAdditionalSavings;
+                offerDetail.BuyDownDay30SpreadCost = item.LnOfferDetail.BuyDownDay30SpreadCost;
+                offerDetail.OpportunityId = item.LnOfferDetail.OpportunityId;
+                offerDetail.BorrowerId = item.LnOfferDetail.BorrowerId;
+                offerDetail.CoBorrowerId = item.LnOfferDetail.CoBorrowerId;
+                offerDetail.PropertyId = item.LnOfferDetail.PropertyId;
+                offerDetail.PotentialNewLoanAmount = item.LnOfferDetail.PotentialNewLoanAmount;
+                offerDetail.PotentialInitialNewRateWeOffer = item.LnOfferDetail.PotentialInitialNewRateWeOffer;
+                offerDetail.PotentialInitialNewPayment = item.LnOfferDetail.PotentialInitialNewPayment;
+                offerDetail.PotentialInitialNewApr = item.LnOfferDetail.PotentialInitialNewApr;
+                offerDetail.PotentialMonthlyChange = item.LnOfferDetail.PotentialMonthlyChange;
+                offerDetail.PotentialNewLoanAmount1 = item.LnOfferDetail.PotentialNewLoanAmount1;
+                offerDetail.PotentialNewLoanAmount2 = item.LnOfferDetail.PotentialNewLoanAmount2;
+                offerDetail.PotentialNewLoanAmount3 = item.LnOfferDetail.PotentialNewLoanAmount3;
+                offerDetail.PotentialNewLoanAmount4 = item.LnOfferDetail.PotentialNewLoanAmount4;
 
-                loanOfferDetailLD.LnOfferDetailItemsBlobbed = Newtonsoft.Json.JsonConvert.SerializeObject(LnOfferDetail, Newtonsoft.Json.Formatting.Indented);
+                loanOfferDetailLD.LnOfferDetailItemsBlobbed = Newtonsoft.Json.JsonConvert.SerializeObject(offerDetail, Newtonsoft.Json.Formatting.Indented);
 
                 returnResult = await localDataManager.PopulateLoanOfferDetailLD(loanOfferDetailLD);
                 if (returnResult < 1)
@@ -1417,17 +1417,17 @@ namespace GalneRio.Core.ViewModels
 
         private async Task<List<string>> GetLoanList()
         {
-            var LoanDataLD = new List<LoanDataLD>();
-            LoanDataLD = await this.GetAllLoanData();
-            if (LoanDataLD == null)
+            var loans = new List<LoanDataLD>();
+            loans = await this.GetAllLoanData();
+            if (loans == null)
             {
                 return null;
             }
             List<string> Loans = new List<string>();
 
-            if (LoanDataLD != null)
+            if (loans != null)
             {
-                foreach (var item in LoanDataLD)
+                foreach (var item in loans)
                 {
                     if (item.LoanNumber.Length > 4)
                     {

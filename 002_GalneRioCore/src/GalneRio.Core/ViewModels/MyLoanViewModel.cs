@@ -331,7 +331,7 @@ namespace GalneRio.Core.ViewModels
         {
             try
             {
-                LoanDataLD LoanDataLD = null;
+                LoanDataLD loanData = null;
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     ShowCampaign = false;
@@ -339,13 +339,13 @@ namespace GalneRio.Core.ViewModels
                 await UserUtil.WriteLog("MyLoanViewModel.LoadData() for LoanNumber: " + LoanNumber, LogLevel.Information, "Before LoanDataLOCAL.");
                 try
                 {
-                    LoanDataLD = LoanDataLOCAL.Where(x => x.LoanNumber == LoanNumber).FirstOrDefault();
-                    if (LoanDataLD == null)
+                    loanData = LoanDataLOCAL.Where(x => x.LoanNumber == LoanNumber).FirstOrDefault();
+                    if (loanData == null)
                     {
                         return;
                     }
 
-                    await UserUtil.WriteLog("MyLoanViewModel.LoadData() for LoanNumber: " + LoanNumber, LogLevel.Information, "LoadData succeeded. Borrower: " + LoanDataLD.BorrowerFullName);
+                    await UserUtil.WriteLog("MyLoanViewModel.LoadData() for LoanNumber: " + LoanNumber, LogLevel.Information, "LoadData succeeded. Borrower: " + loanData.BorrowerFullName);
                 }
                 catch (Exception ex)
                 {
@@ -353,12 +353,12 @@ namespace GalneRio.Core.ViewModels
                     return;
                 }
 
-                LoanNumber = LoanDataLD.LoanNumber;
-                LoanAddress = LoanDataLD.PropertyStreet;
-                TotalDue = (LoanDataLD.TotalDue == null ? "" : string.Format("{0:C}", LoanDataLD.TotalDue));
-                ShowProblemLoan = (LoanDataLD.ProblemLoan == 1 ? true : false);
+                LoanNumber = loanData.LoanNumber;
+                LoanAddress = loanData.PropertyStreet;
+                TotalDue = (loanData.TotalDue == null ? "" : string.Format("{0:C}", loanData.TotalDue));
+                ShowProblemLoan = (loanData.ProblemLoan == 1 ? true : false);
                 ShowPaymentArea = (ShowProblemLoan ? false : true);
-                NextPaymentDue = LoanDataLD.NextPaymentDue;
+                NextPaymentDue = loanData.NextPaymentDue;
                 if (ShowProblemLoan)
                 {
                     Device.BeginInvokeOnMainThread(async () =>

@@ -33,7 +33,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 myLoansData = value;
-                INotifyPropertyChanged("MyLoansData");
+                OnPropertyChanged("MyLoansData");
             }
         }
 
@@ -45,7 +45,7 @@ namespace GalneRio.Core.ViewModels
             {                
                 showAd = value;
                 OnPropertyChanged("ShowAd");
-                INotifyPropertyChanged("ShowAd");
+                OnPropertyChanged("ShowAd");
             }
         }
 
@@ -56,7 +56,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 loanNumber = value;
-                INotifyPropertyChanged("LoanNumber");
+                OnPropertyChanged("LoanNumber");
             }
         }
 
@@ -75,7 +75,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 loanNumbermask = value;
-                INotifyPropertyChanged("LoanNumberMask");
+                OnPropertyChanged("LoanNumberMask");
             }            
         }
 
@@ -86,7 +86,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 street = value;
-                INotifyPropertyChanged("Street");
+                OnPropertyChanged("Street");
             }
         }
 
@@ -97,7 +97,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 city = value;
-                INotifyPropertyChanged("City");
+                OnPropertyChanged("City");
             }
         }
 
@@ -108,7 +108,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 state = value;
-                INotifyPropertyChanged("State");
+                OnPropertyChanged("State");
             }
         }
         private string zip;
@@ -118,7 +118,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 zip = value;
-                INotifyPropertyChanged("Zip");
+                OnPropertyChanged("Zip");
             }
         }
 
@@ -132,7 +132,7 @@ namespace GalneRio.Core.ViewModels
             set
             {                
                 fullAddress = value;
-                INotifyPropertyChanged("FullAddress");
+                OnPropertyChanged("FullAddress");
             }
         }
 
@@ -143,7 +143,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 nextPaymentDue = value;
-                INotifyPropertyChanged("NextPaymentDue");
+                OnPropertyChanged("NextPaymentDue");
             }
         }
 
@@ -154,7 +154,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 stkLoanDetailsHeight = value;
-                INotifyPropertyChanged("StkLoanDetailsHeight");
+                OnPropertyChanged("StkLoanDetailsHeight");
             }
         }
         

@@ -15,7 +15,7 @@ namespace GalneRio.Core.Views
     {
         public const string ItemSelectedCommandPropertyName = "ItemSelectedCommand";
 
-        List<LoanDataLD> LoanDataLD = new List<LoanDataLD>();
+        List<LoanDataLD> loans = new List<LoanDataLD>();
         LocalDataManager localDataManager = new LocalDataManager();
         public MyLoansPage()
         {
@@ -28,7 +28,7 @@ namespace GalneRio.Core.Views
         public  void ChevronClicked(object sender, EventArgs e)
         {
             Button item = (Button)sender;
-            var currentLoan= LoanDataLD.Where(itm => itm.LoanNumber == item.CommandParameter.ToString()).FirstOrDefault();
+            var currentLoan= loans.Where(itm => itm.LoanNumber == item.CommandParameter.ToString()).FirstOrDefault();
             var vm = this.BindingContext as ViewModels.MyLoansViewModel;
             if (vm.QuickPayTapCommand.CanExecute(null))
             {

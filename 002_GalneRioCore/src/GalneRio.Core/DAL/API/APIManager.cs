@@ -560,19 +560,19 @@ namespace GalneRio.Core.DAL.API
             catch (Exception ex)
             {
                 loggingRequest.Message = String.Format(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + ";CreateLogEntry2: {0}; Original Error Message: {1}", ex.Message, loggingRequest.Message);
-                await CreateLogEntry2(loggingRequest);
+                await CreateFallbackLogEntry(loggingRequest);
             }
 
             return response;
         }
 
-        static async Task<APIResponse> CreateLogEntry2(LoggingRequest loggingRequest)
+        static async Task<APIResponse> CreateFallbackLogEntry(LoggingRequest loggingRequest)
         {
             APIResponse response = new APIResponse();
 
             try
             {
-                APIRequestParameters requestParameters = GetRequestParameters2();
+                APIRequestParameters requestParameters = GetFallbackLogRequestParameters();
                 requestParameters.headerParameters = new Dictionary<string, string>
                 {
                     {"Accept", "application/json"}
@@ -591,7 +591,7 @@ namespace GalneRio.Core.DAL.API
             }
         }
 
-        private static APIRequestParameters GetRequestParameters2()
+        private static APIRequestParameters GetFallbackLogRequestParameters()
         {
             return new APIRequestParameters
             {

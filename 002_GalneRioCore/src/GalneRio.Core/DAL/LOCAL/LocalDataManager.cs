@@ -21,7 +21,7 @@ namespace GalneRio.DAL.LOCAL
 
         public SQLiteAsyncConnection database { get; set; }
 
-        private TALDARENLocalDB TALDARENLocalDB = new TALDARENLocalDB();
+        private TALDARENLocalDB taldarenLocalDB = new TALDARENLocalDB();
 
         #region ctor
         public LocalDataManager()
@@ -47,7 +47,7 @@ namespace GalneRio.DAL.LOCAL
             #endregion
             try
             {
-                return await TALDARENLocalDB.InsertOrReplaceMAsync<LoanDataLD>(loanDataLD);
+                return await taldarenLocalDB.InsertOrReplaceMAsync<LoanDataLD>(loanDataLD);
             }
             catch (Exception ex)
             {
@@ -70,7 +70,7 @@ namespace GalneRio.DAL.LOCAL
             #endregion
             try
             {
-                return await TALDARENLocalDB.InsertMAsync<LoanOfferDetailLD>(loanOfferDetailLD);
+                return await taldarenLocalDB.InsertMAsync<LoanOfferDetailLD>(loanOfferDetailLD);
             }
             catch (Exception ex)
             {
@@ -94,7 +94,7 @@ namespace GalneRio.DAL.LOCAL
 
             try
             {
-                return await TALDARENLocalDB.InsertOrReplaceMAsync<PaymentDataLD>(paymentDataLD);
+                return await taldarenLocalDB.InsertOrReplaceMAsync<PaymentDataLD>(paymentDataLD);
             }
             catch (Exception ex)
             {
@@ -110,7 +110,7 @@ namespace GalneRio.DAL.LOCAL
         {
             try
             {
-                return await TALDARENLocalDB.InsertOrReplaceAsync<UserProfileLD>(userProfileLD);
+                return await taldarenLocalDB.InsertOrReplaceAsync<UserProfileLD>(userProfileLD);
             }
             catch (Exception ex)
             {
@@ -126,7 +126,7 @@ namespace GalneRio.DAL.LOCAL
         {
             var query = @"SELECT * FROM [UserProfileLD]";
 
-            return await TALDARENLocalDB.QueryAsync<UserProfileLD>(query);
+            return await taldarenLocalDB.QueryAsync<UserProfileLD>(query);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace GalneRio.DAL.LOCAL
         {
             var query = @"SELECT * FROM [LoanDataLD]";
 
-            return await TALDARENLocalDB.QueryMAsync<LoanDataLD>(query);
+            return await taldarenLocalDB.QueryMAsync<LoanDataLD>(query);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace GalneRio.DAL.LOCAL
         {
             var query = @"SELECT * FROM [LoanOfferDetailLD]";
 
-            var result = await TALDARENLocalDB.QueryMAsync<LoanOfferDetailLD>(query);
+            var result = await taldarenLocalDB.QueryMAsync<LoanOfferDetailLD>(query);
 
             return result.FirstOrDefault();
         }
@@ -161,7 +161,7 @@ namespace GalneRio.DAL.LOCAL
         {
             var query = @"SELECT * FROM [LoanOfferDetailLD] WHERE LoanNumber = ?";
 
-            var result = await TALDARENLocalDB.QueryMAsync<LoanOfferDetailLD>(query, LoanNumber);
+            var result = await taldarenLocalDB.QueryMAsync<LoanOfferDetailLD>(query, LoanNumber);
 
             return result.FirstOrDefault();
         }
@@ -174,7 +174,7 @@ namespace GalneRio.DAL.LOCAL
         {
             var query = @"SELECT * FROM [LoanDataLD] WHERE LoanNumber = ?";
 
-            var result = await TALDARENLocalDB.QueryMAsync<LoanDataLD>(query, LoanNumber);
+            var result = await taldarenLocalDB.QueryMAsync<LoanDataLD>(query, LoanNumber);
 
             return result.FirstOrDefault();
         }
@@ -203,8 +203,8 @@ namespace GalneRio.DAL.LOCAL
         {
             try
             {
-                TALDARENLocalDB.databasem.DropTableAsync<LoanDataLD>().Wait();
-                TALDARENLocalDB.databasem.CreateTableAsync<LoanDataLD>().Wait();
+                taldarenLocalDB.databasem.DropTableAsync<LoanDataLD>().Wait();
+                taldarenLocalDB.databasem.CreateTableAsync<LoanDataLD>().Wait();
             }
             catch (Exception err)
             {
@@ -220,8 +220,8 @@ namespace GalneRio.DAL.LOCAL
         {
             try
             {
-                TALDARENLocalDB.databasem.DropTableAsync<LoanOfferDetailLD>().Wait();
-                TALDARENLocalDB.databasem.CreateTableAsync<LoanOfferDetailLD>().Wait();
+                taldarenLocalDB.databasem.DropTableAsync<LoanOfferDetailLD>().Wait();
+                taldarenLocalDB.databasem.CreateTableAsync<LoanOfferDetailLD>().Wait();
             }
             catch (Exception err)
             {
@@ -237,8 +237,8 @@ namespace GalneRio.DAL.LOCAL
         {
             try
             {
-                TALDARENLocalDB.databasem.DropTableAsync<PaymentDataLD>().Wait();
-                TALDARENLocalDB.databasem.CreateTableAsync<PaymentDataLD>().Wait();
+                taldarenLocalDB.databasem.DropTableAsync<PaymentDataLD>().Wait();
+                taldarenLocalDB.databasem.CreateTableAsync<PaymentDataLD>().Wait();
             }
             catch (Exception err)
             {
@@ -254,8 +254,8 @@ namespace GalneRio.DAL.LOCAL
         {
             try
             {
-                TALDARENLocalDB.databasem.DropTableAsync<VersionLD>().Wait();
-                TALDARENLocalDB.databasem.CreateTableAsync<VersionLD>().Wait();
+                taldarenLocalDB.databasem.DropTableAsync<VersionLD>().Wait();
+                taldarenLocalDB.databasem.CreateTableAsync<VersionLD>().Wait();
             }
             catch (Exception err)
             {
@@ -272,8 +272,8 @@ namespace GalneRio.DAL.LOCAL
             try
             {
                 // DROP Table to wipe out all authorization data to secure the application
-                TALDARENLocalDB.database.DropTableAsync<UserProfileLD>().Wait();
-                TALDARENLocalDB.database.CreateTableAsync<UserProfileLD>().Wait();
+                taldarenLocalDB.database.DropTableAsync<UserProfileLD>().Wait();
+                taldarenLocalDB.database.CreateTableAsync<UserProfileLD>().Wait();
             }
             catch (Exception err)
             {
@@ -290,7 +290,7 @@ namespace GalneRio.DAL.LOCAL
             try
             {
                 // DROP Table to wipe out all authorization data to secure the application
-                TALDARENLocalDB.database.DropTableAsync<UserProfileLD>().Wait();
+                taldarenLocalDB.database.DropTableAsync<UserProfileLD>().Wait();
             }
             catch (Exception err)
             {
