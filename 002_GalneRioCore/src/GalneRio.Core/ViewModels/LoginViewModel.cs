@@ -535,11 +535,11 @@ namespace GalneRio.Core.ViewModels
                 ForcedVersion = (Device.RuntimePlatform == Device.iOS) ? appver.MinVersionIOS : appver.MinVersionAndroid;
             }
 
-            if (Version.TryParse(ForcedVersion, out Version fver))
+            if (Version.TryParse(ForcedVersion, out Version minimumVersion))
             {
-                Version cver = new Version(CurrentVersionNumber);
+                Version currentVersion = new Version(CurrentVersionNumber);
 
-                if (cver.CompareTo(fver) < 0)
+                if (currentVersion.CompareTo(minimumVersion) < 0)
                 {
                     IsNewerReleaseAvailable = true;
                     return IsNewerReleaseAvailable;
@@ -788,9 +788,9 @@ namespace GalneRio.Core.ViewModels
             if (AuthResult)         // Finger print matches or there is no fingerprint set up on device
             {
                 UpdateProfileDroid(1);
-                var Authenticate = await this.Authenticate(BiometricTypes.DroidFingerPrint, UName, Pwd);
+                var authenticated = await this.Authenticate(BiometricTypes.DroidFingerPrint, UName, Pwd);
 
-                if (Authenticate == 1)
+                if (authenticated == 1)
                 {
                     await SignInLive(BiometricTypes.DroidFingerPrint, UName, Pwd, "DroidLoginWithFingerPrint()");
                 }

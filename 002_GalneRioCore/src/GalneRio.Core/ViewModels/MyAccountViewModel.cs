@@ -659,12 +659,12 @@ namespace GalneRio.Core.ViewModels
 
             ExistingPassword = await UserUtil.GetPassword();
 
-            LocalDataManager m = new LocalDataManager();
-            var existingFaceID = await m.GetUserProfileLD();
+            LocalDataManager localDataManager = new LocalDataManager();
+            var userProfiles = await localDataManager.GetUserProfileLD();
 
-            if(existingFaceID != null)
+            if(userProfiles != null)
             {
-                if (existingFaceID.First().FaceIDAuthenticate == 1)
+                if (userProfiles.First().FaceIDAuthenticate == 1)
                 {
                     SwtFaceTouchID = true;
                     SaveEnabled = true;
@@ -719,17 +719,17 @@ namespace GalneRio.Core.ViewModels
 
         {
 
-            LocalDataManager fcl = new LocalDataManager();
-            var existingFaceID = await fcl.GetUserProfileLD();
+            LocalDataManager localDataManager = new LocalDataManager();
+            var userProfiles = await localDataManager.GetUserProfileLD();
 
-            if (existingFaceID != null)
+            if (userProfiles != null)
             {
-                UserProfileLD prof = new UserProfileLD();
-                prof.UserID = 1;
-                prof.FaceIDAuthenticate = FaceID;
+                UserProfileLD userProfile = new UserProfileLD();
+                userProfile.UserID = 1;
+                userProfile.FaceIDAuthenticate = FaceID;
 
-                fcl.RefreshUserProfileLD();
-                return await fcl.PopulateUserProfileLD(prof);
+                localDataManager.RefreshUserProfileLD();
+                return await localDataManager.PopulateUserProfileLD(userProfile);
             }
 
             else

@@ -805,32 +805,32 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private List<string> LoadDonationAmounts(List<decimal> DonationAmountsDEC)
+        private List<string> LoadDonationAmounts(List<decimal> donationAmounts)
         {
-            List<string> DonationAmountsSTR = new List<string>();
+            List<string> donationTexts = new List<string>();
 
-            decimal tempDec = 0.00M;
+            decimal amount = 0.00M;
 
-            foreach (var item in DonationAmountsDEC)
+            foreach (var item in donationAmounts)
             {
                 if (item.ToString() == "0.00" || item.ToString() == "0.0")
                 {
-                    tempDec = 0.00M;
+                    amount = 0.00M;
                 }
                 else if ((int)item >= 1)
                 {
-                    tempDec = (int)item;
+                    amount = (int)item;
                 }
                 else
                 {
-                    tempDec = item - Math.Floor(item);
+                    amount = item - Math.Floor(item);
                 }
 
-                DonationAmountsSTR.Add("$" + tempDec.ToString());
+                donationTexts.Add("$" + amount.ToString());
             }
 
-            this.DonationAmounts = DonationAmountsSTR;
-            return DonationAmountsSTR;
+            this.DonationAmounts = donationTexts;
+            return donationTexts;
         }
 
         private void GenerateNickName()

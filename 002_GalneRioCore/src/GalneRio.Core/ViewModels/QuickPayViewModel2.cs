@@ -243,8 +243,8 @@ namespace GalneRio.Core.ViewModels
                     var strLogMessage = $"Quick Pay Made by Loan {LoanNumber}; ";
                     if (res != null)
                     {
-                        var EscapeQPR = System.Text.RegularExpressions.Regex.Unescape(quickPayResponse.Result);
-                        strLogMessage = $"Quick Pay Made by Loan {LoanNumber}; ConfirmationNumber: {res.ConfirmationNumber}; UserId: {res.UserId}; TotalAmountWithdrawn: {res.PaymentTotal}; OneTimePaymentId: {res.OneTimePaymentId} ConvenienceFee: {res.ConvenienceFeeAmount}; LateCharge: {res.LateChargeAmount}; OtherFees: {res.OtherFees}; CCFEligible: {res.Ccfeligible}; CCFDonation: {res.PaymentDonation}; AdditionalPrincipal: {res.PaymentAdditionalPrincipal};  AdditionalEscrow: {res.PaymentAdditionalEscrow};  quickPayResponse.Result: {EscapeQPR}";
+                        var unescapedResult = System.Text.RegularExpressions.Regex.Unescape(quickPayResponse.Result);
+                        strLogMessage = $"Quick Pay Made by Loan {LoanNumber}; ConfirmationNumber: {res.ConfirmationNumber}; UserId: {res.UserId}; TotalAmountWithdrawn: {res.PaymentTotal}; OneTimePaymentId: {res.OneTimePaymentId} ConvenienceFee: {res.ConvenienceFeeAmount}; LateCharge: {res.LateChargeAmount}; OtherFees: {res.OtherFees}; CCFEligible: {res.Ccfeligible}; CCFDonation: {res.PaymentDonation}; AdditionalPrincipal: {res.PaymentAdditionalPrincipal};  AdditionalEscrow: {res.PaymentAdditionalEscrow};  quickPayResponse.Result: {unescapedResult}";
                     }
                     UserUtil.WriteLog($"QuickPayPayment; Mobile Payment - QP", Enumerator.LogLevel.Information, $"{strLogMessage}");
                 }

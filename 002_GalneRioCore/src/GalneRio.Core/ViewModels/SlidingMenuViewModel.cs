@@ -439,11 +439,11 @@ namespace GalneRio.Core.ViewModels
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				CanInitiateOneTimePayment(false);
-				var passLoanNumber = await UserUtil.GetLoanNumber();
-				if (passLoanNumber != null)
+				var loanNumber = await UserUtil.GetLoanNumber();
+				if (loanNumber != null)
 				{
-					var loandalc = new LocalDataManager();
-					var loandata = await loandalc.GetLoanDataLOCAL(passLoanNumber);
+					var localDataManager = new LocalDataManager();
+					var loandata = await localDataManager.GetLoanDataLOCAL(loanNumber);
 					this.IsProblemLoan = (loandata.ProblemLoan == 1);
 					if (this.IsProblemLoan)
 					{
@@ -468,8 +468,8 @@ namespace GalneRio.Core.ViewModels
 
 				if (loanNumber != null)
 				{
-					var loandalc = new LocalDataManager();
-					var loandata = await loandalc.GetLoanDataLOCAL(this.LoanNumber);
+					var localDataManager = new LocalDataManager();
+					var loandata = await localDataManager.GetLoanDataLOCAL(this.LoanNumber);
 					this.IsProblemLoan = (loandata.ProblemLoan == 1);
 					if (this.IsProblemLoan)
 					{

@@ -48,9 +48,9 @@ namespace GalneRio.Core.Controls
             Command = TransitionCommand;
 
             //Set Tap Events
-            var Label_tap = new TapGestureRecognizer();
-            Label_tap.Tapped += Label_Tapped;
-            _Label.GestureRecognizers.Add(Label_tap);
+            var labelTap = new TapGestureRecognizer();
+            labelTap.Tapped += Label_Tapped;
+            _Label.GestureRecognizers.Add(labelTap);
 
             Entry.Focused += Entry_Focused;
             Entry.Unfocused += Entry_Unfocused;

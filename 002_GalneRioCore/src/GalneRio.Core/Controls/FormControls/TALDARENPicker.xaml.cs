@@ -156,26 +156,26 @@ namespace GalneRio.Core.Controls
 
         private static void LabelTextChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
-            label.Label.Text = (newValue != null) ? newValue.ToString() : "";
+            picker.Label.Text = (newValue != null) ? newValue.ToString() : "";
         }
 
         private static void TitleChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
-            label.Picker.Title = (newValue != null) ? newValue.ToString() : "";
+            picker.Picker.Title = (newValue != null) ? newValue.ToString() : "";
         }
 
         public static void IconColorChangedHandler(BindableObject bindable, object oldValue, object newValue)
@@ -192,64 +192,64 @@ namespace GalneRio.Core.Controls
 
         public static void TitleColorChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
-            label.Picker.TextColor = (Color)newValue;
+            picker.Picker.TextColor = (Color)newValue;
         }
 
         public static void LabelFontSizeChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = ((TALDARENPicker)bindable);
-            label.Label.FontSize = (double)newValue;
+            TALDARENPicker picker = ((TALDARENPicker)bindable);
+            picker.Label.FontSize = (double)newValue;
 
         }
 
         public static void LabelColorChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
-            label.Label.TextColor = (Color)newValue;
+            picker.Label.TextColor = (Color)newValue;
         }
 
         public static void PickerVisibleChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
-            label.Picker.IsVisible = (bool)newValue;
+            picker.Picker.IsVisible = (bool)newValue;
 
         }
 
         public static void PickerFocusChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TALDARENPicker label = bindable as TALDARENPicker;
+            TALDARENPicker picker = bindable as TALDARENPicker;
 
-            if (label == null)
+            if (picker == null)
             {
                 return;
             }
 
             if ((bool)newValue)
             {
-                label.Picker.Focus();
+                picker.Picker.Focus();
             }
             else
             {
-                label.Picker.Unfocus();
+                picker.Picker.Unfocus();
             }
         }
 

@@ -24,12 +24,12 @@ namespace GalneRio.Core.Views
             });
 
             //Gestures
-            var SLstates = new TapGestureRecognizer();
-            SLstates.Tapped += (s, e) =>
+            var statesTap = new TapGestureRecognizer();
+            statesTap.Tapped += (s, e) =>
             {
                 ShowStateListDropDown();
             };
-            PkrStates.GestureRecognizers.Add(SLstates);
+            PkrStates.GestureRecognizers.Add(statesTap);
         }
 
         public void ShowStateListDropDown()

@@ -22,7 +22,7 @@ namespace GalneRio.Views
         private async void OnClose(object sender, EventArgs e)
         {
             //pass the result back to address
-            MessagingCenter.Send<string, int>("SlidingMenu", "SetLoanNumberFromAddress", SelectedLoan);
+            MessagingCenter.Send<string, int>("SlidingMenu", "SetLoanNumberFromAddress", selectedLoanIndex);
 
             await Navigation.PopPopupAsync();
         }
@@ -34,12 +34,12 @@ namespace GalneRio.Views
         /// <param name="e"></param>
         public void Loan_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            SelectedLoan = e.SelectedItemIndex;
+            selectedLoanIndex = e.SelectedItemIndex;
         }
 
         #region fields
         private List<string> _loanList;
-        private int SelectedLoan;        //selected loan
+        private int selectedLoanIndex;        //selected loan
         #endregion
     }
 }
