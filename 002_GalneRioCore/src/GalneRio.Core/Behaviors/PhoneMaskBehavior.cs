@@ -41,7 +41,7 @@ namespace GalneRio.Core.Behaviors
                     text = (start > 0 ? text.Substring(0, start) + " " : "") + string.Format("({0}) {1}-{2}", text.Substring(start, 3), text.Substring(start + 3, 3), text.Substring(start + 6, 4));
                 }
 
-                ((Entry)sender).Text = text;
+                entry.Text = text;
             }
         }
     }

@@ -329,7 +329,7 @@ namespace GalneRio.LocalData
                 loanData.LoanOrigDate = "09/27/18";
                 loanData.FirstPaymentDate = "09/27/18";
                 loanData.LoanMaturityDate = "05/10";
-                loanData.CurrentInterestRate = Convert.ToDouble(.0557460);
+                loanData.CurrentInterestRate = .0557460;
                 await LDM.PopulateLoansLD(loanData);
 
                 loanData = new LoanDataLD();
@@ -354,7 +354,7 @@ namespace GalneRio.LocalData
                 loanData.LoanOrigDate = "09/27/18";
                 loanData.FirstPaymentDate = "09/27/18";
                 loanData.LoanMaturityDate = "05/10";
-                loanData.CurrentInterestRate = Convert.ToDouble(.0557460);
+                loanData.CurrentInterestRate = .0557460;
                 await LDM.PopulateLoansLD(loanData);
 
                var loanGetResult = await LDM.GetLoanDataLOCAL("1111111111");

@@ -84,11 +84,11 @@ namespace GalneRio.Core.Services
                 myLoan.LoanNumber = loanData.LoanNumber;
                 myLoan.FullAddress = loanData.PropertyStreet + ", " + loanData.PropertyCity + " " + loanData.PropertyState;
                 myLoan.NextPaymentDue = loanData.NextPaymentDue;
-                myLoan.QuickPay = loanData.QuickPay == 1 ? true : false;
+                myLoan.QuickPay = loanData.QuickPay == 1;
                 myLoan.AdvertisementeHeader = "SAVE $5,000 per year";
                 myLoan.AdvertisementText = "By lowering your interest rate and monthly payment";
                 myLoan.ShowAd = false;
-                myLoan.StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == "iOS" ? 330 : 350;
+                myLoan.StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350;
                 myLoan.LoanNumberMask = "Loan: XXXXXX" + loanData.LoanNumber.Substring(loanData.LoanNumber.Length - 4);
                 myLoan.QuickPayText = loanData.QuickPay == 1 ? "QUICK PAY" : "SET UP QUICK PAY";
                 myLoan.QuickPayColor = loanData.QuickPay == 1 ? Xamarin.Forms.Color.Green : Xamarin.Forms.Color.Gray; 
@@ -111,7 +111,7 @@ namespace GalneRio.Core.Services
                     AdvertisementeHeader = "SAVE $5,000 per year",
                     AdvertisementText = "By lowering your interest rate and monthly payment",
                     ShowAd = false,
-                    StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == "iOS" ? 330 : 350,
+                    StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350,
                     LoanNumberMask = "Loan: XXXXXX1111",
                     QuickPayText = "QUICK PAY",
                     QuickPayColor = Xamarin.Forms.Color.Green
@@ -125,7 +125,7 @@ namespace GalneRio.Core.Services
                     AdvertisementeHeader = "SAVE $4,400 per year",
                     AdvertisementText = "By lowering your interest rate and monthly payment",
                     ShowAd = false,
-                    StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == "iOS" ? 330 : 350,
+                    StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350,
                     LoanNumberMask = "Loan: XXXXXX2222",
                     QuickPayText = "SET UP QUICK PAY",
                     QuickPayColor = Xamarin.Forms.Color.DarkGray

@@ -881,7 +881,7 @@ namespace GalneRio.Core.ViewModels
 
             notificationMessageInterestState = Interested ? TALDARENStringResource.IAmInterested : TALDARENStringResource.IAmNotInterested;
 
-            await ((ILoanServices)MyLoanService).UpdateMarketingLoanOfferUserResponse(marketingLoanOfferUser);
+            await MyLoanService.UpdateMarketingLoanOfferUserResponse(marketingLoanOfferUser);
 
             var logMessage = $"LoanNumber: {LoanNumber} Interested: {Interested.ToString()}";
             await UserUtil.WriteLog("InterestedInAd", Enumerator.LogLevel.Information, logMessage);

@@ -1277,9 +1277,9 @@ namespace GalneRio.Core.ViewModels
                 loanDataLD.CellPhone = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.BorrowerInfo.CellPhone;
                 loanDataLD.Fax = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.BorrowerInfo.FaxNumber;
                 loanDataLD.NextPaymentDue = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.NextPaymentDue;
-                loanDataLD.PreviousPaymentReceived = loanInfoDTO.LoanDetails == null ? (decimal)0.00 : Convert.ToDecimal(loanInfoDTO.LoanDetails.LastPaymentReceived);
-                loanDataLD.PendingPayment = (decimal)0.00;
-                loanDataLD.TotalDue = loanInfoDTO.LoanDetails == null ? (decimal)0.00 : Convert.ToDecimal(loanInfoDTO.LoanDetails.TotalDue);
+                loanDataLD.PreviousPaymentReceived = loanInfoDTO.LoanDetails == null ? 0.00M : Convert.ToDecimal(loanInfoDTO.LoanDetails.LastPaymentReceived);
+                loanDataLD.PendingPayment = 0.00M;
+                loanDataLD.TotalDue = loanInfoDTO.LoanDetails == null ? 0.00M : Convert.ToDecimal(loanInfoDTO.LoanDetails.TotalDue);
                 loanDataLD.LienType = "15";
                 loanDataLD.LoanTerm = string.Empty;
                 loanDataLD.MailingStreet = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.BorrowerInfo.MailingAddress.StreetAddress;
@@ -1287,9 +1287,9 @@ namespace GalneRio.Core.ViewModels
                 loanDataLD.MailingState = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.BorrowerInfo.MailingAddress.State;
                 loanDataLD.MailingZipCode = loanInfoDTO.LoanDetails == null ? string.Empty : loanInfoDTO.LoanDetails.BorrowerInfo.MailingAddress.ZipCode;
 
-                loanDataLD.OrigLoanAmount = loanInfoDTO.LoanDetails == null ? (decimal)0.00 : Convert.ToDecimal(loanInfoDTO.LoanDetails.OriginalLoanAmount);
-                loanDataLD.UnpaidPrincipalBal = loanInfoDTO.LoanDetails == null ? (decimal)0.00 : Convert.ToDecimal(loanInfoDTO.LoanDetails.CurrentPrincipal);
-                loanDataLD.EscrowBal = loanInfoDTO.LoanDetails == null ? (decimal)0.00 : Convert.ToDecimal(loanInfoDTO.LoanDetails.EscrowBalance);
+                loanDataLD.OrigLoanAmount = loanInfoDTO.LoanDetails == null ? 0.00M : Convert.ToDecimal(loanInfoDTO.LoanDetails.OriginalLoanAmount);
+                loanDataLD.UnpaidPrincipalBal = loanInfoDTO.LoanDetails == null ? 0.00M : Convert.ToDecimal(loanInfoDTO.LoanDetails.CurrentPrincipal);
+                loanDataLD.EscrowBal = loanInfoDTO.LoanDetails == null ? 0.00M : Convert.ToDecimal(loanInfoDTO.LoanDetails.EscrowBalance);
                 loanDataLD.LoanOrigDate = loanInfoDTO.LoanDetails == null ? "Currently unavailable" : loanInfoDTO.LoanDetails.LoanOriginationDate;
                 loanDataLD.FirstPaymentDate = loanInfoDTO.LoanDetails == null ? "Currently unavailable" : loanInfoDTO.LoanDetails.FirstPaymentDate;
                 loanDataLD.LoanMaturityDate = loanInfoDTO.LoanDetails == null ? DateTime.Today.ToString() : loanInfoDTO.LoanDetails.LoanMaturityDate;

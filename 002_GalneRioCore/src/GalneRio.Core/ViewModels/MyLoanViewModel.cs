@@ -356,8 +356,8 @@ namespace GalneRio.Core.ViewModels
                 LoanNumber = loanData.LoanNumber;
                 LoanAddress = loanData.PropertyStreet;
                 TotalDue = (loanData.TotalDue == null ? "" : string.Format("{0:C}", loanData.TotalDue));
-                ShowProblemLoan = (loanData.ProblemLoan == 1 ? true : false);
-                ShowPaymentArea = (ShowProblemLoan ? false : true);
+                ShowProblemLoan = loanData.ProblemLoan == 1;
+                ShowPaymentArea = !ShowProblemLoan;
                 NextPaymentDue = loanData.NextPaymentDue;
                 if (ShowProblemLoan)
                 {

@@ -281,7 +281,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 paymentAmount = value;
-                PaymentAmountColor = value == 0 ? Color.LightGray : (Color)Color.FromHex("#666666");
+                PaymentAmountColor = value == 0 ? Color.LightGray : Color.FromHex("#666666");
                 OnPropertyChanged("PaymentAmount");
             }
         }
@@ -293,7 +293,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 additionalEscrow = value;
-                AdditionalEscrowColor = value == 0 ? Color.LightGray : (Color)Color.FromHex("#666666");
+                AdditionalEscrowColor = value == 0 ? Color.LightGray : Color.FromHex("#666666");
                 OnPropertyChanged("AdditionalEscrow");
             }
         }
@@ -305,7 +305,7 @@ namespace GalneRio.Core.ViewModels
             set
             {
                 additionalPrincipal = value;
-                AdditionalPrincipalColor = value == 0 ? Color.LightGray : (Color)Color.FromHex("#666666");
+                AdditionalPrincipalColor = value == 0 ? Color.LightGray : Color.FromHex("#666666");
                 OnPropertyChanged("AdditionalPrincipal");
             }
         }
@@ -653,7 +653,7 @@ namespace GalneRio.Core.ViewModels
                     return;
                 }
 
-                this.AllowQuickPaySetup = initialPaymentDTO.AllowQuickPaySetup ? true : false;
+                this.AllowQuickPaySetup = initialPaymentDTO.AllowQuickPaySetup;
 
                 if ((initialPaymentDTO != null && initialPaymentDTO.Errors.Count > 0))
                 {
@@ -717,7 +717,7 @@ namespace GalneRio.Core.ViewModels
                 this.validatePaymentInfo.PaymentDate = paymentDate;
                 this.validatePaymentInfo.PreviousPaymentDate = paymentDate;
                 this.validatePaymentInfo.WalletId = this.WalletId;
-                this.validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+                this.validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet;
 
                 this.validatePaymentResponse = await ValidateLoan(this.validatePaymentInfo,false);
 
@@ -746,10 +746,10 @@ namespace GalneRio.Core.ViewModels
                 this.OverdueAmount = validatePaymentResponse.UncollectedFees.ToString("C");
                 this.ConvenienceFee = validatePaymentResponse.ConvenienceFee.ToString("C");
                 this.AdditionalPrincipal = 0.0M;
-                AdditionalPrincipalColor = (Color)Color.FromHex("#666666");
+                AdditionalPrincipalColor = Color.FromHex("#666666");
                 this.AdditionalEscrow = 0.0M;
-                AdditionalEscrowColor = (Color)Color.FromHex("#666666");
-                PaymentAmountColor = (Color)Color.FromHex("#666666");
+                AdditionalEscrowColor = Color.FromHex("#666666");
+                PaymentAmountColor = Color.FromHex("#666666");
                 this.BankRoutingNumber = string.Empty;
                 this.DonationsMadeLastMonth = validatePaymentResponse.DonationsMadeLastMonth.ToString("C");
                 this.DonationsMadeThisYear = validatePaymentResponse.DonationsMadeThisYear.ToString("C");
@@ -1078,7 +1078,7 @@ namespace GalneRio.Core.ViewModels
                     }
 
                 }
-                validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+                validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet;
                 validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
 
@@ -1158,7 +1158,7 @@ namespace GalneRio.Core.ViewModels
                 insertUserPaymentDTO.DebitName = PayerName;
                 insertUserPaymentDTO.ProfileModifiedDateTicks = ProfileModifiedDateTicks;
                 insertUserPaymentDTO.SavePaymentForQuickPay = this.SaveQuickPay;
-                insertUserPaymentDTO.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+                insertUserPaymentDTO.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet;
                 insertUserPaymentDTO.PaymentDonation = validateData.CCFDonation;
                 insertUserPaymentDTO.TotalAmountToBeWithdrawn = validateData.TotalAmountToBeWithdrawn;
                 this.PayOneTimeEnabled = true;
@@ -1249,7 +1249,7 @@ namespace GalneRio.Core.ViewModels
 
 
             validatePaymentInfo.WalletId = this.WalletId;
-            validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+            validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet;
             validatePaymentInfo.CCFDonation = validatePaymentInfo.CCFDonation;
 
             return await paymentServices.ValidatePaymentInfo(validatePaymentInfo);
@@ -1280,7 +1280,7 @@ namespace GalneRio.Core.ViewModels
             validatePaymentInfo.PreviousPaymentDate = this.initialPaymentDTO.PaymentDate;
 
             validatePaymentInfo.WalletId = this.WalletId;
-            validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet ? true : false;
+            validatePaymentInfo.CreateNewProfile = this.SaveAccountYesChecked && !this.ShowExistingWallet;
             validatePaymentInfo.CCFDonation = String.IsNullOrEmpty(DonationValue?.Replace("$", "")) ? 0.0M : Convert.ToDecimal(DonationValue.Replace("$", ""));
 
             return await paymentServices.ValidatePaymentInfo(validatePaymentInfo);

@@ -180,13 +180,13 @@ namespace GalneRio.Core.ViewModels
             this.ShowHideSpinner(true, "Processing Quick Pay...");
 
             var ccfItem = quickPayData.FirstOrDefault(item => item.LabelText == "CCF Donation");
-            bool doApplyCCF = ccfItem == null || ccfItem.IsOn ? true : false;
+            bool doApplyCCF = ccfItem == null || ccfItem.IsOn;
 
             var addlPrincipalItem = quickPayData.FirstOrDefault(item => item.LabelText.Contains("Principal"));
-            bool doApplyAddlPrincipal = addlPrincipalItem == null || addlPrincipalItem.IsOn ? true : false;
+            bool doApplyAddlPrincipal = addlPrincipalItem == null || addlPrincipalItem.IsOn;
 
             var addlEscrowItem = quickPayData.FirstOrDefault(item => item.LabelText.Contains("Escrow"));
-            bool doApplyAddlEscrow = addlEscrowItem == null || addlEscrowItem.IsOn ? true : false;
+            bool doApplyAddlEscrow = addlEscrowItem == null || addlEscrowItem.IsOn;
 
             var LoanNumber = await UserUtil.GetLoanNumber();
 

@@ -82,8 +82,8 @@ namespace GalneRio.Core.Controls
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                (Xamarin.Forms.Application.Current.MainPage as BasePage).IsPresented = (this.basePage.IsPresented == true) ? false : true;
-                if(Device.RuntimePlatform == "iOS")
+                (Xamarin.Forms.Application.Current.MainPage as BasePage).IsPresented = !this.basePage.IsPresented;
+                if(Device.RuntimePlatform == Device.iOS)
                 {
                     if(this.basePage.IsPresented == true)
                     {

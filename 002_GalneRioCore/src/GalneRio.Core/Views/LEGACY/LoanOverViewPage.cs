@@ -50,7 +50,7 @@ namespace GalneRio.Core.Views
 			// FOR ANDROID - disable back button functionality
 			switch (Device.RuntimePlatform)
 			{
-				case "Android":
+				case Device.Android:
 					var androidInterface = DependencyService.Get<IAndroidMethods>();
 					androidInterface.CloseApp();
 					break;

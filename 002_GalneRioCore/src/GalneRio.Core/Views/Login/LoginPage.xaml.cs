@@ -25,7 +25,7 @@ namespace GalneRio.Core.Views
 
             NavigationPage.SetHasNavigationBar(this, false);
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 ActSpinner.Scale = 2;
             }
@@ -69,7 +69,7 @@ namespace GalneRio.Core.Views
         {
             btnNewAccess.IsEnabled = false;
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 DependencyService.Get<IAndroidMethods>().CloseApp();
             }

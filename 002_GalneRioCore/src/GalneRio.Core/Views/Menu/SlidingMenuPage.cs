@@ -121,7 +121,7 @@ namespace GalneRio.Core.Views
         {
             var vm = BindingContext as SlidingMenuViewModel;
             vm.LoansListData = loanlist;
-            vm.MultipleLoans = loanlist.Count > 1 ? true : false;
+            vm.MultipleLoans = loanlist.Count > 1;
             List<string> LoanNumberList = new List<string>();
 
             LoansAddressListData = new List<string>();

@@ -27,7 +27,7 @@ namespace GalneRio.Views
         // When user accepts, it loads the app store to update this app
         public void Agree_Clicked(object sender, EventArgs e)
         {
-            Device.OpenUri(new System.Uri(Device.RuntimePlatform == "iOS" ? "https://apps.apple.com/app/idAPP_STORE_ID " : "https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID"));
+            Device.OpenUri(new System.Uri(Device.RuntimePlatform == Device.iOS ? "https://apps.apple.com/app/idAPP_STORE_ID " : "https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID"));
             
             PopupNavigation.Instance.PopAsync(true); // Closes this popup window
         }

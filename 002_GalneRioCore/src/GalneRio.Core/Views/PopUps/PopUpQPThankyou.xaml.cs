@@ -2,6 +2,7 @@ using System;
 using GalneRio.Core;
 using GalneRio.Core.Utilities;
 using GalneRio.Core.Controls;
+using GalneRio.Core.Enumerator;
 using GalneRio.LocalData;
 using GalneRio.Core.Models;
 using GalneRio.Core.ViewModels;
@@ -54,67 +55,67 @@ namespace GalneRio.Views
                     
                     switch (loanOfferDetailLD.MarketingLoanTemplateTypeId)
                     {
-                        case 1:
+                        case (int)MarketingLoanTemplateType.Refinance_Save_Money:
                             {
                                 CampaignHeader.Children.Add(new OfferView1Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer1Details(loanOfferDetailLD));
                             }
                             break;
-                        case 2:
+                        case (int)MarketingLoanTemplateType.Refinance_Cash_Available:
                             {
                                 CampaignHeader.Children.Add(new OfferView2Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer2Details(loanOfferDetailLD));
                             }
                             break;
-                        case 3:
+                        case (int)MarketingLoanTemplateType.Refinance_Consolidation:
                             {
                                 CampaignHeader.Children.Add(new OfferView3Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer3Details(loanOfferDetailLD));
                             }
                             break;
-                        case 4:
+                        case (int)MarketingLoanTemplateType.Refinance_Save:
                             {
                                 CampaignHeader.Children.Add(new OfferView4Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer4Details(loanOfferDetailLD));
                             }
                             break;
-                        case 5:
+                        case (int)MarketingLoanTemplateType.Refinance_Forbearance:
                             {
                                 CampaignHeader.Children.Add(new OfferView5Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer5Details(loanOfferDetailLD));
                             }
                             break;
-                        case 6:
+                        case (int)MarketingLoanTemplateType.Refinance_5Star:
                             {
                                 CampaignHeader.Children.Add(new OfferView6Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer6Details(loanOfferDetailLD));
                             }
                             break;
-                        case 7:
+                        case (int)MarketingLoanTemplateType.VA_Streamline:
                             {
                                 CampaignHeader.Children.Add(new OfferView7Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer7Details(loanOfferDetailLD));
                             }
                             break;
-                        case 8:
+                        case (int)MarketingLoanTemplateType.FHA_Streamline:
                             {
                                 CampaignHeader.Children.Add(new OfferView8Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer8Details(loanOfferDetailLD));
                             }
                             break;
-                        case 9:
+                        case (int)MarketingLoanTemplateType.Refinance_Cash_Available_Hand:
                             {
                                 CampaignHeader.Children.Add(new OfferView9Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer9Details(loanOfferDetailLD));
                             }
                             break;
-                        case 10:
+                        case (int)MarketingLoanTemplateType.Fha_Cash_Out_Alert:
                             {
                                 CampaignHeader.Children.Add(new OfferView10Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer10Details(loanOfferDetailLD));
                             }
                             break;
-                        case 11:
+                        case (int)MarketingLoanTemplateType.Arm_51:
                             {
                                 CampaignHeader.Children.Add(new OfferView11Header(loanOfferDetailLD));
                                 CampaignDetails.Children.Add(new Offer11Details(loanOfferDetailLD));
