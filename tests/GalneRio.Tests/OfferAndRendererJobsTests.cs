@@ -44,8 +44,8 @@ namespace GalneRio.Tests
             var noOffer = new Offer1Details(null);
             var noItems = new Offer1Details(new LoanOfferDetailLD { MarketingLoanTemplateTypeId = 1, LnOfferDetailItemsBlobbed = "null" });
 
-            Assert.Equal("See Our Offer Below", ((CampaignViewModel)noOffer.BindingContext).AdvertisementeHeader);
-            Assert.Equal("", ((CampaignViewModel)noItems.BindingContext).AdvertisementeHeader);
+            Assert.Equal("See Our Offer Below", ((CampaignViewModel)noOffer.BindingContext).AdvertisementHeader);
+            Assert.Equal("", ((CampaignViewModel)noItems.BindingContext).AdvertisementHeader);
         }
 
         [Fact]

@@ -377,7 +377,7 @@ namespace GalneRio.Core.Models
         public string FullAddress { get; set; }
         public string NextPaymentDue { get; set; }
         public bool QuickPay { get; set; }
-        public string AdvertisementeHeader { get; set; }
+        public string AdvertisementHeader { get; set; }
         public string AdvertisementText { get; set; }
         public bool ShowAd { get; set; }
         public int StkLoanDetailsHeight { get; set; }

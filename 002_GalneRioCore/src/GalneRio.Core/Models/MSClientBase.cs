@@ -15,7 +15,6 @@ namespace GalneRio.Core.Models
         public bool IsSucceed { get; set; }
         public string Message { get; set; }
 
-        //Refactorer comment: implements type agnostic
         public TResponseDTO Result { get; set; }
     }
 }

@@ -22,7 +22,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "100 Example St, Springfield, CA 90000",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = true,
-                    AdvertisementeHeader = "We now offer cashout*",
+                    AdvertisementHeader = "We now offer cashout*",
                     AdvertisementText = "Even with late payments, foreclosure or bankruptcies",
                     ShowAd = false,
                     StkLoanDetailsHeight = 330,
@@ -34,7 +34,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "3452352 Norton Street, Floor 2, Apt A, Irvine, CA 902654",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = true,
-                    AdvertisementeHeader = "Get a GREAT Re-fi Now!",
+                    AdvertisementHeader = "Get a GREAT Re-fi Now!",
                     AdvertisementText = "Find out how..",
                     ShowAd = false,
                     StkLoanDetailsHeight = 330,
@@ -46,7 +46,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "635 Wells Blvd., Tustin, CA 902654",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = true,
-                    AdvertisementeHeader = "Click here for  deals!",
+                    AdvertisementHeader = "Click here for  deals!",
                     AdvertisementText = "NO Cash? No problemo!",
                     ShowAd = false,
                     StkLoanDetailsHeight = 330,
@@ -58,7 +58,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "6554 Norton Blvd., Aliso Viejo, CA 902654",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = false,
-                    AdvertisementeHeader = "Wanna lower your rate??!!",
+                    AdvertisementHeader = "Wanna lower your rate??!!",
                     AdvertisementText = "Then do it now!",
                     ShowAd = false,
                     StkLoanDetailsHeight = 330,
@@ -85,7 +85,7 @@ namespace GalneRio.Core.Services
                 myLoan.FullAddress = loanData.PropertyStreet + ", " + loanData.PropertyCity + " " + loanData.PropertyState;
                 myLoan.NextPaymentDue = loanData.NextPaymentDue;
                 myLoan.QuickPay = loanData.QuickPay == 1;
-                myLoan.AdvertisementeHeader = "SAVE $5,000 per year";
+                myLoan.AdvertisementHeader = "SAVE $5,000 per year";
                 myLoan.AdvertisementText = "By lowering your interest rate and monthly payment";
                 myLoan.ShowAd = false;
                 myLoan.StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350;
@@ -108,7 +108,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "200 Sample Terrace,Lakeside, FL 30000",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = true,
-                    AdvertisementeHeader = "SAVE $5,000 per year",
+                    AdvertisementHeader = "SAVE $5,000 per year",
                     AdvertisementText = "By lowering your interest rate and monthly payment",
                     ShowAd = false,
                     StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350,
@@ -122,7 +122,7 @@ namespace GalneRio.Core.Services
                     FullAddress = "300 Demo Hill, Riverside, CA 90001",
                     NextPaymentDue = "4/3/2019",
                     QuickPay = false,
-                    AdvertisementeHeader = "SAVE $4,400 per year",
+                    AdvertisementHeader = "SAVE $4,400 per year",
                     AdvertisementText = "By lowering your interest rate and monthly payment",
                     ShowAd = false,
                     StkLoanDetailsHeight = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? 330 : 350,

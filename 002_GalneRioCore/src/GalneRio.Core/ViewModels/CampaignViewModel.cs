@@ -579,24 +579,24 @@ namespace GalneRio.Core.ViewModels
         }
 
         private string advertisementeHeader;
-        public string AdvertisementeHeader
+        public string AdvertisementHeader
         {
             get { return advertisementeHeader; }
             set
             {
                 advertisementeHeader = value;
-                OnPropertyChanged("AdvertisementeHeader");
+                OnPropertyChanged("AdvertisementHeader");
             }
         }
 
         private string advertisementeHeader2;
-        public string AdvertisementeHeader2
+        public string AdvertisementHeader2
         {
             get { return advertisementeHeader2; }
             set
             {
                 advertisementeHeader2 = value;
-                OnPropertyChanged("AdvertisementeHeader2");
+                OnPropertyChanged("AdvertisementHeader2");
             }
         }
 
@@ -850,8 +850,8 @@ namespace GalneRio.Core.ViewModels
                     break;
             }
 
-            AdvertisementeHeader = headerText;
-            AdvertisementeHeader2 = headerText2;
+            AdvertisementHeader = headerText;
+            AdvertisementHeader2 = headerText2;
         }
 
         private void ShowHideAdDetails(string msg)

@@ -359,7 +359,7 @@ namespace GalneRio.Core.ViewModels
                 tempLoan.FullAddress = item.FullAddress;
                 tempLoan.NextPaymentDue = item.NextPaymentDue;
                 tempLoan.QuickPay = item.QuickPay;
-                tempLoan.AdvertisementeHeader = item.AdvertisementeHeader;
+                tempLoan.AdvertisementHeader = item.AdvertisementHeader;
                 tempLoan.AdvertisementText = item.AdvertisementText;
                 tempLoan.StkLoanDetailsHeight = GetStkLoanDetailsHeight(tempLoan.ShowAd);
                 tempLoan.LoanNumberMask = item.LoanNumberMask;

@@ -104,8 +104,7 @@ namespace GalneRio.Core.ViewModels
         {
             _paymentServices = paymentServices;
 
-            var _quickPayInfoTapCommand = new Command(() => { QuickPayInfo(); });
-            quickPayInfoTapCommand = _quickPayInfoTapCommand;
+            quickPayInfoTapCommand = new Command(() => { QuickPayInfo(); });
             IsVisible = true;
         }
 
@@ -131,8 +130,7 @@ namespace GalneRio.Core.ViewModels
 
                         if (item.FieldName != null && item.FieldName == "TOTALPAYMENTAMOUNT")
                         {
-                            var quickPayFee1 = Convert.ToDecimal(item.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
-                            _origTotalPaymentAmount = quickPayFee1;
+                            _origTotalPaymentAmount = Convert.ToDecimal(item.ValueText.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -152,8 +150,7 @@ namespace GalneRio.Core.ViewModels
                             TotalAmountToBeWithdrawnLabel = quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnLabel;
                             TotalAmountToBeWithdrawnValue = quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue;
 
-                            var quickPayFee2 = Convert.ToDecimal(quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
-                            _origTotalAmountToBeWithdrawn = quickPayFee2;
+                            _origTotalAmountToBeWithdrawn = Convert.ToDecimal(quickPayDTO.TotalAmountToBeWithdrawn.TotalAmountToBeWithdrawnValue.Replace("$", "").Replace(",", ""), CultureInfo.InvariantCulture);
                         }
 
                         ListOfItems = _listOfItems;

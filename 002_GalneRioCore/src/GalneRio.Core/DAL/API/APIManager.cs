@@ -111,7 +111,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<LoanSummariesDto> GetLoanSummary()
         {
-            APIResponse apiresponse = new APIResponse();
             LoanSummariesDto loansummariesdto = new LoanSummariesDto();
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetLoanSummary, apiconfig.TimeOut.secs);
             try
@@ -198,7 +197,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<MyAccountDTO> GetAccountInfo()
         {
-            APIResponse apiresponse = new APIResponse();
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetAccountInfo, apiconfig.TimeOut.secs);
             try
             {
@@ -235,7 +233,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<InitialPaymentDTO> GetInitialPaymentInfo(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetInitialPaymentInfo + "?loanNumber=" + LoanNumber, apiconfig.TimeOut.secs);
 
@@ -324,7 +321,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<IList<LoanActivities>> GetPaymentHistory(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetPaymentHistory + "?loanNumber=" + LoanNumber, apiconfig.TimeOut.secs);
             try
@@ -349,7 +345,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<WalletResult> GetUserWalletList(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetUserWalletList + "?loanNumber=" + LoanNumber, apiconfig.TimeOut.secs);
             try
@@ -366,7 +361,6 @@ namespace GalneRio.Core.DAL.API
 
         public static async Task<List<LoanOfferDetail>> GetQualifyOfferByLoanNumber(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetQualifyOfferByLoanNumber, apiconfig.TimeOut.secs);
             try
@@ -408,7 +402,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<QuickPayDTO> GetQuickPay(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetQuickPay + "?loanNumber=" + LoanNumber, apiconfig.TimeOut.secs);
             try
@@ -428,7 +421,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<QuickPayResponse> MakeQuickPay(string LoanNumber)
         {
-            APIResponse apiresponse = new APIResponse();
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.MakeQuickPay, apiconfig.TimeOut.secs);
 
             try
@@ -450,7 +442,6 @@ namespace GalneRio.Core.DAL.API
 
         public static async Task<QuickPayResponse> MakeQuickPay2(MakeQuickPayRequest makeQuickPayRequest)
         {
-            APIResponse apiresponse = new APIResponse();
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.MakeQuickPay, apiconfig.TimeOut.secs);
 
             try
@@ -477,7 +468,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<WalletDTO> GetUserWallet(int? WalletID)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.GetUserWallet + "?WalletId=" + WalletID, apiconfig.TimeOut.secs);
             try
@@ -497,7 +487,6 @@ namespace GalneRio.Core.DAL.API
         /// <returns></returns>
         public static async Task<RoutingNumberResult> ValidateRoutingNumber(string RoutingNumber)
         {
-            APIResponse apiresponse = new APIResponse();
 
             APIRequestParameters requestParameters = GetRequestParameters(apiconfig.BaseUrl, apiconfig.EndPoints.ValidateRoutingNumber + "?RoutingNumber=" + RoutingNumber, apiconfig.TimeOut.secs);
             try

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace GalneRio.Core.Views.Web
 {
-    public class webviewPage : ContentPage
+    public class NativeBrowserPage : ContentPage
     {
         INativeBrowserService service;
         public string PageTitle { get; set; }
@@ -14,7 +14,7 @@ namespace GalneRio.Core.Views.Web
 
         public string PageSource { get; set; }
 
-        public webviewPage(string UrlPage)
+        public NativeBrowserPage(string UrlPage)
         {
             service = DependencyService.Get<INativeBrowserService>();
             if (service == null) return;
