@@ -295,8 +295,8 @@ namespace GalneRio.Core.ViewModels
 
         void QuickPayInfo()
         {
-            var PupQPHelp = new PopUpQuickPayHelp(false);
-            App.Navigation.PushPopupAsync(PupQPHelp, true);
+            var quickPayHelpPopup = new PopUpQuickPayHelp(false);
+            App.Navigation.PushPopupAsync(quickPayHelpPopup, true);
         }
 
 		public ObservableCollection<QuickPayItem> ListOfItems

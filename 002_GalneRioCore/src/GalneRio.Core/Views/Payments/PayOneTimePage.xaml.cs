@@ -19,10 +19,10 @@ namespace GalneRio.Core.Views {
 
         public PayOneTimePage() {
             InitializeComponent();
-            PayOneTimePageConst();
+            InitializePage();
         }
 
-        private async Task PayOneTimePageConst()
+        private async Task InitializePage()
         {
             txtAdditionalPrincipal.Unfocused += CalcField_Unfocused;
             txtAdditionalEscrow.Unfocused += CalcField_Unfocused;
