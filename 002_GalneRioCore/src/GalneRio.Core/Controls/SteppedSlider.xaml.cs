@@ -74,13 +74,13 @@ namespace GalneRio.Core.Controls
                     slider.Value = 0;
 
                 var textWidth = DependencyService.Get<CalculateTextWidth>();
-                var sliderHei = slider.Height;
-                var actualWidth = (slider.Width - sliderHei) / (Values.Count - 1);
+                var sliderHeight = slider.Height;
+                var actualWidth = (slider.Width - sliderHeight) / (Values.Count - 1);
 
                 for (int i = 0; i < Values.Count; i++)
                 {
                     var thumbSpace = 30;
-                    double rangeSpace = (sliderHei / 2) - (thumbSpace / 2);
+                    double rangeSpace = (sliderHeight / 2) - (thumbSpace / 2);
                     int marginRight = 0;
                     if (i == 0)
                         marginRight = 10;
@@ -92,7 +92,7 @@ namespace GalneRio.Core.Controls
                     var lbl = new Label
                     {
                         Text = Values[i].ToString(),
-                        WidthRequest = i == Values.Count - 1 ? sliderHei - rangeSpace : actualWidth - rangeSpace,
+                        WidthRequest = i == Values.Count - 1 ? sliderHeight - rangeSpace : actualWidth - rangeSpace,
                         HorizontalTextAlignment = i == Values.Count - 1 ? TextAlignment.End : TextAlignment.Start,
                         Margin = new Thickness(marginRight, 0, rangeSpace, 10),
                         LineBreakMode = LineBreakMode.NoWrap

@@ -213,7 +213,6 @@ namespace GalneRio.LocalData
             }
             catch (Exception err)
             {
-                var err1 = err.Message;
                 UserUtil.WriteLog("TALDARENLocalDB.InsertOrReplaceAsync<T>)", LogLevel.Critical, "Err in InsertOrReplaceAsync<T> Err=" + err.Message);
                  return DATABASE_FAIL_CODE;
             }
@@ -236,7 +235,6 @@ namespace GalneRio.LocalData
             }
             catch (Exception err)
             {
-                var err1 = err.Message;
                 UserUtil.WriteLog("TALDARENLocalDB.InsertOrReplaceAsync<T>)", LogLevel.Critical, "Err in InsertOrReplaceAsync<T> Err=" + err.Message);
                 return DATABASE_FAIL_CODE;
             }

@@ -578,24 +578,24 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private string advertisementeHeader;
+        private string advertisementHeader;
         public string AdvertisementHeader
         {
-            get { return advertisementeHeader; }
+            get { return advertisementHeader; }
             set
             {
-                advertisementeHeader = value;
+                advertisementHeader = value;
                 OnPropertyChanged("AdvertisementHeader");
             }
         }
 
-        private string advertisementeHeader2;
+        private string advertisementHeader2;
         public string AdvertisementHeader2
         {
-            get { return advertisementeHeader2; }
+            get { return advertisementHeader2; }
             set
             {
-                advertisementeHeader2 = value;
+                advertisementHeader2 = value;
                 OnPropertyChanged("AdvertisementHeader2");
             }
         }

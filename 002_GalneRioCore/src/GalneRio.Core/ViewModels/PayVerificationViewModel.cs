@@ -198,13 +198,13 @@ namespace GalneRio.Core.ViewModels
             }
         }
 
-        private string cCFDonationAmount;
+        private string ccfDonationAmount;
         public string CCFDonationAmount
         {
-            get { return cCFDonationAmount; }
+            get { return ccfDonationAmount; }
             set
             {
-                cCFDonationAmount = value;
+                ccfDonationAmount = value;
                 OnPropertyChanged("CCFDonationAmount");
             }
         }
