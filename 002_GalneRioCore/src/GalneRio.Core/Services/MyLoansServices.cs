@@ -69,7 +69,7 @@ namespace GalneRio.Core.Services
 
         public List<MyLoan> GetMyLoans(string LoanNumber)
         {
-            var Response1 = new List<MyLoan>();
+            var myLoans = new List<MyLoan>();
 
             LocalDataManager localDataManager = new LocalDataManager();
             List<LoanDataLD> LoanDataLD = new List<LoanDataLD>();
@@ -92,10 +92,10 @@ namespace GalneRio.Core.Services
                 myLoan.LoanNumberMask = "Loan: XXXXXX" + loanData.LoanNumber.Substring(loanData.LoanNumber.Length - 4);
                 myLoan.QuickPayText = loanData.QuickPay == 1 ? "QUICK PAY" : "SET UP QUICK PAY";
                 myLoan.QuickPayColor = loanData.QuickPay == 1 ? Xamarin.Forms.Color.Green : Xamarin.Forms.Color.Gray; 
-                Response1.Add(myLoan);
+                myLoans.Add(myLoan);
             }
 
-            return Response1.Where(x => x.LoanNumber == LoanNumber).ToList();
+            return myLoans.Where(x => x.LoanNumber == LoanNumber).ToList();
         }
 
         public List<MyLoan> GetMyLoansDEMOLOCAL(string LoanNumber)

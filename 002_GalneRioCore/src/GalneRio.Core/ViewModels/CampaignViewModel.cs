@@ -879,8 +879,6 @@ namespace GalneRio.Core.ViewModels
             marketingLoanOfferUser.MarketingLoanTemplateTypeId = MarketingLoanTemplateTypeId;
             marketingLoanOfferUser.MarketingLoanTypeId = LoanTypeId;
 
-            notificationMessageInterestState = Interested ? TALDARENStringResource.IAmInterested : TALDARENStringResource.IAmNotInterested;
-
             await MyLoanService.UpdateMarketingLoanOfferUserResponse(marketingLoanOfferUser);
 
             var logMessage = $"LoanNumber: {LoanNumber} Interested: {Interested.ToString()}";

@@ -452,13 +452,10 @@ namespace GalneRio.Core.ViewModels
                         if (!await taldarenLocalDB.TableExists<UserProfileLD>("UserProfileLD"))
                             localDataManager.RefreshUserProfileLD();
 
-                        var UserProfileLDData = await localDataManager.GetUserProfileLD();
-                        userProfileLDData = UserProfileLDData;
+                        userProfileLDData = await localDataManager.GetUserProfileLD();
 
-                        var getUsername = await UserUtil.GetUserName();
-                        UName = getUsername;
-                        var getPassword = await UserUtil.GetPassword();
-                        Pwd = getPassword;
+                        UName = await UserUtil.GetUserName();
+                        Pwd = await UserUtil.GetPassword();
 
                     }).Wait();
 
@@ -799,8 +796,6 @@ namespace GalneRio.Core.ViewModels
 
         private async Task<bool> AuthenticateFingerPrint(string reason)
         {
-            var authResult = string.Empty;
-
             var result = await Plugin.Fingerprint.CrossFingerprint.Current.AuthenticateAsync(reason);
 
             if (result.Authenticated == true)
@@ -1002,7 +997,7 @@ namespace GalneRio.Core.ViewModels
 
         private async Task DeclineTermsIOS()
         {
-            var RecCount = await UpdateProfile(0);
+            await UpdateProfile(0);
             Device.BeginInvokeOnMainThread(async () =>
             {
                 string FaceOrTouch = (authenticationLogic.IsTouchID() ? "Touch ID" : "Face ID");
@@ -1201,7 +1196,6 @@ namespace GalneRio.Core.ViewModels
                             }
                         }
 
-                        List<string> Loans = new List<string>();
                         await GetLoanList();
 
                         if (UserName != null && UserName.Length > 3 && UserName.Substring(0, 3) == "***")

@@ -789,7 +789,6 @@ namespace GalneRio.Core.ViewModels
 
         async Task<bool> UpdateFaceIDTouchID()
         {
-            bool result = false;
             if (SwtFaceTouchID == true)
             {
                 await ChangeUserProfile(1);
@@ -802,7 +801,7 @@ namespace GalneRio.Core.ViewModels
                 await ChangeUserProfile(0);
             }
 
-            return result = true;
+            return true;
         }
 
         async Task<bool> UpdatePassword()

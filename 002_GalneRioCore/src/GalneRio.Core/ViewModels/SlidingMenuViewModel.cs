@@ -353,8 +353,7 @@ namespace GalneRio.Core.ViewModels
 
 		public async Task<List<string>> GetLoanList()
 		{
-			var list = new List<LoanDataLD>();
-			list = await GetAllLoanData();
+			var list = await GetAllLoanData();
 			if (list == null) return null;
 			var res = new List<string>();
 			if (list != null)

@@ -111,8 +111,6 @@ namespace GalneRio.Core.Controls
 
         private void Entry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string oldValue = e.OldTextValue;
-            string newValue = e.NewTextValue;
         }
         #endregion
 
